@@ -1,0 +1,9 @@
+/// <summary>
+/// CheckOut is called when the pool hands the object out, and CheckIn when it is returned.
+/// </summary>
+public interface PoolableObject
+{
+    void CheckOut();
+
+    void CheckIn();
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    [AddComponentMenu("Event/Keyboard Input Module")]
+    public class WiiUGraphicsRaycaster : UnityEngine.UI.GraphicRaycaster
+    {
+        override public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            bool padTouch = true;
+            // The result of this test is never read.
+            padTouch = (UnityEngine.WiiU.GamePad.access.error == 0 && Input.touchCount > 0);
+
+            // Scales pointer coordinates by 1920/854, about 2.25, so a touch lines up with UI laid
+            // out at the main screen size.
+            float aspectPercent = 1920.0f / 854.0f;
+            eventData.position = new Vector2(eventData.position.x * aspectPercent, eventData.position.y * aspectPercent);
+
+            base.Raycast(eventData, resultAppendList);
+        }
+
+    }
+}

@@ -52,8 +52,7 @@ public struct CppArray
         for (int index = 0; index < this.count; ++index)
         {
             list.Add((T)Marshal.PtrToStructure(p, typeof(T)));
-            // Pointer arithmetic goes through int, which assumes 32-bit addresses.
-            p = (IntPtr)((int)p + Marshal.SizeOf(typeof(T)));
+            p = IntPtr.Add(p, Marshal.SizeOf(typeof(T)));
         }
     }
 
@@ -152,12 +151,12 @@ public struct CppArray
 
             // Only reached when the list is not empty, so ptr here is the block that was just
             // allocated.
-            IntPtr p = new IntPtr(cppArrayParam.ptr.ToInt32());
+            IntPtr p = cppArrayParam.ptr;
 
             for (int n = 0; n < param.Count; ++n)
             {
                 Marshal.StructureToPtr(param[n], p, false);
-                p = new IntPtr(p.ToInt32() + size);
+                p = IntPtr.Add(p, size);
             }
         }
 

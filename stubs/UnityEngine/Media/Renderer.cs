@@ -9,6 +9,10 @@ namespace UnityEngine
         private Material m_Material;
         [NonSerialized]
         private bool m_MaterialInstanced;
+        [NonSerialized]
+        private int m_VisibleFrame = -1;
+        [NonSerialized]
+        private bool m_Visible;
 
         public bool enabled
         {
@@ -63,24 +67,35 @@ namespace UnityEngine
             }
         }
 
+        // Computed once a frame, as Unity computes it once per render.
         public bool isVisible
         {
             get
             {
-                if (!m_Enabled || IsDestroyed || gameObject.IsDormant || !gameObject.activeInHierarchy)
+                if (m_VisibleFrame != Time.frameCount)
                 {
-                    return false;
+                    m_VisibleFrame = Time.frameCount;
+                    m_Visible = ComputeVisible();
                 }
-                Bounds b = bounds;
-                foreach (Camera c in Camera.Live())
-                {
-                    if (c.Sees(b))
-                    {
-                        return true;
-                    }
-                }
+                return m_Visible;
+            }
+        }
+
+        private bool ComputeVisible()
+        {
+            if (!m_Enabled || IsDestroyed || !gameObject.activeInHierarchy)
+            {
                 return false;
             }
+            Bounds b = bounds;
+            foreach (Camera c in Camera.Live())
+            {
+                if (c.Sees(b))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 

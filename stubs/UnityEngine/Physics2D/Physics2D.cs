@@ -142,13 +142,19 @@ namespace UnityEngine
                 }
             }
 
-            Dictionary<Collider2D, int> index = new Dictionary<Collider2D, int>();
+            Dictionary<Transform, Rigidbody2D> bodyOf = new Dictionary<Transform, Rigidbody2D>();
+            foreach (Rigidbody2D body in bodies)
+            {
+                bodyOf[body.transform] = body;
+            }
             Rigidbody2D[] owner = new Rigidbody2D[colliders.Count];
             Shape[] shapes = new Shape[colliders.Count];
             for (int i = 0; i < colliders.Count; i++)
             {
-                index[colliders[i]] = i;
-                owner[i] = colliders[i].attachedRigidbody;
+                for (Transform t = colliders[i].transform; t != null && owner[i] == null; t = t.parent)
+                {
+                    bodyOf.TryGetValue(t, out owner[i]);
+                }
                 shapes[i] = ShapeOf(colliders[i]);
             }
 

@@ -41,6 +41,11 @@ namespace UnityEngine
             return value > max ? max : value;
         }
 
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+        }
+
         public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);

@@ -103,7 +103,7 @@ namespace UnityEngine
                 bool engine = IsEngine(t);
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsNotSerialized || (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))))
                     {
                         continue;
                     }
@@ -167,7 +167,7 @@ namespace UnityEngine
                 result = list;
                 return true;
             }
-            bool own = IsEngine(vt) || (!vt.Assembly.Equals(typeof(object).Assembly) && vt.IsSerializable);
+            bool own = IsEngine(vt) || (!vt.Assembly.Equals(typeof(object).Assembly) && vt.IsDefined(typeof(SerializableAttribute), false));
             if (!own)
             {
                 return engine;

@@ -121,6 +121,10 @@ namespace UnityEngine
                     }
                 }
             }
+            if (componentType == typeof(Transform))
+            {
+                return m_Transform;
+            }
             if (componentType == typeof(RectTransform))
             {
                 if (!(m_Transform is RectTransform))

@@ -66,7 +66,7 @@ namespace UnityEngine
                         found = m;
                         break;
                     }
-                    if (ps.Length == 0 || required <= 1)
+                    if (hasArg && ps.Length == 0)
                     {
                         fallback = fallback ?? m;
                     }
@@ -466,7 +466,7 @@ namespace UnityEngine
                 foreach (Object o in Object.s_Live.ToArray())
                 {
                     GameObject go = o as GameObject;
-                    if (go != null && !go.IsDestroyed && ReferenceEquals(go.m_Transform.m_Parent, null) && !go.m_Persistent)
+                    if (go != null && !go.IsDestroyed && ReferenceEquals(go.m_Transform.m_Parent, null) && !go.m_Persistent && !go.m_Dormant)
                     {
                         Object.DestroyNow(go);
                     }

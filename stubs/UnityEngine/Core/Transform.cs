@@ -173,6 +173,7 @@ namespace UnityEngine
             list[list.IndexOf(this)] = rt;
             m_GameObject.m_Transform = rt;
             IsDestroyed = true;
+            Loop.AnyDestroyed = true;
         }
     }
 

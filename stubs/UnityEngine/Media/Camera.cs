@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
+        public bool orthographic;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float fieldOfView = 60f;
@@ -72,11 +72,6 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
 
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
-        }
-
         private float HalfHeightAt(float depth)
         {
             return orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -97,12 +92,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float hh = HalfHeightAt(local.z);
             return new Vector3(local.x / (2f * hh * aspect) + 0.5f, local.y / (2f * hh) + 0.5f, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
 
         internal bool Sees(Bounds bounds)

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public Shader(string source)
+        internal Shader(string source)
         {
             this.source = source;
         }

@@ -20,12 +20,6 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_Material; }
-            set { m_Material = value; m_MaterialInstanced = false; }
-        }
-
         public Material material
         {
             get

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.WiiU;
 
 
-public class SaveWrapper
+public class WiiUSaveWrapper
 {
     /// <summary>
     /// Writes PlayerPrefs first, then commits the account's save quota. A failed status query or

@@ -1,3 +1,4 @@
+global using WiiUAccountSystemPlugin = WiiUPlugins.AccountSystemBridge;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
@@ -320,11 +321,11 @@ namespace WiiUPlugins
         /// Returns null on a native error or failure and an empty string off the console, so
         /// callers must handle both.
         /// </summary>
-        public static string GetMiiName()
+        public static string GetMiiName(int slot = -1)
         {
             if (Platform.GetPlatform() == Platform.PlatformTypes.WIIU)
             {
-                int currSlot = AccountSystem_GetCurrentAccountSlotNumber();
+                int currSlot = slot < 0 ? AccountSystem_GetCurrentAccountSlotNumber() : slot;
                 
                 uint errorCode = 0;
                 // Clears leftover text from the previous call before reuse.
@@ -344,6 +345,49 @@ namespace WiiUPlugins
                 return s_stringBuilder.ToString();
             }
             return string.Empty;
+        }
+
+        public static void InitializeLibrary()
+        {
+            Init();
+        }
+
+        public static void UpdatePlugin()
+        {
+        }
+
+        public static void FinalizeLibrary()
+        {
+            Finalize_Lib();
+        }
+
+        public static int GetCurrentAccountSlotNumber()
+        {
+            return Platform.GetPlatform() == Platform.PlatformTypes.WIIU ? AccountSystem_GetCurrentAccountSlotNumber() : -1;
+        }
+
+        /// <summary>
+        /// Leaves name unchanged when the native read fails.
+        /// </summary>
+        public static void GetMiiName(ref string name, int slot)
+        {
+            name = GetMiiName(slot) ?? name;
+        }
+
+        /// <summary>
+        /// Leaves principalId unchanged off the console; on a native error the error is shown.
+        /// </summary>
+        public static void GetPrincipalId(ref int principalId, int slot)
+        {
+            if (Platform.GetPlatform() == Platform.PlatformTypes.WIIU)
+            {
+                uint errorCode = 0;
+                principalId = (int)AccountSystem_GetPrincipalId(slot, ref errorCode);
+                if (errorCode != 0)
+                {
+                    Utils.ViewError(errorCode);
+                }
+            }
         }
         #endregion
     }

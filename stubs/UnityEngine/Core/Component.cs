@@ -104,6 +104,9 @@ namespace UnityEngine
         internal bool m_Started;
         internal bool m_PendingAwake;
         internal Messages m_Messages;
+        internal Action m_Update;
+        internal Action m_FixedUpdate;
+        internal Action m_LateUpdate;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

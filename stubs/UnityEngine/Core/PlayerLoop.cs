@@ -81,6 +81,19 @@ namespace UnityEngine
             return found;
         }
 
+        internal static Action Bind(MonoBehaviour target, MethodInfo m)
+        {
+            if (m == null)
+            {
+                return null;
+            }
+            if (m.ReturnType == typeof(void) && m.GetParameters().Length == 0)
+            {
+                return (Action)m.CreateDelegate(typeof(Action), target);
+            }
+            return () => Invoke(target, m, null);
+        }
+
         internal static object Invoke(Object target, MethodInfo m, object arg)
         {
             ParameterInfo[] ps = m.GetParameters();
@@ -155,19 +168,6 @@ namespace UnityEngine
             }
         }
 
-        private static void Call(MonoBehaviour b, MethodInfo m)
-        {
-            if (m == null)
-            {
-                return;
-            }
-            IEnumerator routine = Messages.Invoke(b, m, null) as IEnumerator;
-            if (routine != null)
-            {
-                b.StartCoroutine(routine);
-            }
-        }
-
         internal static void Awaken(MonoBehaviour b)
         {
             if (SuspendDepth > 0)
@@ -187,6 +187,9 @@ namespace UnityEngine
             {
                 b.m_Awoken = true;
                 b.m_Messages = Messages.For(b.GetType());
+                b.m_Update = Messages.Bind(b, b.m_Messages.Update);
+                b.m_FixedUpdate = Messages.Bind(b, b.m_Messages.FixedUpdate);
+                b.m_LateUpdate = Messages.Bind(b, b.m_Messages.LateUpdate);
                 Behaviours.Add(b);
                 Send(b, "Awake");
             }
@@ -299,7 +302,15 @@ namespace UnityEngine
         private static void RunStart(MonoBehaviour b)
         {
             b.m_Started = true;
-            Call(b, b.m_Messages.Start);
+            if (b.m_Messages.Start == null)
+            {
+                return;
+            }
+            IEnumerator routine = Messages.Invoke(b, b.m_Messages.Start, null) as IEnumerator;
+            if (routine != null)
+            {
+                b.StartCoroutine(routine);
+            }
         }
 
         internal static void Frame()
@@ -322,9 +333,9 @@ namespace UnityEngine
                 for (int i = 0; i < n; i++)
                 {
                     MonoBehaviour b = Behaviours[i];
-                    if (b.m_Started && b.m_Messages.FixedUpdate != null && b.isActiveAndEnabled)
+                    if (b.m_Started && b.m_FixedUpdate != null && b.isActiveAndEnabled)
                     {
-                        Call(b, b.m_Messages.FixedUpdate);
+                        Hook(b.m_FixedUpdate);
                     }
                 }
                 Hook(EngineHooks.FixedStep, Time.fixedDeltaTime);
@@ -344,9 +355,9 @@ namespace UnityEngine
                 {
                     RunStart(b);
                 }
-                if (b.m_Messages.Update != null && b.isActiveAndEnabled)
+                if (b.m_Update != null && b.isActiveAndEnabled)
                 {
-                    Call(b, b.m_Messages.Update);
+                    Hook(b.m_Update);
                 }
             }
             Hook(EngineHooks.FrameUpdate);
@@ -357,9 +368,9 @@ namespace UnityEngine
             for (int i = 0; i < n; i++)
             {
                 MonoBehaviour b = Behaviours[i];
-                if (b.m_Started && b.m_Messages.LateUpdate != null && b.isActiveAndEnabled)
+                if (b.m_Started && b.m_LateUpdate != null && b.isActiveAndEnabled)
                 {
-                    Call(b, b.m_Messages.LateUpdate);
+                    Hook(b.m_LateUpdate);
                 }
             }
             Phase++;
@@ -369,7 +380,7 @@ namespace UnityEngine
             Compact();
         }
 
-        private static void Hook(Action hook)
+        internal static void Hook(Action hook)
         {
             try
             {

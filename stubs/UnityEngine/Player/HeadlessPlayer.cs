@@ -39,8 +39,15 @@ namespace UnityEngine
             }
         }
 
+        private static void UseInvariantCulture()
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
+
         public static void Reset()
         {
+            UseInvariantCulture();
             Loop.Reset();
             SceneRegistry.Clear();
             PrefabRegistry.Clear();
@@ -224,6 +231,7 @@ namespace UnityEngine
         public static void Run(TextReader input, TextWriter output)
         {
             Output = output;
+            UseInvariantCulture();
             string line;
             while (!Application.QuitRequested && (line = input.ReadLine()) != null)
             {

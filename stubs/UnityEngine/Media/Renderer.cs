@@ -6,6 +6,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private bool m_Enabled = true;
+        public string sortingLayerName = "Default";
         private Material m_Material;
         [NonSerialized]
         private bool m_MaterialInstanced;

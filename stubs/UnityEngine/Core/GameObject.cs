@@ -113,12 +113,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                if (GetComponent(rc.m_Type0) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(rc.m_Type0);
                 }
             }
             if (componentType == typeof(Transform))

@@ -1,0 +1,15 @@
+// The start: boots the game and runs the headless player on standard input and output.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Boot.Start(null);
+        HeadlessPlayer.Run(Console.In, Console.Out);
+        Console.Out.Flush();
+        Environment.Exit(0);
+        return 0;
+    }
+}

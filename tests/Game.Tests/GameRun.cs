@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Boots a fresh game for one test (a clean engine, the game's statics as a new process has them and
+// its own data folder) and runs it as a user would, through the headless player.
+internal static class GameRun
+{
+    public static string DataFolder { get; private set; }
+    public static StringWriter Output { get; private set; }
+
+    public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    public static GameData Data { get { return SaveLoadManagerRefresh.Instance.saveLoadManager.GameData; } }
+
+    public static void Boot(string dataFolder = null)
+    {
+        HeadlessPlayer.Reset();
+        ResetGameStatics();
+        DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataFolder);
+        Output = new StringWriter();
+        HeadlessPlayer.Output = Output;
+        global::Boot.Start(DataFolder);
+    }
+
+    private static void ResetGameStatics()
+    {
+        SplashManager.FirstRun = true;
+        MainMenuManager.InMenu = false;
+        PlayGameMenuManager.InMenu = true;
+        PlayGameMenuManager.isGauntletMode = false;
+        PlayGameMenuManager.Difficulty = Globals.Difficulty.NORMAL;
+        LevelSelectManager.InMenu = false;
+        LevelSelectManager.SelectedLevel = 0;
+        MarathonHuntMenuManager.InMenu = false;
+        WorldSelectManager.OrgSelected = -1;
+        WorldSelectManager.SelectedWorld = 0;
+        BackgroundManager.CurrentBackgroundPlaying = 0;
+        AudioManagerRefresh.MusicVolume = 0.3f;
+        AudioManagerRefresh.SFXVolume = 0.2f;
+        AudioManagerRefresh.GamePadMusicVolume = 0f;
+        AudioManagerRefresh.GamePadSFXVolume = 0.2f;
+        LeaderboardsGGManager.World = 1;
+        LeaderboardsGGManager.Level = 1;
+        Globals.LevelImages.Clear();
+    }
+
+    // Runs frame by frame until done() holds; false if it still does not after the given seconds.
+    public static bool RunUntil(Func<bool> done, float seconds = 15f)
+    {
+        for (int frames = (int)(seconds * 60); frames > 0; frames--)
+        {
+            if (done())
+            {
+                return true;
+            }
+            HeadlessPlayer.RunFrames(1);
+        }
+        return done();
+    }
+
+    public static bool Idle
+    {
+        get
+        {
+            return Fader.thisFader != null && Fader.thisFader.State == Fader.FadeState.FaddedOut && !Fader.thisFader.InTransition
+                && (DoorAnimRefresh.Instance == null || !DoorAnimRefresh.Instance.isBusy);
+        }
+    }
+
+    // Waits for the scene to load and its fade and doors to settle.
+    public static void Reach(string scene, float seconds = 15f)
+    {
+        Assert.True(RunUntil(() => Scene == scene, seconds), "expected scene " + scene + ", still in " + Scene + "\n" + Output);
+        Assert.True(RunUntil(() => Idle, 5f), "scene " + scene + " never became idle\n" + Output);
+        HeadlessPlayer.RunFrames(2);
+    }
+
+    public static void ToTitle()
+    {
+        Boot();
+        Reach(MenuScenes.Splash, 20f);
+    }
+
+    public static void ToMainMenu()
+    {
+        ToTitle();
+        HeadlessPlayer.Press("A");
+        Reach(MenuScenes.MainMenu);
+    }
+
+    public static string SelectedName
+    {
+        get { return HeadlessPlayer.Selected == null ? null : HeadlessPlayer.Selected.name; }
+    }
+
+    // Moves the selection down (as the player does) until the named object is selected, then presses A.
+    public static void Choose(string name)
+    {
+        for (int i = 0; i < 12 && SelectedName != name; i++)
+        {
+            HeadlessPlayer.Press("Down");
+            HeadlessPlayer.RunFrames(1);
+        }
+        Assert.Equal(name, SelectedName);
+        HeadlessPlayer.Press("A");
+    }
+
+    // The text shown at the given object path (its end), or null when nothing shows there.
+    public static string Text(string pathEnd)
+    {
+        foreach ((string path, string text) in HeadlessPlayer.Texts())
+        {
+            if (path == pathEnd || path.EndsWith("/" + pathEnd))
+            {
+                return text;
+            }
+        }
+        return null;
+    }
+
+    public static bool Shows(string text)
+    {
+        return HeadlessPlayer.Show().Contains(text);
+    }
+}

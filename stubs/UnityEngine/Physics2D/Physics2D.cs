@@ -198,16 +198,16 @@ namespace UnityEngine
 
             Dictionary<Pair, bool> previous = s_Contacts;
             s_Contacts = current;
-            foreach (Pair p in touching)
-            {
-                Send(p, previous.ContainsKey(p) ? "Stay2D" : "Enter2D");
-            }
             foreach (Pair p in previous.Keys)
             {
                 if (!current.ContainsKey(p))
                 {
                     Send(p, "Exit2D");
                 }
+            }
+            foreach (Pair p in touching)
+            {
+                Send(p, previous.ContainsKey(p) ? "Stay2D" : "Enter2D");
             }
         }
 

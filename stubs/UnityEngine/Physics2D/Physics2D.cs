@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public static Vector2 gravity = new Vector2(0f, -9.81f);
 
-        private static Dictionary<Pair, bool> s_Contacts = new Dictionary<Pair, bool>();
+        private static HashSet<Pair> s_Contacts = new HashSet<Pair>();
 
         internal struct Shape
         {
@@ -38,7 +38,7 @@ namespace UnityEngine
             EngineHooks.FixedStep += Step;
             EngineHooks.Reset += () =>
             {
-                s_Contacts = new Dictionary<Pair, bool>();
+                s_Contacts = new HashSet<Pair>();
                 gravity = new Vector2(0f, -9.81f);
             };
         }
@@ -166,7 +166,7 @@ namespace UnityEngine
                 }
             }
 
-            Dictionary<Pair, bool> current = new Dictionary<Pair, bool>();
+            HashSet<Pair> current = new HashSet<Pair>();
             List<Pair> touching = new List<Pair>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -190,24 +190,26 @@ namespace UnityEngine
                     if (trigger ? s < 0f : s <= ContactSkin)
                     {
                         Pair p = i < j ? new Pair { a = colliders[i], b = colliders[j], trigger = trigger } : new Pair { a = colliders[j], b = colliders[i], trigger = trigger };
-                        current[p] = true;
-                        touching.Add(p);
+                        if (current.Add(p))
+                        {
+                            touching.Add(p);
+                        }
                     }
                 }
             }
 
-            Dictionary<Pair, bool> previous = s_Contacts;
+            HashSet<Pair> previous = s_Contacts;
             s_Contacts = current;
-            foreach (Pair p in previous.Keys)
+            foreach (Pair p in previous)
             {
-                if (!current.ContainsKey(p))
+                if (!current.Contains(p))
                 {
                     Send(p, "Exit2D");
                 }
             }
             foreach (Pair p in touching)
             {
-                Send(p, previous.ContainsKey(p) ? "Stay2D" : "Enter2D");
+                Send(p, previous.Contains(p) ? "Stay2D" : "Enter2D");
             }
         }
 

@@ -140,9 +140,13 @@ namespace UnityEngine
             {
                 go = c.gameObject;
             }
-            if (go != null)
+            if (go != null && go.transform.parent != null)
             {
-                go.transform.root.gameObject.m_Persistent = true;
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            }
+            else if (go != null)
+            {
+                go.m_Persistent = true;
             }
         }
 

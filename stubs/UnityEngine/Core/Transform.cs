@@ -59,6 +59,8 @@ namespace UnityEngine
             return new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z));
         }
 
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
         public Transform parent
         {
             get { return m_Parent; }

@@ -1,5 +1,6 @@
 // Plain stand-in for the Unity engine: Debug, printing log lines to the headless player's output.
 using System;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -22,7 +23,15 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            HeadlessPlayer.WriteLine("error: " + exception);
+            StringBuilder sb = new StringBuilder("error: ");
+            foreach (string line in exception.ToString().Split('\n'))
+            {
+                if (!line.Contains(" System.Reflection.") && !line.Contains(" UnityEngine.Messages.") && !line.Contains(" UnityEngine.Loop."))
+                {
+                    sb.Append(sb.Length > 7 ? "\n" : "").Append(line.TrimEnd('\r'));
+                }
+            }
+            HeadlessPlayer.WriteLine(sb.ToString());
         }
     }
 }

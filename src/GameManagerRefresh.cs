@@ -223,7 +223,7 @@ public class GameManagerRefresh : BaseSceneManager
                 wiiULeaderboardManager.wiiuPostToMiiverse = WiiUPostToMiiverse.instance;
                 WiiUPostToMiiverse.instance.wiiuLeaderboardUI = (WiiULeaderboardUI)leaderboardManager;
                 
-                wiiULeaderboardManager.FullReset();
+                wiiULeaderboardManager.FullReset(false);
             }
         } 
         

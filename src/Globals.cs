@@ -35,7 +35,8 @@ public static class Globals
         NONE = -1,
         NORMAL = 0,
         HARD,
-        INSANE
+        INSANE,
+        EASY
     }
 
     public enum HorizontalDirection

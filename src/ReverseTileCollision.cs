@@ -7,7 +7,7 @@ public class ReverseTileCollision : MonoBehaviour {
 	{
 			Player lPlayer = pOther.GetComponent<Player>();
 			lPlayer.PlayReverseAudio();			
-			lPlayer.CheckBoost();
+			lPlayer.CheckBoostDirection();
 	
 			// Needs an object tagged DeathEdge; the direction is switched only when it carries a
 			// DeathEdge.

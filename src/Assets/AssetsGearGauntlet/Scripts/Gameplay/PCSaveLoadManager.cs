@@ -52,8 +52,8 @@ namespace Assets.AssetsGearGauntlet.Scripts.Gameplay
             persistentDataPath = persistentDataPath.Replace("\0", string.Empty);
 
             string destination = Path.Combine(persistentDataPath, "SaveData");
-            // All separators are rewritten as backslashes before the directory and file are used.
-            destination = destination.Replace("/", "\\");
+            // Separators are rewritten as the platform's own before the directory and file are used.
+            destination = destination.Replace('/', Path.DirectorySeparatorChar);
 
             try
             {

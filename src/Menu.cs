@@ -1,0 +1,6 @@
+/// <summary>
+/// A menu, as passed to IMenu.HandleMenu.
+/// </summary>
+public class Menu
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A menu's layout, as passed to IMenu.HandleMenu.
+/// </summary>
+public class MenuLayout
+{
+}

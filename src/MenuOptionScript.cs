@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// A menu option on a Button: it can be selected and clicked from code, and shows its hint text in
+/// hintLabel while it is selected.
+/// </summary>
+public class MenuOptionScript : MonoBehaviour, ISelectHandler
+{
+    public string HintText;
+    public Text hintLabel;
+
+    public void SetSelected()
+    {
+        EventSystem.current.SetSelectedGameObject(gameObject);
+    }
+
+    public void Click()
+    {
+        GetComponent<Button>().onClick.Invoke();
+    }
+
+    public void OnSelect(BaseEventData eventData)
+    {
+        if (hintLabel != null)
+        {
+            hintLabel.text = HintText;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+// The console utilities namespace that SaveLoadManager.cs imports; the game uses nothing from it.
+namespace WiiuUtils
+{
+}

@@ -135,7 +135,14 @@ public static class MenuScenes
         difficultyOption.InsaineText = "INSANE: WRONG GATES COST EVEN MORE";
         difficultyOption.EasyText = "";
         m.difficultyOption = difficultyOption;
-        m.levelUIDetails = SceneKit.Rect("LevelDetails", canvas, 600, 0, 500, 400).gameObject.AddComponent<LevelUIDetails>();
+        option.hintLabel = hint;
+        RectTransform details = SceneKit.Rect("LevelDetails", canvas, 650, 0, 500, 400);
+        m.levelUIDetails = details.gameObject.AddComponent<LevelUIDetails>();
+        m.levelUIDetails.worldName = SceneKit.Text("WorldName", details, "", 0, 150);
+        m.levelUIDetails.levelName = SceneKit.Text("LevelName", details, "", 0, 90);
+        m.levelUIDetails.levelImage = SceneKit.Image("LevelImage", details, 0, -50, 200, 150);
+        m.levelUIDetails.gradeImage = SceneKit.Image("GradeImage", details, -150, -170, 80, 80);
+        m.levelUIDetails.rareImage = SceneKit.Image("RareImage", details, 150, -170, 80, 80);
         SceneKit.Version(canvas);
         SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
         SceneKit.EventSystem(quick.gameObject);
@@ -205,9 +212,13 @@ public static class MenuScenes
     }
 
     // A horizontal list of tiles two tile-heights apart, each with a lock mask, as World and Level Select scroll it.
+    // The canvas sits at the managers' CanvasZ, scaled so that a tile shrinks with its distance from the centre.
     private static RectTransform Carousel(Transform parent, int count, out Image[] tiles, out Image[] masks)
     {
         const float size = 200f;
+        Transform canvas = parent.root;
+        canvas.position = new Vector3(0, 0, 90);
+        canvas.localScale = new Vector3(0.02f, 0.02f, 0.02f);
         RectTransform list = SceneKit.Rect("List", parent, 0, 0, 1920, size);
         tiles = new Image[count];
         masks = new Image[count];
@@ -324,7 +335,6 @@ public static class MenuScenes
         {
             Text t = SceneKit.Text("Level" + (i + 1), canvas, "", -400, 330 - i * 70);
             Button b = t.gameObject.AddComponent<Button>();
-            b.targetGraphic = t;
             b.onClick.AddListener(m.OnGearGauntletPressed);
             t.gameObject.AddComponent<ButtonSelectedHelper>();
             m.levelSelectorList[i] = t;

@@ -68,7 +68,6 @@ public static class SceneKit
     {
         Image img = Image(name, parent, x, y, 500, 80);
         Button b = img.gameObject.AddComponent<Button>();
-        b.targetGraphic = img;
         if (onClick != null)
         {
             b.onClick.AddListener(onClick);

@@ -78,7 +78,7 @@ public static class MenuScenes
         SceneKit.Image("Title", canvas, 0, 200, 1200, 400);
         SceneKit.Text("PressA", canvas, "PRESS A TO START", 0, -300);
         SceneKit.Version(canvas);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
+        SceneKit.Doors(true);
         SplashManager m = SceneKit.Manager<SplashManager>("_SplashManager");
         m.acceptClip = SceneKit.Clip("accept");
     }
@@ -102,7 +102,7 @@ public static class MenuScenes
         Button help = SceneKit.Button("Help", canvas, "HELP & OPTIONS", m.HelpSelected, 0, -200);
         SceneKit.LinkVertical(play, boards, marathon, achievements, help);
         SceneKit.Version(canvas);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), false);
+        SceneKit.Doors(false);
         SceneKit.EventSystem(play.gameObject);
     }
 
@@ -144,7 +144,7 @@ public static class MenuScenes
         m.levelUIDetails.gradeImage = SceneKit.Image("GradeImage", details, -150, -170, 80, 80);
         m.levelUIDetails.rareImage = SceneKit.Image("RareImage", details, 150, -170, 80, 80);
         SceneKit.Version(canvas);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
+        SceneKit.Doors(true);
         SceneKit.EventSystem(quick.gameObject);
     }
 
@@ -166,7 +166,7 @@ public static class MenuScenes
         m.RareCogs = SceneKit.Text("RareCogs", canvas, "", 0, -320);
         m.SGrade = SceneKit.Text("SGrades", canvas, "", 0, -390);
         SceneKit.Version(canvas);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
+        SceneKit.Doors(true);
         SceneKit.EventSystem(null);
     }
 
@@ -207,7 +207,7 @@ public static class MenuScenes
         m.Rare[1] = SceneKit.Image("RareOn", m.RareHolder);
         SceneKit.Text("Label", m.Rare[1].transform, "RARE COG: FOUND");
         SceneKit.Version(canvas);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
+        SceneKit.Doors(true);
         SceneKit.EventSystem(null);
     }
 
@@ -355,7 +355,7 @@ public static class MenuScenes
         m.MainMenuScene = MainMenu;
         SceneKit.Text("Title", canvas, "MARATHON HUNT", 0, 400);
         Button play = SceneKit.Button("Play", canvas, "PLAY", m.OnPlayGamePressed, 0, 0);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), false);
+        SceneKit.Doors(false);
         SceneKit.EventSystem(play.gameObject);
     }
 
@@ -366,6 +366,6 @@ public static class MenuScenes
         m.accept = SceneKit.Clip("accept");
         m.MainMenuScene = MainMenu;
         SceneKit.Text("Title", canvas, "ACHIEVEMENTS", 0, 400);
-        SceneKit.Doors(SceneKit.Canvas("DoorCanvas", Camera.main), true);
+        SceneKit.Doors(true);
     }
 }

@@ -104,7 +104,16 @@ public static class SceneKit
         return go.AddComponent<T>();
     }
 
-    // The door overlay: an Animator whose Open and Close clips send SetIsBusy and AnimationCompleted.
+    // The door overlay on its own canvas, drawn over the scene and not touchable (a second touch raycaster
+    // would scale the tap position twice).
+    public static DoorAnimRefresh Doors(bool startOpen)
+    {
+        GameObject canvas = Obj("DoorCanvas", null, typeof(RectTransform), typeof(Canvas));
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+        return Doors(canvas.transform, startOpen);
+    }
+
+    // The doors: an Animator whose Open and Close clips send SetIsBusy and AnimationCompleted.
     public static DoorAnimRefresh Doors(Transform canvas, bool startOpen)
     {
         GameObject go = Rect("Doors", canvas, 0, 0, 1920, 1080).gameObject;

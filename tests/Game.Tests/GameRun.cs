@@ -75,6 +75,7 @@ internal static class GameRun
     public static void Reach(string scene, float seconds = 15f)
     {
         Assert.True(RunUntil(() => Scene == scene, seconds), "expected scene " + scene + ", still in " + Scene + "\n" + Output);
+        HeadlessPlayer.RunFrames(5);
         Assert.True(RunUntil(() => Idle, 5f), "scene " + scene + " never became idle\n" + Output);
         HeadlessPlayer.RunFrames(2);
     }

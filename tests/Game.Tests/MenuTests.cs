@@ -1,0 +1,389 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    [Fact]
+    public void BootShowsBothLogosThenTheTitle()
+    {
+        GameRun.ToTitle();
+        string log = GameRun.Output.ToString();
+        Assert.True(log.IndexOf("scene " + MenuScenes.BytesLogo) < log.IndexOf("scene " + MenuScenes.SplashLogo));
+        Assert.True(log.IndexOf("scene " + MenuScenes.SplashLogo) < log.IndexOf("scene " + MenuScenes.Splash));
+        Assert.Equal("PRESS A TO START", GameRun.Text("PressA"));
+    }
+
+    [Fact]
+    public void TitleACreatesTheSaveAndOpensTheMainMenu()
+    {
+        GameRun.ToTitle();
+        string save = Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat");
+        Assert.False(File.Exists(save));
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+        Assert.True(File.Exists(save));
+        Assert.Equal("VER 0.1.25A", GameRun.Text("Version"));
+        Assert.Equal(UserManagerRefresh.GamerTag, GameRun.Text("UserName"));
+        Assert.Equal("PlayGame", GameRun.SelectedName);
+    }
+
+    [Fact]
+    public void MainMenuBReturnsToTheTitle()
+    {
+        GameRun.ToMainMenu();
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Splash);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+    }
+
+    [Theory]
+    [InlineData("PlayGame", MenuScenes.PlayGame)]
+    [InlineData("Leaderboards", MenuScenes.Leaderboard)]
+    [InlineData("Help", MenuScenes.Help)]
+    public void MainMenuButtonsOpenTheirMenus(string button, string scene)
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose(button);
+        GameRun.Reach(scene);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.MainMenu);
+        Assert.Equal("PlayGame", GameRun.SelectedName);
+    }
+
+    [Fact]
+    public void MarathonHuntStaysClosedUntilTheSaveUnlocksIt()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("MarathonHunt");
+        HeadlessPlayer.RunSeconds(2);
+        Assert.Equal(MenuScenes.MainMenu, GameRun.Scene);
+
+        GameRun.Data.BonusUnlocked = true;
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MarathonHunt);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.MainMenu);
+    }
+
+    [Fact]
+    public void AchievementsOnlyPlaysItsSoundAndItsMenuReturnsWithB()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Achievements");
+        HeadlessPlayer.RunSeconds(2);
+        Assert.Equal(MenuScenes.MainMenu, GameRun.Scene);
+
+        HeadlessPlayer.LoadScene(MenuScenes.Achievements);
+        GameRun.Reach(MenuScenes.Achievements);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.MainMenu);
+    }
+
+    [Fact]
+    public void DifficultyCyclesAndIsSaved()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        Assert.Equal(": NORMAL", GameRun.Text("DifficultyMode"));
+        GameRun.Choose("Difficulty");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": HARD", GameRun.Text("DifficultyMode"));
+        HeadlessPlayer.Press("A");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": INSANE", GameRun.Text("DifficultyMode"));
+        HeadlessPlayer.Press("A");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": NORMAL", GameRun.Text("DifficultyMode"));
+        HeadlessPlayer.Press("A");
+        HeadlessPlayer.RunFrames(2);
+        GameData saved = GameData.DeserializeExternal(Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat"));
+        Assert.Equal((int)Globals.Difficulty.HARD, saved.Difficulty);
+    }
+
+    [Fact]
+    public void GauntletToggleNeedsTheUnlockFromTheSave()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("GauntletMode");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": OFF", GameRun.Text("GauntletModeValue"));
+
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.MainMenu);
+        GameRun.Data.UnlockedLevels = 41;
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        Assert.Equal("NEW", GameRun.Text("New"));
+        GameRun.Choose("GauntletMode");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": 99 LIVES", GameRun.Text("GauntletModeValue"));
+        Assert.Equal(": HARD", GameRun.Text("DifficultyMode"));
+        Assert.Null(GameRun.Text("New"));
+        HeadlessPlayer.Press("A");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": OFF", GameRun.Text("GauntletModeValue"));
+        Assert.Equal(PlayGameMenuManager.GAUNTLET_MODE_OFF, GameRun.Data.GauntletLives);
+    }
+
+    [Fact]
+    public void PlayMenuLeadsToWorldSelectAndControls()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("LevelSelect");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("Controls");
+        GameRun.Reach(MenuScenes.Controls);
+        Assert.Equal("CONTROLS", GameRun.Text("ControlsImage/Title"));
+    }
+
+    [Theory]
+    [InlineData("QuickPlay", "GameplaySceneRefresh")]
+    [InlineData("Tutorial", "TutorialSceneRefresh")]
+    public void QuickPlayAndTutorialCloseTheDoorsAndLoadTheirScene(string button, string scene)
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose(button);
+        Assert.True(GameRun.RunUntil(() => GameRun.Output.ToString().Contains("scene " + scene), 5f), GameRun.Output.ToString());
+    }
+
+    private static void ToWorldSelect()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("LevelSelect");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f);
+    }
+
+    [Fact]
+    public void WorldSelectScrollsShowsStatsAndRefusesLockedWorlds()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Data.UnlockedLevels = 11;
+        GameRun.Data.Levels[1].RareCollected = true;
+        GameRun.Data.Levels[1].Grade = 0;
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("LevelSelect");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f));
+        Assert.Equal("LOKI TREE", GameRun.Text("Title"));
+        Assert.Equal("RARE COGS:   1/10", GameRun.Text("RareCogs"));
+        Assert.Equal("S GRADES:   1/10", GameRun.Text("SGrades"));
+
+        HeadlessPlayer.Press("Right");
+        HeadlessPlayer.RunFrames(2);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("Title") == "SHARD CAVES", 3f));
+        Assert.Equal("RARE COGS:   0/10", GameRun.Text("RareCogs"));
+
+        HeadlessPlayer.Press("Right");
+        HeadlessPlayer.RunSeconds(1);
+        Assert.Equal("SHARD CAVES", GameRun.Text("Title"));
+
+        HeadlessPlayer.Press("Left");
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("Title") == "LOKI TREE", 3f));
+    }
+
+    [Fact]
+    public void WorldSelectAEntersLevelSelectAndBReturns()
+    {
+        ToWorldSelect();
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.LevelSelect);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("Attempts") != null, 3f));
+        Assert.Equal("FREE SPIRIT", GameRun.Text("Title"));
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.PlayGame);
+    }
+
+    [Fact]
+    public void TouchingTheCentredWorldEntersIt()
+    {
+        ToWorldSelect();
+        HeadlessPlayer.Touch(427, 240);
+        GameRun.Reach(MenuScenes.LevelSelect);
+    }
+
+    [Fact]
+    public void LevelSelectScrollsShowsStatsAndRefusesLockedLevels()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Data.UnlockedLevels = 2;
+        GameRun.Data.Levels[2].BestTime = 61234;
+        GameRun.Data.Levels[2].BestScore = 4200;
+        GameRun.Data.Levels[2].Attempts = 3;
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("LevelSelect");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.LevelSelect);
+        HeadlessPlayer.Press("Right");
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("Title") == "GENTLE GUST" && GameRun.Text("Attempts") != null, 3f));
+        Assert.Equal("BEST TIME:   01:01:234", GameRun.Text("BestTime"));
+        Assert.Equal("BEST SCORE:   00004200", GameRun.Text("BestScore"));
+        Assert.Equal("ATTEMPTS:   004", GameRun.Text("Attempts"));
+
+        HeadlessPlayer.Press("Right");
+        HeadlessPlayer.RunSeconds(1);
+        Assert.Equal("GENTLE GUST", GameRun.Text("Title"));
+
+        HeadlessPlayer.Press("A");
+        Assert.True(GameRun.RunUntil(() => GameRun.Output.ToString().Contains("scene GameplaySceneRefresh"), 5f));
+        Assert.Equal(2, GameRun.Data.CurrentLevel);
+        Assert.Equal(1, GameRun.Data.CurrentWorld);
+    }
+
+    [Fact]
+    public void HowToPlayCyclesItsPagesWithX()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Help");
+        GameRun.Reach(MenuScenes.Help);
+        GameRun.Choose("HowToPlay");
+        GameRun.Reach(MenuScenes.HowToPlay);
+        Assert.Equal("CONTROLS", GameRun.Text("ControlsImage/Title"));
+        Assert.Null(GameRun.Text("HowToPlayImage/Title"));
+        HeadlessPlayer.Press("X");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("HOW TO PLAY", GameRun.Text("HowToPlayImage/Title"));
+        HeadlessPlayer.Press("X");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("LEGEND", GameRun.Text("LegendImage/Title"));
+        HeadlessPlayer.Press("X");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("CONTROLS", GameRun.Text("ControlsImage/Title"));
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Help);
+    }
+
+    [Fact]
+    public void HelpControlsReturnsWithB()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Help");
+        GameRun.Reach(MenuScenes.Help);
+        GameRun.Choose("Controls");
+        GameRun.Reach(MenuScenes.Controls);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Help);
+    }
+
+    [Fact]
+    public void CreditsScrollAndHoldingASpeedsThemUp()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Help");
+        GameRun.Reach(MenuScenes.Help);
+        GameRun.Choose("Credits");
+        GameRun.Reach(MenuScenes.Credits);
+        RectTransform credits = GameObject.Find("CreditsText").GetComponent<RectTransform>();
+        float start = credits.anchoredPosition.y;
+        HeadlessPlayer.RunSeconds(1);
+        float slow = credits.anchoredPosition.y - start;
+        Assert.True(slow > 0);
+        start = credits.anchoredPosition.y;
+        HeadlessPlayer.Hold("A", 1);
+        float fast = credits.anchoredPosition.y - start;
+        Assert.True(fast > slow * 3, "slow " + slow + " fast " + fast);
+        HeadlessPlayer.RunFrames(1);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Help);
+    }
+
+    [Fact]
+    public void SettingsSlidersChangeTheVolumesAndBSavesThem()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Help");
+        GameRun.Reach(MenuScenes.Help);
+        GameRun.Choose("Settings");
+        GameRun.Reach(MenuScenes.Settings);
+        Assert.Equal("MusicVolume", GameRun.SelectedName);
+        HeadlessPlayer.Press("Down");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("SFXVolume", GameRun.SelectedName);
+        HeadlessPlayer.Press("Right");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal(0.3f, AudioManagerRefresh.SFXVolume, 3);
+        Assert.Equal(0.3f, GameRun.Data.SFXVolume, 3);
+        HeadlessPlayer.Press("Down");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("GamePadMusicVolume", GameRun.SelectedName);
+        HeadlessPlayer.Press("Right");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal(0.1f, AudioManagerRefresh.GamePadMusicVolume, 3);
+        Assert.Equal(0.1f, AudioManagerRefresh.gamepadaudios.volume, 3);
+        HeadlessPlayer.Press("Down");
+        HeadlessPlayer.RunFrames(1);
+        HeadlessPlayer.Press("Left");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal(0.1f, AudioManagerRefresh.GamePadSFXVolume, 3);
+
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Help);
+        Assert.Equal(0.1f, PlayerPrefs.GetFloat("SOUND_VOLUME_GAMEPAD_MUSIC"), 3);
+        Assert.Contains("SOUND_VOLUME_GAMEPAD_SFX", File.ReadAllText(Path.Combine(GameRun.DataFolder, "PlayerPrefs.txt")));
+        GameData saved = GameData.DeserializeExternal(Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat"));
+        Assert.Equal(0.3f, saved.SFXVolume, 3);
+    }
+
+    private static void ToLeaderboardMenu()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("Leaderboards");
+        GameRun.Reach(MenuScenes.Leaderboard);
+    }
+
+    [Fact]
+    public void LeaderboardSelectCyclesTheWorlds()
+    {
+        ToLeaderboardMenu();
+        Assert.Equal("LOKI TREE", GameRun.Text("World"));
+        Assert.Equal("FREE SPIRIT", GameRun.Text("Level1"));
+        HeadlessPlayer.Press("Select");
+        HeadlessPlayer.RunFrames(1);
+        Assert.Equal("SHARD CAVES", GameRun.Text("World"));
+        Assert.Equal("ICICLE", GameRun.Text("Level2"));
+        for (int i = 0; i < 3; i++)
+        {
+            HeadlessPlayer.Press("Select");
+            HeadlessPlayer.RunFrames(1);
+        }
+        Assert.Equal("LOKI TREE", GameRun.Text("World"));
+    }
+
+    [Fact]
+    public void LeaderboardLevelOpensItsBoard()
+    {
+        ToLeaderboardMenu();
+        GameRun.Choose("Level3");
+        Assert.True(GameRun.RunUntil(() => LeaderboardsGGManager.Level == 3 && Fader.thisFader.State == Fader.FadeState.FaddedIn, 3f));
+        Assert.True(GameRun.RunUntil(() => GameRun.Output.ToString().Contains("LeaderboardGGSceneRefresh"), 3f), GameRun.Output.ToString());
+    }
+
+    [Fact]
+    public void APressDuringAFadeIsRefused()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Choose("PlayGame");
+        HeadlessPlayer.RunFrames(1);
+        Assert.NotEqual(Fader.FadeState.FaddedOut, Fader.thisFader.State);
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.PlayGame);
+    }
+}

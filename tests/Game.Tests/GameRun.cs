@@ -98,13 +98,16 @@ internal static class GameRun
         get { return HeadlessPlayer.Selected == null ? null : HeadlessPlayer.Selected.name; }
     }
 
-    // Moves the selection down (as the player does) until the named object is selected, then presses A.
+    // Moves the selection down, or else up (as the player does) until the named object is selected, then presses A.
     public static void Choose(string name)
     {
-        for (int i = 0; i < 12 && SelectedName != name; i++)
+        foreach (string direction in new[] { "Down", "Up" })
         {
-            HeadlessPlayer.Press("Down");
-            HeadlessPlayer.RunFrames(1);
+            for (int i = 0; i < 12 && SelectedName != name; i++)
+            {
+                HeadlessPlayer.Press(direction);
+                HeadlessPlayer.RunFrames(1);
+            }
         }
         Assert.Equal(name, SelectedName);
         HeadlessPlayer.Press("A");

@@ -29,6 +29,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void TitleALoadsTheSaveOfAnEarlierRun()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Data.UnlockedLevels = 7;
+        SaveLoadManagerRefresh.Instance.SaveProgress(false);
+        string folder = GameRun.DataFolder;
+
+        GameRun.Boot(folder);
+        GameRun.Reach(MenuScenes.Splash, 20f);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+        Assert.Equal(7, GameRun.Data.UnlockedLevels);
+    }
+
+    [Fact]
     public void MainMenuBReturnsToTheTitle()
     {
         GameRun.ToMainMenu();
@@ -305,6 +320,13 @@ public class MenuTests
         GameRun.Reach(MenuScenes.Help);
     }
 
+    // The stick moves between the sliders (SettingsManager follows their links); Left/Right move the selected one.
+    private static void StickDown()
+    {
+        HeadlessPlayer.Stick(0, -1, 0.1f);
+        HeadlessPlayer.RunFrames(2);
+    }
+
     [Fact]
     public void SettingsSlidersChangeTheVolumesAndBSavesThem()
     {
@@ -314,22 +336,20 @@ public class MenuTests
         GameRun.Choose("Settings");
         GameRun.Reach(MenuScenes.Settings);
         Assert.Equal("MusicVolume", GameRun.SelectedName);
-        HeadlessPlayer.Press("Down");
-        HeadlessPlayer.RunFrames(1);
+        StickDown();
         Assert.Equal("SFXVolume", GameRun.SelectedName);
         HeadlessPlayer.Press("Right");
         HeadlessPlayer.RunFrames(1);
         Assert.Equal(0.3f, AudioManagerRefresh.SFXVolume, 3);
         Assert.Equal(0.3f, GameRun.Data.SFXVolume, 3);
-        HeadlessPlayer.Press("Down");
-        HeadlessPlayer.RunFrames(1);
+        StickDown();
         Assert.Equal("GamePadMusicVolume", GameRun.SelectedName);
         HeadlessPlayer.Press("Right");
         HeadlessPlayer.RunFrames(1);
         Assert.Equal(0.1f, AudioManagerRefresh.GamePadMusicVolume, 3);
         Assert.Equal(0.1f, AudioManagerRefresh.gamepadaudios.volume, 3);
-        HeadlessPlayer.Press("Down");
-        HeadlessPlayer.RunFrames(1);
+        StickDown();
+        Assert.Equal("GamePadSFXVolume", GameRun.SelectedName);
         HeadlessPlayer.Press("Left");
         HeadlessPlayer.RunFrames(1);
         Assert.Equal(0.1f, AudioManagerRefresh.GamePadSFXVolume, 3);
@@ -337,7 +357,7 @@ public class MenuTests
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.Help);
         Assert.Equal(0.1f, PlayerPrefs.GetFloat("SOUND_VOLUME_GAMEPAD_MUSIC"), 3);
-        Assert.Contains("SOUND_VOLUME_GAMEPAD_SFX", File.ReadAllText(Path.Combine(GameRun.DataFolder, "PlayerPrefs.txt")));
+        Assert.Contains("SOUND_VOLUME_GAMEPAD_SFX\t0.1", File.ReadAllText(Path.Combine(GameRun.DataFolder, "PlayerPrefs.txt")));
         GameData saved = GameData.DeserializeExternal(Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat"));
         Assert.Equal(0.3f, saved.SFXVolume, 3);
     }

@@ -121,7 +121,7 @@ namespace UnityEngine
         public static void Hold(string button, float seconds)
         {
             button = CheckButton(button);
-            if (s_LastHeld.Contains(button))
+            if (s_LastHeld.Count > 0)
             {
                 RunFrames(1);
             }

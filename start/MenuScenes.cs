@@ -20,8 +20,14 @@ public static class MenuScenes
     public const string Leaderboard = "LeaderboardMenuSceneRefresh";
     public const string MarathonHunt = "MarathonHuntMenuSceneRefresh";
     public const string Achievements = "AchievementsMenuSceneRefresh";
+    public const string BoardGG = "LeaderboardGGSceneRefresh";
+    public const string BoardGM = "LeaderboardGMSceneRefresh";
+    public const string BoardMH = "LeaderboardMHSceneRefresh";
 
     private static readonly string[] WorldNames = { "LOKI TREE", "SHARD CAVES", "DAMNED INFERNO", "INFINITE GEAR" };
+
+    private static GameObject s_Row;
+    private static GameObject s_Divider;
 
     public static void Register()
     {
@@ -40,6 +46,18 @@ public static class MenuScenes
         SceneRegistry.Register(Leaderboard, BuildLeaderboard);
         SceneRegistry.Register(MarathonHunt, BuildMarathonHunt);
         SceneRegistry.Register(Achievements, BuildAchievements);
+        SceneRegistry.Register(BoardGG, BuildBoardGG);
+        SceneRegistry.Register(BoardGM, BuildBoardGM);
+        SceneRegistry.Register(BoardMH, BuildBoardMH);
+        s_Row = PrefabRegistry.Build(() =>
+        {
+            RectTransform row = SceneKit.Rect("Row", null, 0, 0, 1200, 34);
+            SceneKit.Text("Rank", row, "", -500, 0);
+            SceneKit.Text("Name", row, "", 0, 0);
+            SceneKit.Text("Value", row, "", 500, 0);
+            return row.gameObject;
+        });
+        s_Divider = PrefabRegistry.Build(() => SceneKit.Image("Divider", null, 0, 0, 1200, 4).gameObject);
     }
 
     private static Transform Screen(out Camera cam)
@@ -367,5 +385,65 @@ public static class MenuScenes
         m.MainMenuScene = MainMenu;
         SceneKit.Text("Title", canvas, "ACHIEVEMENTS", 0, 400);
         SceneKit.Doors(true);
+    }
+
+    // The parts every board scene reads: the result rows (from the row templates), titles and the page toggles.
+    private static Transform Board(out RectTransform results, out Text prompt, out Text subTitle, out GameObject toggle1, out GameObject toggle2)
+    {
+        Transform canvas = Screen();
+        SceneKit.Backgrounds(canvas, 4);
+        prompt = SceneKit.Text("SubTitlePrompt", canvas, "", -300, 380);
+        subTitle = SceneKit.Text("SubTitle", canvas, "", 300, 380);
+        results = SceneKit.Rect("Results", canvas, 0, -200, 1200, 600);
+        toggle1 = SceneKit.Text("ShowHiScores", canvas, "X: HI SCORES", -500, -480).gameObject;
+        toggle2 = SceneKit.Text("ShowBestTimes", canvas, "X: BEST TIMES", -500, -480).gameObject;
+        return canvas;
+    }
+
+    private static void BuildBoardGG()
+    {
+        LeaderboardsGGManager m = SceneKit.Manager<LeaderboardsGGManager>("_LeaderboardsGGManager");
+        Transform canvas = Board(out m.resultsParent, out m.subTitlePrompt, out m.subTitle, out m.toggle1, out m.toggle2);
+        m.returnMenu = Leaderboard;
+        m.back = SceneKit.Clip("back");
+        m.toggle = SceneKit.Clip("toggle");
+        m.accept = SceneKit.Clip("accept");
+        m.rowPrefab = s_Row;
+        m.rowPlayerPrefab = s_Row;
+        m.dividerPrefab = s_Divider;
+        m.worldText = SceneKit.Text("World", canvas, "", 0, 460);
+        m.toggleButtonsPanel = SceneKit.Rect("Toggles", canvas, 0, -480, 1920, 60).gameObject;
+        m.toggle1.transform.SetParent(m.toggleButtonsPanel.transform, false);
+        m.toggle2.transform.SetParent(m.toggleButtonsPanel.transform, false);
+        m.filter = SceneKit.Text("Filter", m.toggleButtonsPanel.transform, "Y: GLOBAL / NEAREST", 500, 0).gameObject;
+    }
+
+    private static void BuildBoardGM()
+    {
+        LeaderboardsGMManager m = SceneKit.Manager<LeaderboardsGMManager>("_LeaderboardsGMManager");
+        Transform canvas = Board(out m.resultsParent, out m.subTitlePrompt, out m.subTitle, out m.toggle1, out m.toggle2);
+        SceneKit.Text("Title", canvas, "GAUNTLET MODE", 0, 460);
+        m.returnMenu = Leaderboard;
+        m.back = SceneKit.Clip("back");
+        m.toggle = SceneKit.Clip("toggle");
+        m.accept = SceneKit.Clip("accept");
+        m.rowPrefab = s_Row;
+        m.rowPlayerPrefab = s_Row;
+        m.dividerPrefab = s_Divider;
+        m.filter = SceneKit.Text("Filter", canvas, "Y: GLOBAL / NEAREST", 500, -480).gameObject;
+    }
+
+    private static void BuildBoardMH()
+    {
+        LeaderboardsMHManager m = SceneKit.Manager<LeaderboardsMHManager>("_LeaderboardsMHManager");
+        Transform canvas = Board(out m.resultsParent, out m.subTitlePrompt, out m.subTitle, out m.toggle1, out m.toggle2);
+        SceneKit.Text("Title", canvas, "MARATHON HUNT", 0, 460);
+        m.returnMenu = Leaderboard;
+        m.back = SceneKit.Clip("back");
+        m.toggle = SceneKit.Clip("toggle");
+        m.accept = SceneKit.Clip("accept");
+        m.rowPrefab = s_Row;
+        m.rowPlayerPrefab = s_Row;
+        m.dividerPrefab = s_Divider;
     }
 }

@@ -315,7 +315,6 @@ public class MenuTests
         HeadlessPlayer.Hold("A", 1);
         float fast = credits.anchoredPosition.y - start;
         Assert.True(fast > slow * 3, "slow " + slow + " fast " + fast);
-        HeadlessPlayer.RunFrames(1);
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.Help);
     }
@@ -392,8 +391,35 @@ public class MenuTests
     {
         ToLeaderboardMenu();
         GameRun.Choose("Level3");
-        Assert.True(GameRun.RunUntil(() => LeaderboardsGGManager.Level == 3 && Fader.thisFader.State == Fader.FadeState.FaddedIn, 3f));
-        Assert.True(GameRun.RunUntil(() => GameRun.Output.ToString().Contains("LeaderboardGGSceneRefresh"), 3f), GameRun.Output.ToString());
+        GameRun.Reach(MenuScenes.BoardGG);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("World") == "LOKI TREE : 03 : SPRING ROOTS", 5f), HeadlessPlayer.Show());
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Leaderboard);
+    }
+
+    [Fact]
+    public void MoreThanNineBoardRequestsShowTheLimitHint()
+    {
+        ToLeaderboardMenu();
+        const string limit = "LEADERBOARD DOWNLOAD LIMIT REACHED. PLEASE WAIT A FEW MINUTES BEFORE TRYING AGAIN";
+        int visits = 0;
+        while (GameRun.Text("Hint") != limit && visits < 15)
+        {
+            HeadlessPlayer.Press("A");
+            HeadlessPlayer.RunFrames(2);
+            if (GameRun.Text("Hint") == limit)
+            {
+                break;
+            }
+            GameRun.Reach(MenuScenes.BoardGG);
+            GameRun.RunUntil(() => GameRun.Text("World") != null && GameRun.Text("World").Length > 0, 5f);
+            HeadlessPlayer.Press("B");
+            GameRun.Reach(MenuScenes.Leaderboard);
+            visits++;
+        }
+        Assert.Equal(limit, GameRun.Text("Hint"));
+        Assert.True(visits > 1);
+        Assert.Equal(MenuScenes.Leaderboard, GameRun.Scene);
     }
 
     [Fact]

@@ -84,7 +84,7 @@ public abstract class BaseSceneManager : MonoBehaviour
         PlayGameMenuManager.InMenu = true;
         SplashManager.FirstRun = false;
         LevelSelectManager.InMenu = false;
-        BackgroundManager.CurrentBackgroundPlaying = WorldSelectManager.OrgSelected;
+        BackgroundManager.CurrentBackgroundPlaying = Mathf.Max(WorldSelectManager.OrgSelected, 0);
 
         doors.gameObject.SetActive(true);
         NextScene = "SplashSceneRefresh";

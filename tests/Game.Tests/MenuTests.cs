@@ -226,6 +226,25 @@ public class MenuTests
     }
 
     [Fact]
+    public void WorldSelectStillWorksAfterAReturnToTheTitle()
+    {
+        GameRun.ToMainMenu();
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.Splash);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+        GameRun.Choose("PlayGame");
+        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.Choose("LevelSelect");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f));
+        Assert.Equal("LOKI TREE", GameRun.Text("Title"));
+        Assert.DoesNotContain("Exception", GameRun.Output.ToString());
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.LevelSelect);
+    }
+
+    [Fact]
     public void TouchingTheCentredWorldEntersIt()
     {
         ToWorldSelect();

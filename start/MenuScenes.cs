@@ -1,6 +1,5 @@
 // The menu scenes, built in code in place of the absent scene files: only the objects and fields their scripts read.
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class MenuScenes
@@ -60,16 +59,9 @@ public static class MenuScenes
         s_Divider = PrefabRegistry.Build(() => SceneKit.Image("Divider", null, 0, 0, 1200, 4).gameObject);
     }
 
-    private static Transform Screen(out Camera cam)
-    {
-        cam = SceneKit.Camera();
-        return SceneKit.Canvas("Canvas", cam);
-    }
-
     private static Transform Screen()
     {
-        Camera cam;
-        return Screen(out cam);
+        return SceneKit.Canvas("Canvas", SceneKit.Camera());
     }
 
     private static void BuildBytesLogo()
@@ -151,7 +143,6 @@ public static class MenuScenes
         difficultyOption.NormalText = "NORMAL: GATES OF THE WRONG COLOUR BLOCK YOUR WAY";
         difficultyOption.HardText = "HARD: WRONG GATES COST SCORE AND HEALTH";
         difficultyOption.InsaineText = "INSANE: WRONG GATES COST EVEN MORE";
-        difficultyOption.EasyText = "";
         m.difficultyOption = difficultyOption;
         option.hintLabel = hint;
         RectTransform details = SceneKit.Rect("LevelDetails", canvas, 650, 0, 500, 400);
@@ -297,8 +288,7 @@ public static class MenuScenes
 
     private static void BuildCredits()
     {
-        Camera cam;
-        Transform canvas = Screen(out cam);
+        Transform canvas = Screen();
         CreditsManager m = SceneKit.Manager<CreditsManager>("_CreditsManager");
         m.returnMenu = Help;
         m.back = SceneKit.Clip("back");

@@ -30,11 +30,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessageInternal(methodName, null);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             SendMessageInternal(methodName, value);

@@ -30,9 +30,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-
-        public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
     }
 
     public sealed class Coroutine : YieldInstruction

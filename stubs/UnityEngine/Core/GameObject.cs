@@ -53,8 +53,6 @@ namespace UnityEngine
 
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 
-        public bool CompareTag(string tag) { return m_Tag == tag; }
-
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         internal bool ActiveInTree

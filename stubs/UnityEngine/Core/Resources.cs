@@ -10,11 +10,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_Bytes = bytes;

@@ -14,10 +14,5 @@ namespace UnityEngine.SceneManagement
         {
             return new Scene { m_Name = Loop.LoadedScene };
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return Application.LoadLevelAsync(sceneName);
-        }
     }
 }

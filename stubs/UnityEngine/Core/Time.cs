@@ -23,8 +23,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return s_FixedDelta; } set { s_FixedDelta = value; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
         public static float maximumDeltaTime { get { return s_MaximumDelta; } set { s_MaximumDelta = value; } }
-        public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
         public static int frameCount { get { return s_Frame; } }
 

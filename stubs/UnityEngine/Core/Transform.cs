@@ -87,11 +87,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, m_Parent))
@@ -190,7 +185,5 @@ namespace UnityEngine
         }
 
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-
-        public Rect rect { get { return new Rect(-m_SizeDelta.x * 0.5f, -m_SizeDelta.y * 0.5f, m_SizeDelta.x, m_SizeDelta.y); } }
     }
 }

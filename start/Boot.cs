@@ -62,6 +62,7 @@ public static class Boot
 
         Persistent("LifecycleComponent", typeof(LifecycleComponent));
         Persistent("WiiUnnPlugins", typeof(WiiUnnPlugins));
+        Persistent("AutoConnection", typeof(AutoConnection));
         Persistent("WiiUPostToMiiverse", typeof(WiiUPostToMiiverse));
     }
 }

@@ -133,6 +133,7 @@ public static class TilePrefabs
         player.yellowGateEffect = Child(go.transform, "YellowGateEffect", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         player.boostAnimation = Child(go.transform, "Boost", typeof(SpriteRenderer));
         player.gameManager = gm;
+        player.boostSpeed = 0f;
         return player;
     }
 }

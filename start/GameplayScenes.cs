@@ -90,12 +90,6 @@ public static class GameplayScenes
         edgeBox.size = new Vector2(0.2f, 40f);
         edgeBox.isTrigger = true;
         edge.AddComponent<DeathEdge>().gameManager = gm;
-        GameBoundaries bounds = SceneKit.Obj("GameBoundaries", cam.transform).AddComponent<GameBoundaries>();
-        bounds.mainCamera = cam;
-        bounds.topWall = SceneKit.Obj("TopWall", bounds.transform).AddComponent<BoxCollider2D>();
-        bounds.bottomWall = SceneKit.Obj("BottomWall", bounds.transform).AddComponent<BoxCollider2D>();
-        bounds.leftWall = SceneKit.Obj("LeftWall", bounds.transform).AddComponent<BoxCollider2D>();
-        bounds.rightWall = SceneKit.Obj("RightWall", bounds.transform).AddComponent<BoxCollider2D>();
 
         if (tutorial)
         {

@@ -20,6 +20,8 @@ namespace UnityEngine
             public Vector2 center;
             public Vector2 half;
             public float radius;
+            // A box's own axes and half extents along them (half is its axis-aligned bound).
+            public Vector2 ux, uy, ext;
         }
 
         private struct Pair : IEquatable<Pair>
@@ -62,6 +64,9 @@ namespace UnityEngine
             else
             {
                 Vector2 size = ((BoxCollider2D)collider).size * 0.5f;
+                s.ux = ax.normalized;
+                s.uy = ay.normalized;
+                s.ext = new Vector2(size.x * ax.magnitude, size.y * ay.magnitude);
                 s.half = new Vector2(
                     Math.Abs(ax.x) * size.x + Math.Abs(ay.x) * size.y,
                     Math.Abs(ax.y) * size.x + Math.Abs(ay.y) * size.y);
@@ -89,18 +94,18 @@ namespace UnityEngine
             float sx = dx < 0f ? -1f : 1f, sy = dy < 0f ? -1f : 1f;
             if (a.circle)
             {
-                Vector2 closest = new Vector2(
-                    Mathf.Clamp(a.center.x, b.center.x - b.half.x, b.center.x + b.half.x),
-                    Mathf.Clamp(a.center.y, b.center.y - b.half.y, b.center.y + b.half.y));
-                Vector2 d = a.center - closest;
+                // In the box's own frame, so that a turned box (a turned camera's children) is not taken for its bound.
+                Vector2 rel = a.center - b.center;
+                Vector2 local = new Vector2(Vector2.Dot(rel, b.ux), Vector2.Dot(rel, b.uy));
+                Vector2 d = local - new Vector2(Mathf.Clamp(local.x, -b.ext.x, b.ext.x), Mathf.Clamp(local.y, -b.ext.y, b.ext.y));
                 float dist = d.magnitude;
                 if (dist > 1E-06f)
                 {
-                    normal = d / dist;
+                    normal = (b.ux * d.x + b.uy * d.y) / dist;
                     return dist - a.radius;
                 }
-                float fx = b.half.x - Math.Abs(dx), fy = b.half.y - Math.Abs(dy);
-                normal = fx < fy ? new Vector2(sx, 0f) : new Vector2(0f, sy);
+                float fx = b.ext.x - Math.Abs(local.x), fy = b.ext.y - Math.Abs(local.y);
+                normal = fx < fy ? b.ux * (local.x < 0f ? -1f : 1f) : b.uy * (local.y < 0f ? -1f : 1f);
                 return -(Math.Min(fx, fy) + a.radius);
             }
             float px = a.half.x + b.half.x - Math.Abs(dx);

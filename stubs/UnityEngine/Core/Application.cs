@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Application (the console platform, the data folder, scene loads and quit) and the scene-builder registry.
+// Plain stand-in for the Unity engine: Application (the console platform, the data folder, scene loads) and the scene-builder registry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public class Application
     {
-        internal static bool QuitRequested;
-
         public static RuntimePlatform platform { get { return RuntimePlatform.WiiU; } }
         public static bool isEditor { get { return false; } }
 
@@ -41,11 +39,6 @@ namespace UnityEngine
         public static void LoadLevelAdditive(string levelName)
         {
             Loop.QueueLoad(levelName, true);
-        }
-
-        public static void Quit()
-        {
-            QuitRequested = true;
         }
     }
 

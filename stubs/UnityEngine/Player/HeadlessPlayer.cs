@@ -57,7 +57,6 @@ namespace UnityEngine
             Input.Reset();
             VirtualInput.Clear();
             s_LastHeld.Clear();
-            Application.QuitRequested = false;
             if (EngineHooks.Reset != null)
             {
                 EngineHooks.Reset();
@@ -90,7 +89,7 @@ namespace UnityEngine
 
         public static void RunFrames(int frames)
         {
-            for (int i = 0; i < frames && !Application.QuitRequested; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Frame(null, Vector2.zero, false, Vector2.zero);
             }
@@ -127,7 +126,7 @@ namespace UnityEngine
             }
             string[] held = { button };
             int frames = Frames(seconds);
-            for (int i = 0; i < frames && !Application.QuitRequested; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Frame(held, Vector2.zero, false, Vector2.zero);
             }
@@ -137,7 +136,7 @@ namespace UnityEngine
         {
             Vector2 stick = new Vector2(Mathf.Clamp(x, -1f, 1f), Mathf.Clamp(y, -1f, 1f));
             int frames = Frames(seconds);
-            for (int i = 0; i < frames && !Application.QuitRequested; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Frame(null, stick, false, Vector2.zero);
             }
@@ -188,7 +187,7 @@ namespace UnityEngine
             }
         }
 
-        public static string PathOf(GameObject go)
+        private static string PathOf(GameObject go)
         {
             if (go == null)
             {
@@ -233,7 +232,7 @@ namespace UnityEngine
             Output = output;
             UseInvariantCulture();
             string line;
-            while (!Application.QuitRequested && (line = input.ReadLine()) != null)
+            while ((line = input.ReadLine()) != null)
             {
                 string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0 || words[0].StartsWith("#"))

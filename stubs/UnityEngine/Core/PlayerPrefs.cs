@@ -35,7 +35,6 @@ namespace UnityEngine
                             {
                                 case "int": s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture); break;
                                 case "float": s_Values[key] = float.Parse(value, CultureInfo.InvariantCulture); break;
-                                default: s_Values[key] = value; break;
                             }
                         }
                     }
@@ -74,14 +73,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key) { return Get(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static string GetString(string key) { return Get(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
-        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static void Save()
@@ -93,7 +87,7 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> entry in s_Values)
             {
-                string type = entry.Value is int ? "int" : entry.Value is float ? "float" : "string";
+                string type = entry.Value is int ? "int" : "float";
                 string value = entry.Value is float ? ((float)entry.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(entry.Key)).Append('\t').Append(Escape(value)).Append('\n');
             }

@@ -42,31 +42,15 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
         }
 
-        private Direction m_Direction = Direction.LeftToRight;
         private float m_MinValue;
         private float m_MaxValue = 1f;
-        private bool m_WholeNumbers;
         private float m_Value;
         private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public Direction direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
 
         public float minValue
         {
@@ -80,15 +64,9 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value, true); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
@@ -98,19 +76,11 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        private bool horizontal { get { return m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft; } }
-
-        private bool reverseValue { get { return m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom; } }
-
-        private float stepSize { get { return m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f; } }
+        private float stepSize { get { return (m_MaxValue - m_MinValue) * 0.1f; } }
 
         protected virtual void Set(float input, bool sendCallback)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;
@@ -132,9 +102,9 @@ namespace UnityEngine.UI
             switch (eventData.moveDir)
             {
                 case MoveDirection.Left:
-                    if (horizontal && FindSelectableOnLeft() == null)
+                    if (FindSelectableOnLeft() == null)
                     {
-                        Set(reverseValue ? value + stepSize : value - stepSize, true);
+                        Set(value - stepSize, true);
                     }
                     else
                     {
@@ -142,56 +112,29 @@ namespace UnityEngine.UI
                     }
                     break;
                 case MoveDirection.Right:
-                    if (horizontal && FindSelectableOnRight() == null)
+                    if (FindSelectableOnRight() == null)
                     {
-                        Set(reverseValue ? value - stepSize : value + stepSize, true);
+                        Set(value + stepSize, true);
                     }
                     else
                     {
                         base.OnMove(eventData);
                     }
                     break;
-                case MoveDirection.Up:
-                    if (!horizontal && FindSelectableOnUp() == null)
-                    {
-                        Set(reverseValue ? value - stepSize : value + stepSize, true);
-                    }
-                    else
-                    {
-                        base.OnMove(eventData);
-                    }
-                    break;
-                case MoveDirection.Down:
-                    if (!horizontal && FindSelectableOnDown() == null)
-                    {
-                        Set(reverseValue ? value + stepSize : value - stepSize, true);
-                    }
-                    else
-                    {
-                        base.OnMove(eventData);
-                    }
+                default:
+                    base.OnMove(eventData);
                     break;
             }
         }
 
         public override Selectable FindSelectableOnLeft()
         {
-            return navigation.mode == Navigation.Mode.Automatic && horizontal ? null : base.FindSelectableOnLeft();
+            return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft();
         }
 
         public override Selectable FindSelectableOnRight()
         {
-            return navigation.mode == Navigation.Mode.Automatic && horizontal ? null : base.FindSelectableOnRight();
-        }
-
-        public override Selectable FindSelectableOnUp()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !horizontal ? null : base.FindSelectableOnUp();
-        }
-
-        public override Selectable FindSelectableOnDown()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !horizontal ? null : base.FindSelectableOnDown();
+            return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight();
         }
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 
-        public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
-
         public bool sendNavigationEvents
         {
             get { return m_sendNavigationEvents; }

@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in m_Calls.ToArray())
@@ -40,11 +35,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
         }
 
         public void Invoke(T0 arg0)

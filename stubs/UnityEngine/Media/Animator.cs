@@ -50,20 +50,9 @@ namespace UnityEngine
             m_Triggers.Add(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            m_Triggers.Remove(name);
-        }
-
         public void SetInteger(string name, int value)
         {
             m_Integers[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return m_Integers.TryGetValue(name, out value) ? value : 0;
         }
 
         internal void Advance(float deltaTime)

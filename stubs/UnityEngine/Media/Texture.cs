@@ -79,13 +79,6 @@ namespace UnityEngine
             return (Color[])m_Pixels.Clone();
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, m_Width - 1);
-            y = Mathf.Clamp(y, 0, m_Height - 1);
-            return m_Pixels[y * m_Width + x];
-        }
-
         private void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < m_Width && y < m_Height)

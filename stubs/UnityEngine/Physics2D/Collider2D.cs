@@ -61,14 +61,12 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        internal Collision2D(Collider2D collider, Collider2D otherCollider)
+        internal Collision2D(Collider2D collider)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
         }
 
         public Collider2D collider { get; private set; }
-        public Collider2D otherCollider { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }

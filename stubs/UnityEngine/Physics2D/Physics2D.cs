@@ -301,7 +301,7 @@ namespace UnityEngine
 
         private static void SendSide(Collider2D self, Collider2D other, string method, bool trigger)
         {
-            object arg = trigger ? (object)other : new Collision2D(other, self);
+            object arg = trigger ? (object)other : new Collision2D(other);
             Rigidbody2D body = self.attachedRigidbody;
             self.SendMessageInternal(method, arg);
             if (body != null && !body.IsDestroyed && !self.IsDestroyed && body.gameObject != self.gameObject)

@@ -6,7 +6,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1f;
         public bool isKinematic;
-        public float mass = 1f;
         public bool freezeRotation;
 
         public Rigidbody2D()

@@ -1,4 +1,4 @@
-// Plain stand-in for the console's engine API: the system error dialog, printed to standard output; the last one is kept.
+// Plain stand-in for the console's engine API: the system error dialog, printed to the headless player's output; the last one is kept.
 namespace UnityEngine.WiiU
 {
     public class ErrorViewerArg
@@ -25,7 +25,7 @@ namespace UnityEngine.WiiU
         {
             last = arg;
             string text = arg.errorType == ErrorViewerArg.ErrorType.Custom ? arg.mainText + " [" + arg.buttonText + "]" : arg.errorCode.ToString();
-            System.Console.WriteLine("error viewer: " + arg.errorType + " " + text);
+            HeadlessPlayer.WriteLine("error viewer: " + arg.errorType + " " + text);
             Notification.Resume(Notification.EventReason.ErrorViewer);
         }
     }

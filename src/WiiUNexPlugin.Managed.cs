@@ -53,6 +53,13 @@ public partial class WiiUNexPlugin : MonoBehaviour
         return (T)Marshal.PtrToStructure(p, typeof(T));
     }
 
+    public static IntPtr CopyStruct<T>(T v, ref List<IntPtr> useptr)
+    {
+        IntPtr p = CopyStruct(v);
+        useptr.Add(p);
+        return p;
+    }
+
     public static IntPtr HandOver(object v, ref List<IntPtr> useptr)
     {
         IntPtr p = Util_UnmanagedManager.AllocHGlobal(IntPtr.Size, true);

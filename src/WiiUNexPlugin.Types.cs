@@ -223,9 +223,7 @@ public partial class WiiUNexPlugin
 
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 
@@ -242,9 +240,7 @@ public partial class WiiUNexPlugin
 
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 
@@ -354,9 +350,7 @@ public partial class WiiUNexPlugin
 
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 
@@ -556,9 +550,7 @@ public partial class WiiUNexPlugin
 
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 
@@ -576,9 +568,7 @@ public partial class WiiUNexPlugin
 
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 
@@ -899,9 +889,7 @@ public partial class WiiUNexPlugin
     {
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
-            IntPtr p = CopyStruct(this);
-            useptr.Add(p);
-            return p;
+            return CopyStruct(this, ref useptr);
         }
     }
 

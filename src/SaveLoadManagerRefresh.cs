@@ -91,36 +91,25 @@ public class SaveLoadManagerRefresh : MonoBehaviour
     /// </summary>
     public int LevelPercent(int world)
     {
-        int count = 0;
-        for (int index = 1; index < Data.Levels.Length; index++)
-        {
-            if (Data.Levels[index].WorldIndex == world && Data.Levels[index].BestTime > 0)
-            {
-                count++;
-            }
-        }
-        return count;
+        return CountLevels(world, level => level.BestTime > 0);
     }
 
     public int WorldRareCount(int world)
     {
-        int count = 0;
-        for (int index = 1; index < Data.Levels.Length; index++)
-        {
-            if (Data.Levels[index].WorldIndex == world && Data.Levels[index].RareCollected)
-            {
-                count++;
-            }
-        }
-        return count;
+        return CountLevels(world, level => level.RareCollected);
     }
 
     public int WorldGradeSCount(int world)
     {
+        return CountLevels(world, level => level.Grade == 0);
+    }
+
+    private int CountLevels(int world, System.Predicate<LevelData> test)
+    {
         int count = 0;
         for (int index = 1; index < Data.Levels.Length; index++)
         {
-            if (Data.Levels[index].WorldIndex == world && Data.Levels[index].Grade == 0)
+            if (Data.Levels[index].WorldIndex == world && test(Data.Levels[index]))
             {
                 count++;
             }

@@ -93,6 +93,13 @@ internal static class GameRun
         Reach(MenuScenes.MainMenu);
     }
 
+    public static void ToHelp()
+    {
+        ToMainMenu();
+        Choose("Help");
+        Reach(MenuScenes.Help);
+    }
+
     public static string SelectedName
     {
         get { return HeadlessPlayer.Selected == null ? null : HeadlessPlayer.Selected.name; }

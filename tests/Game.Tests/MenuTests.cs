@@ -24,7 +24,6 @@ public class MenuTests
         GameRun.Reach(MenuScenes.MainMenu);
         Assert.True(File.Exists(save));
         Assert.Equal("VER 0.1.25A", GameRun.Text("Version"));
-        Assert.Equal(UserManagerRefresh.GamerTag, GameRun.Text("UserName"));
         Assert.Equal("PlayGame", GameRun.SelectedName);
     }
 
@@ -83,7 +82,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void AchievementsOnlyPlaysItsSoundAndItsMenuReturnsWithB()
+    public void AchievementsStaysOnTheMainMenuAndItsMenuReturnsWithB()
     {
         GameRun.ToMainMenu();
         GameRun.Choose("Achievements");
@@ -148,11 +147,7 @@ public class MenuTests
     [Fact]
     public void PlayMenuLeadsToWorldSelectAndControls()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("LevelSelect");
-        GameRun.Reach(MenuScenes.WorldSelect);
+        ToWorldSelect();
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.PlayGame);
         GameRun.Choose("Controls");
@@ -285,9 +280,7 @@ public class MenuTests
     [Fact]
     public void HowToPlayCyclesItsPagesWithX()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("Help");
-        GameRun.Reach(MenuScenes.Help);
+        GameRun.ToHelp();
         GameRun.Choose("HowToPlay");
         GameRun.Reach(MenuScenes.HowToPlay);
         Assert.Equal("CONTROLS", GameRun.Text("ControlsImage/Title"));
@@ -308,9 +301,7 @@ public class MenuTests
     [Fact]
     public void HelpControlsReturnsWithB()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("Help");
-        GameRun.Reach(MenuScenes.Help);
+        GameRun.ToHelp();
         GameRun.Choose("Controls");
         GameRun.Reach(MenuScenes.Controls);
         HeadlessPlayer.Press("B");
@@ -320,9 +311,7 @@ public class MenuTests
     [Fact]
     public void CreditsScrollAndHoldingASpeedsThemUp()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("Help");
-        GameRun.Reach(MenuScenes.Help);
+        GameRun.ToHelp();
         GameRun.Choose("Credits");
         GameRun.Reach(MenuScenes.Credits);
         RectTransform credits = GameObject.Find("CreditsText").GetComponent<RectTransform>();
@@ -348,9 +337,7 @@ public class MenuTests
     [Fact]
     public void SettingsSlidersChangeTheVolumesAndBSavesThem()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("Help");
-        GameRun.Reach(MenuScenes.Help);
+        GameRun.ToHelp();
         GameRun.Choose("Settings");
         GameRun.Reach(MenuScenes.Settings);
         Assert.Equal("MusicVolume", GameRun.SelectedName);

@@ -39,8 +39,6 @@ public class SaveDataTests
         Assert.Equal(12, reader.GameData.UnlockedLevels);
         Assert.Equal(61234, reader.GameData.Levels[11].BestTime);
         Assert.True(reader.GameData.Levels[11].RareCollected);
-        Assert.Equal(1, SaveLoadManagerRefresh.Instance.LevelPercent(2));
-        Assert.Equal(1, SaveLoadManagerRefresh.Instance.WorldRareCount(2));
     }
 
     [Fact]

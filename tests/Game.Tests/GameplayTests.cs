@@ -59,9 +59,8 @@ public class GameplayTests
         GameRun.Reach(GameplayScenes.Gameplay, 20f);
         Assert.True(GameRun.RunUntil(() => GameRun.Text("WorldTitle") == "LOKI TREE", 5f));
         Assert.Equal("FREE SPIRIT", GameRun.Text("LevelTitle"));
-        Assert.True(GameRun.RunUntil(() => Gm.GetCurrentAction() == 4, 10f));
-        Assert.True(Gm.scaler.transform.localScale.x > 50f);
-        Assert.True(GameRun.RunUntil(() => GameRun.Text("CountDown") == "3", 5f));
+        Assert.Equal(100f, Gm.scaler.transform.localScale.x);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("CountDown") == "3", 12f));
         Assert.True(Gm.scaler.transform.localScale.x == 1f);
         Assert.True(GameRun.RunUntil(() => GameRun.Text("CountDown") == "2", 2f));
         Assert.True(GameRun.RunUntil(() => GameRun.Text("CountDown") == "1", 2f));
@@ -289,7 +288,13 @@ public class GameplayTests
         Assert.True(X < 0.5f);
         HeadlessPlayer.Press("Start");
         HeadlessPlayer.RunFrames(2);
-        GameRun.Choose("LevelSelect");
+        for (int i = 0; i < 2; i++)
+        {
+            HeadlessPlayer.Press("Down");
+            HeadlessPlayer.RunFrames(10);
+        }
+        Assert.Equal("LevelSelect", GameRun.SelectedName);
+        HeadlessPlayer.Press("A");
         GameRun.Reach(MenuScenes.WorldSelect);
     }
 

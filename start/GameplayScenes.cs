@@ -85,7 +85,7 @@ public static class GameplayScenes
         gm.clampCollider = clampBox;
         GameObject edge = SceneKit.Obj("DeathEdge", cam.transform);
         edge.tag = "DeathEdge";
-        edge.transform.localPosition = new Vector3(2.2f - halfWidth, 0f, 0f);
+        edge.transform.localPosition = new Vector3(0.2f - halfWidth, 0f, 0f);
         BoxCollider2D edgeBox = edge.AddComponent<BoxCollider2D>();
         edgeBox.size = new Vector2(0.2f, 40f);
         edgeBox.isTrigger = true;

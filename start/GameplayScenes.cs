@@ -75,6 +75,7 @@ public static class GameplayScenes
         cm.player = player;
         cm.gamemanager = gm;
         cam.gameObject.AddComponent<CameraShake>();
+        cam.gameObject.AddComponent<RippleScript>().player = player;
         gm.cameraManager = cm;
         float halfWidth = cam.orthographicSize * cam.aspect;
         GameObject clamp = SceneKit.Obj("Clamp", cam.transform);

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.WiiU;
 using Xunit;
 
 public class GameplayTests
@@ -49,6 +50,19 @@ public class GameplayTests
     private static bool Results()
     {
         return Gm.GetCurrentAction() == 1009;
+    }
+
+    [Fact]
+    public void ALostGamePadShowsTheNoControllerPopUpUntilAPicksItAgain()
+    {
+        Play(1);
+        GamePad.access.error = GamePadError.NOT_CONNECTED;
+        HeadlessPlayer.RunFrames(3);
+        GamePad.access.error = GamePadError.NONE;
+        Assert.Equal(PopUpStates.NoControler, Gm.popupManager.State);
+        Assert.True(Gm.popupManager.NoControllerImg.gameObject.activeInHierarchy);
+        HeadlessPlayer.Press("A");
+        Assert.True(GameRun.RunUntil(() => !Gm.popupManager.NoControllerImg.gameObject.activeInHierarchy, 2f));
     }
 
     [Fact]

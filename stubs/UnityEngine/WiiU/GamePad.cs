@@ -49,10 +49,8 @@ namespace UnityEngine.WiiU
 
         public static readonly GamePad access = new GamePad();
 
-        public GamePadError error
-        {
-            get { return GamePadError.NONE; }
-        }
+        // NONE while the GamePad is connected; a test sets another error to disconnect it.
+        public GamePadError error { get; set; }
 
         public GamePadState state
         {

@@ -86,11 +86,19 @@ public static class GameplayScenes
         gm.clampCollider = clampBox;
         GameObject edge = SceneKit.Obj("DeathEdge", cam.transform);
         edge.tag = "DeathEdge";
-        edge.transform.localPosition = new Vector3(0.2f - halfWidth, 0f, 0f);
+        // Just in front of the GameBoundaries left wall (1 wide, centred 1.55 inside the screen
+        // edge), which keeps a blocked player from reaching the screen edge.
+        edge.transform.localPosition = new Vector3(1.55f + 0.5f + 0.1f - halfWidth, 0f, 0f);
         BoxCollider2D edgeBox = edge.AddComponent<BoxCollider2D>();
         edgeBox.size = new Vector2(0.2f, 40f);
         edgeBox.isTrigger = true;
         edge.AddComponent<DeathEdge>().gameManager = gm;
+        GameBoundaries bounds = SceneKit.Obj("GameBoundaries", cam.transform).AddComponent<GameBoundaries>();
+        bounds.mainCamera = cam;
+        bounds.topWall = SceneKit.Obj("TopWall", bounds.transform).AddComponent<BoxCollider2D>();
+        bounds.bottomWall = SceneKit.Obj("BottomWall", bounds.transform).AddComponent<BoxCollider2D>();
+        bounds.leftWall = SceneKit.Obj("LeftWall", bounds.transform).AddComponent<BoxCollider2D>();
+        bounds.rightWall = SceneKit.Obj("RightWall", bounds.transform).AddComponent<BoxCollider2D>();
 
         if (tutorial)
         {

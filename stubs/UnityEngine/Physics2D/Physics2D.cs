@@ -9,6 +9,9 @@ namespace UnityEngine
         // Colliders closer than this count as touching (Box2D keeps contacts within a small skin).
         private const float ContactSkin = 0.01f;
         private const int Iterations = 8;
+        // As in Box2D's position correction, a body is pushed out by at most this much per step, so a
+        // collider moved by its transform can pass over a body instead of sweeping it along.
+        private const float MaxCorrection = 0.2f;
 
         public static Vector2 gravity = new Vector2(0f, -9.81f);
 
@@ -230,7 +233,8 @@ namespace UnityEngine
             }
             // One contact per pass, the one with the largest overlap first, so that a body sliding
             // along a row of boxes is not caught on the seams between them.
-            for (int iteration = 0; iteration < Iterations && own.Count > 0; iteration++)
+            float budget = MaxCorrection;
+            for (int iteration = 0; iteration < Iterations && own.Count > 0 && budget > 0f; iteration++)
             {
                 float best = 0f, depth = 0f;
                 Vector2 normal = Vector2.zero;
@@ -258,7 +262,8 @@ namespace UnityEngine
                 {
                     break;
                 }
-                Vector2 push = normal * depth;
+                Vector2 push = normal * Math.Min(depth, budget);
+                budget -= push.magnitude;
                 body.transform.position += (Vector3)push;
                 float vn = Vector2.Dot(body.velocity, normal);
                 if (vn < 0f)

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Physics2D, the 2D physics step (move bodies, push dynamic bodies out of solid colliders, trigger and collision messages).
+// Plain stand-in for the Unity engine: Physics2D, the 2D physics step (move bodies, push bodies out of solid colliders, trigger and collision messages).
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +13,7 @@ namespace UnityEngine
         // collider moved by its transform can pass over a body instead of sweeping it along.
         private const float MaxCorrection = 0.2f;
 
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
+        private static readonly Vector2 Gravity = new Vector2(0f, -9.81f);
 
         private static HashSet<Pair> s_Contacts = new HashSet<Pair>();
 
@@ -41,11 +41,7 @@ namespace UnityEngine
         static Physics2D()
         {
             EngineHooks.FixedStep += Step;
-            EngineHooks.Reset += () =>
-            {
-                s_Contacts = new HashSet<Pair>();
-                gravity = new Vector2(0f, -9.81f);
-            };
+            EngineHooks.Reset += () => s_Contacts = new HashSet<Pair>();
         }
 
         internal static void Start()
@@ -140,10 +136,7 @@ namespace UnityEngine
 
             foreach (Rigidbody2D body in bodies)
             {
-                if (!body.isKinematic)
-                {
-                    body.velocity += gravity * (body.gravityScale * dt);
-                }
+                body.velocity += Gravity * (body.gravityScale * dt);
                 if (body.velocity.x != 0f || body.velocity.y != 0f)
                 {
                     body.transform.position += (Vector3)(body.velocity * dt);
@@ -168,10 +161,7 @@ namespace UnityEngine
 
             foreach (Rigidbody2D body in bodies)
             {
-                if (!body.isKinematic)
-                {
-                    Resolve(body, colliders, owner, shapes);
-                }
+                Resolve(body, colliders, owner, shapes);
             }
 
             HashSet<Pair> current = new HashSet<Pair>();
@@ -189,10 +179,6 @@ namespace UnityEngine
                         continue;
                     }
                     bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
-                    if (!trigger && owner[i].isKinematic && (owner[j] == null || owner[j].isKinematic))
-                    {
-                        continue;
-                    }
                     Vector2 n;
                     float s = Separation(shapes[i], shapes[j], out n);
                     if (trigger ? s < 0f : s <= ContactSkin)

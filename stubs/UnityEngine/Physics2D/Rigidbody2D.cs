@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public bool isKinematic;
         public bool freezeRotation;
 
         public Rigidbody2D()

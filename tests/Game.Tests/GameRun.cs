@@ -93,6 +93,24 @@ internal static class GameRun
         Reach(MenuScenes.MainMenu);
     }
 
+    public static void ToPlayMenu()
+    {
+        ToMainMenu();
+        Choose("PlayGame");
+        Reach(MenuScenes.PlayGame);
+    }
+
+    // The Play menu with gauntlet mode unlocked by the save and turned on (99 lives).
+    public static void ToGauntletPlayMenu()
+    {
+        ToMainMenu();
+        Data.GauntletModeUnlocked = true;
+        Choose("PlayGame");
+        Reach(MenuScenes.PlayGame);
+        Choose("GauntletMode");
+        HeadlessPlayer.RunFrames(2);
+    }
+
     public static void ToHelp()
     {
         ToMainMenu();

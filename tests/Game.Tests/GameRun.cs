@@ -96,6 +96,12 @@ internal static class GameRun
     public static void ToPlayMenu()
     {
         ToMainMenu();
+        OpenPlayMenu();
+    }
+
+    // From the main menu.
+    public static void OpenPlayMenu()
+    {
         Choose("PlayGame");
         Reach(MenuScenes.PlayGame);
     }
@@ -105,8 +111,7 @@ internal static class GameRun
     {
         ToMainMenu();
         Data.GauntletModeUnlocked = true;
-        Choose("PlayGame");
-        Reach(MenuScenes.PlayGame);
+        OpenPlayMenu();
         Choose("GauntletMode");
         HeadlessPlayer.RunFrames(2);
     }

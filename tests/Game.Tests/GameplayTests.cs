@@ -19,17 +19,10 @@ public class GameplayTests
     private static float X { get { return Player.transform.position.x; } }
     private static float Cell(int n) { return n * TilePrefabs.Cell; }
 
-    private static void ToPlayMenu()
-    {
-        GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-    }
-
     // Quick Play on the Play menu with the save's current level, up to the moment play starts.
     private static void Play(int level, bool hard = false)
     {
-        ToPlayMenu();
+        GameRun.ToPlayMenu();
         GameRun.Data.CurrentLevel = level;
         if (hard)
         {
@@ -68,7 +61,7 @@ public class GameplayTests
     [Fact]
     public void StartingALevelShowsTitlesZoomCountdownThenTheHud()
     {
-        ToPlayMenu();
+        GameRun.ToPlayMenu();
         GameRun.Choose("QuickPlay");
         GameRun.Reach(GameplayScenes.Gameplay, 20f);
         Assert.True(GameRun.RunUntil(() => GameRun.Text("WorldTitle") == "LOKI TREE", 5f));
@@ -143,13 +136,8 @@ public class GameplayTests
         Assert.InRange(Player.CurrentCollectibles, 600, 700);
         Assert.True(GameRun.RunUntil(Results, 40f), GameRun.Output.ToString());
         Assert.Equal("BONUS 5000", GameRun.Text("Rare/Bonus"));
-        Assert.True(GameRun.Data.Levels[1].RareCollected);
-        string folder = GameRun.DataFolder;
-        GameRun.Boot(folder);
-        GameRun.Reach(MenuScenes.Splash, 20f);
-        HeadlessPlayer.Press("A");
-        GameRun.Reach(MenuScenes.MainMenu);
-        Assert.True(GameRun.Data.Levels[1].RareCollected);
+        GameData saved = GameData.DeserializeExternal(Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat"));
+        Assert.True(saved.Levels[1].RareCollected);
     }
 
     [Fact]
@@ -339,12 +327,7 @@ public class GameplayTests
     [Fact]
     public void AGauntletRunShowsLivesEndsInGameOverAndBReturnsToThePlayMenu()
     {
-        GameRun.ToMainMenu();
-        GameRun.Data.GauntletModeUnlocked = true;
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("GauntletMode");
-        HeadlessPlayer.RunFrames(2);
+        GameRun.ToGauntletPlayMenu();
         Assert.Equal(99, GameRun.Data.GauntletLives);
         GameRun.Data.CurrentLevel = 7;
         GameRun.Data.GauntletLives = 2;
@@ -364,12 +347,7 @@ public class GameplayTests
     [Fact]
     public void FinishingLevelFortyInAGauntletRecordsItAndRollsTheCredits()
     {
-        GameRun.ToMainMenu();
-        GameRun.Data.GauntletModeUnlocked = true;
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("GauntletMode");
-        HeadlessPlayer.RunFrames(2);
+        GameRun.ToGauntletPlayMenu();
         GameRun.Data.CurrentLevel = 40;
         GameRun.Choose("QuickPlay");
         StartPlay(GameplayScenes.Gameplay);
@@ -386,7 +364,7 @@ public class GameplayTests
     [Fact]
     public void TheTutorialsPopUpsFreezeTimeUntilAAndItEndsWithGraduation()
     {
-        ToPlayMenu();
+        GameRun.ToPlayMenu();
         GameRun.Choose("Tutorial");
         StartPlay(GameplayScenes.Tutorial);
         Assert.True(GameRun.RunUntil(() => GameRun.Text("Tutorial/Message") != null, 10f));

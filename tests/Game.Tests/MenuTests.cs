@@ -8,9 +8,8 @@ public class MenuTests
     public void BootShowsBothLogosThenTheTitle()
     {
         GameRun.ToTitle();
-        string log = GameRun.Output.ToString();
-        Assert.True(log.IndexOf("scene " + MenuScenes.BytesLogo) < log.IndexOf("scene " + MenuScenes.SplashLogo));
-        Assert.True(log.IndexOf("scene " + MenuScenes.SplashLogo) < log.IndexOf("scene " + MenuScenes.Splash));
+        string[] scenes = System.Array.FindAll(GameRun.Output.ToString().Split('\n'), line => line.StartsWith("scene "));
+        Assert.Equal(new[] { "scene " + MenuScenes.BytesLogo, "scene " + MenuScenes.SplashLogo, "scene " + MenuScenes.Splash }, scenes);
         Assert.Equal("PRESS A TO START", GameRun.Text("PressA"));
     }
 
@@ -25,21 +24,6 @@ public class MenuTests
         Assert.True(File.Exists(save));
         Assert.Equal("VER 0.1.25A", GameRun.Text("Version"));
         Assert.Equal("PlayGame", GameRun.SelectedName);
-    }
-
-    [Fact]
-    public void TitleALoadsTheSaveOfAnEarlierRun()
-    {
-        GameRun.ToMainMenu();
-        GameRun.Data.UnlockedLevels = 7;
-        SaveLoadManagerRefresh.Instance.SaveProgress(false);
-        string folder = GameRun.DataFolder;
-
-        GameRun.Boot(folder);
-        GameRun.Reach(MenuScenes.Splash, 20f);
-        HeadlessPlayer.Press("A");
-        GameRun.Reach(MenuScenes.MainMenu);
-        Assert.Equal(7, GameRun.Data.UnlockedLevels);
     }
 
     [Fact]
@@ -98,9 +82,7 @@ public class MenuTests
     [Fact]
     public void DifficultyCyclesAndIsSaved()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.ToPlayMenu();
         Assert.Equal(": NORMAL", GameRun.Text("DifficultyMode"));
         GameRun.Choose("Difficulty");
         HeadlessPlayer.RunFrames(2);
@@ -120,9 +102,7 @@ public class MenuTests
     [Fact]
     public void GauntletToggleNeedsTheUnlockFromTheSave()
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.ToPlayMenu();
         GameRun.Choose("GauntletMode");
         HeadlessPlayer.RunFrames(2);
         Assert.Equal(": OFF", GameRun.Text("GauntletModeValue"));
@@ -130,8 +110,7 @@ public class MenuTests
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.MainMenu);
         GameRun.Data.UnlockedLevels = 41;
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.OpenPlayMenu();
         Assert.Equal("NEW", GameRun.Text("New"));
         GameRun.Choose("GauntletMode");
         HeadlessPlayer.RunFrames(2);
@@ -160,9 +139,7 @@ public class MenuTests
     [InlineData("Tutorial", "TutorialSceneRefresh")]
     public void QuickPlayAndTutorialCloseTheDoorsAndLoadTheirScene(string button, string scene)
     {
-        GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
+        GameRun.ToPlayMenu();
         GameRun.Choose(button);
         Assert.True(GameRun.RunUntil(() => GameRun.Output.ToString().Contains("scene " + scene), 5f), GameRun.Output.ToString());
     }
@@ -170,11 +147,16 @@ public class MenuTests
     private static void ToWorldSelect()
     {
         GameRun.ToMainMenu();
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
+        OpenWorldSelect();
+    }
+
+    // From the main menu, through the Play menu.
+    private static void OpenWorldSelect()
+    {
+        GameRun.OpenPlayMenu();
         GameRun.Choose("LevelSelect");
         GameRun.Reach(MenuScenes.WorldSelect);
-        GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f);
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f));
     }
 
     [Fact]
@@ -184,11 +166,7 @@ public class MenuTests
         GameRun.Data.UnlockedLevels = 11;
         GameRun.Data.Levels[1].RareCollected = true;
         GameRun.Data.Levels[1].Grade = 0;
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("LevelSelect");
-        GameRun.Reach(MenuScenes.WorldSelect);
-        Assert.True(GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f));
+        OpenWorldSelect();
         Assert.Equal("LOKI TREE", GameRun.Text("Title"));
         Assert.Equal("RARE COGS:   1/10", GameRun.Text("RareCogs"));
         Assert.Equal("S GRADES:   1/10", GameRun.Text("SGrades"));
@@ -228,11 +206,7 @@ public class MenuTests
         GameRun.Reach(MenuScenes.Splash);
         HeadlessPlayer.Press("A");
         GameRun.Reach(MenuScenes.MainMenu);
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("LevelSelect");
-        GameRun.Reach(MenuScenes.WorldSelect);
-        Assert.True(GameRun.RunUntil(() => GameRun.Text("SGrades") != null, 3f));
+        OpenWorldSelect();
         Assert.Equal("LOKI TREE", GameRun.Text("Title"));
         Assert.DoesNotContain("Exception", GameRun.Output.ToString());
         HeadlessPlayer.Press("A");
@@ -255,10 +229,7 @@ public class MenuTests
         GameRun.Data.Levels[2].BestTime = 61234;
         GameRun.Data.Levels[2].BestScore = 4200;
         GameRun.Data.Levels[2].Attempts = 3;
-        GameRun.Choose("PlayGame");
-        GameRun.Reach(MenuScenes.PlayGame);
-        GameRun.Choose("LevelSelect");
-        GameRun.Reach(MenuScenes.WorldSelect);
+        OpenWorldSelect();
         HeadlessPlayer.Press("A");
         GameRun.Reach(MenuScenes.LevelSelect);
         HeadlessPlayer.Press("Right");

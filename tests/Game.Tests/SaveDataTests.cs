@@ -1,58 +1,40 @@
-using System;
 using System.IO;
-using Assets.AssetsGearGauntlet.Scripts.Gameplay;
-using UnityEngine;
 using Xunit;
+using UnityEngine;
 
 public class SaveDataTests
 {
-    // A clean engine with the save manager and the doors (whose spinner the storage turns off), over
-    // a new data folder; returns the save file's path.
-    private static string FreshDataFolder()
-    {
-        HeadlessPlayer.Reset();
-        string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("GAME_DATA", folder);
-        HeadlessPlayer.Build(() =>
-        {
-            new GameObject("SaveLoadManager", typeof(SaveLoadManagerRefresh));
-            SceneKit.Doors(SceneKit.Canvas("Canvas", SceneKit.Camera()), true);
-        });
-        return Path.Combine(folder, "SaveData", "LevelData.dat");
-    }
-
+    // The title's A loads the save that an earlier run left in the data folder.
     [Fact]
-    public void SavedProgressIsReadBackFromTheDataFolder()
+    public void TitleALoadsTheSaveOfAnEarlierRun()
     {
-        string file = FreshDataFolder();
-        SaveLoadManagerRefresh.Instance.CreateStorage();
-        Assert.True(File.Exists(file));
-
-        GameData data = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData;
-        data.UnlockedLevels = 12;
-        data.Levels[11].BestTime = 61234;
-        data.Levels[11].RareCollected = true;
+        GameRun.ToMainMenu();
+        GameRun.Data.UnlockedLevels = 12;
+        GameRun.Data.Levels[11].BestTime = 61234;
+        GameRun.Data.Levels[11].RareCollected = true;
         SaveLoadManagerRefresh.Instance.SaveProgress(false);
 
-        PCSaveLoadManager reader = new PCSaveLoadManager();
-        reader.CreateStorage();
-        Assert.Equal(12, reader.GameData.UnlockedLevels);
-        Assert.Equal(61234, reader.GameData.Levels[11].BestTime);
-        Assert.True(reader.GameData.Levels[11].RareCollected);
+        GameRun.Boot(GameRun.DataFolder);
+        GameRun.Reach(MenuScenes.Splash, 20f);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+        Assert.Equal(12, GameRun.Data.UnlockedLevels);
+        Assert.Equal(61234, GameRun.Data.Levels[11].BestTime);
+        Assert.True(GameRun.Data.Levels[11].RareCollected);
     }
 
     [Fact]
     public void ACorruptSaveFileFallsBackToTheDefaults()
     {
-        string file = FreshDataFolder();
+        GameRun.ToTitle();
+        string file = Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4 });
 
-        SaveLoadManagerRefresh.Instance.CreateStorage();
-
-        GameData data = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData;
-        Assert.Equal(1, data.UnlockedLevels);
-        Assert.Equal(GameData.MAX_LEVELS, data.Levels.Length);
-        Assert.Equal(0, data.Levels[11].BestTime);
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.MainMenu);
+        Assert.Equal(1, GameRun.Data.UnlockedLevels);
+        Assert.Equal(GameData.MAX_LEVELS, GameRun.Data.Levels.Length);
+        Assert.Equal(0, GameRun.Data.Levels[11].BestTime);
     }
 }

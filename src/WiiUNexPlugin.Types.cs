@@ -713,8 +713,8 @@ public partial class WiiUNexPlugin
     // Pia: Session
     //==============================
 
-    public enum Status { STATUS_NOT_CONNECTED, STATUS_MIGRATING_SESSION }
-    public enum DisconnectReason { UNKNOWN_REASON }
+    public enum Status { STATUS_NOT_CONNECTED, STATUS_MIGRATING_SESSION, STATUS_CONNECTED }
+    public enum DisconnectReason { UNKNOWN_REASON, LEAVE_SESSION }
     public enum Mode { MODE_NOTHING }
     public enum SessionType { }
     public enum SelectionMethod { }
@@ -791,25 +791,31 @@ public partial class WiiUNexPlugin
 
     public struct WUPP_JOIN_SESSION_SETTING
     {
+        public uint sessionId;
     }
 
     public struct WUPP_UPDATE_SESSION_SETTING
     {
+        public ushort MaxParticipants;
     }
 
     public struct WUPP_SESSION_SESSIONINFO
     {
+        public uint sessionId;
+        public uint GameMode;
+        public uint[] Attributes;
     }
 
     public struct WUPP_SESSION_UPDATEDATA
     {
+        public ulong stationId;
     }
 
     //==============================
     // Pia: Transport
     //==============================
 
-    public enum TransportProtocol { }
+    public enum TransportProtocol { PROTOCOL_UNRELIABLE, PROTOCOL_RELIABLE }
     public enum WUPP_RESULT { }
     public enum ReliableBroadcastState { STATE_RECEIVE_SUCCESS, STATE_RECEIVE_FAILURE }
 
@@ -822,6 +828,8 @@ public partial class WiiUNexPlugin
 
     public struct WUPP_TRANSPORT_STARTSEND
     {
+        public int handle;
+        public List<byte> data;
     }
 
     public struct WUPP_TRANSPORT_TRANSFERSETTING
@@ -882,8 +890,8 @@ public partial class WiiUNexPlugin
 
     public enum CloneKind { }
     public enum CloneElementKind { }
-    public enum CloneState { STATE_NOT_INITIALIZED }
-    public enum LockStatus { LOCK_STATUS_UNLOCKED }
+    public enum CloneState { STATE_NOT_INITIALIZED, STATE_STOPPED, STATE_STARTED }
+    public enum LockStatus { LOCK_STATUS_UNLOCKED, LOCK_STATUS_LOCKED }
 
     public struct WUPP_CLONE_SETTING
     {
@@ -895,37 +903,54 @@ public partial class WiiUNexPlugin
 
     public struct WUPP_CLONE_PARAM
     {
+        public uint cloneId;
     }
 
     [StructLayout(LayoutKind.Sequential)]
     public struct WUPP_CLONE_PARAM_INT
     {
+        public uint cloneId;
+
         public WUPP_CLONE_PARAM_INT(WUPP_CLONE_PARAM src)
         {
+            cloneId = src.cloneId;
         }
     }
 
     public struct WUPP_CLONE_ELEMENT_PARAM
     {
+        public uint cloneId;
+        public uint elementId;
     }
 
     public struct WUPP_CLONE_UNREGISTERELEMENT_PARAM
     {
+        public uint cloneId;
+        public uint elementId;
     }
 
     public struct WUPP_CLONE_SETELEMENT_PARAM
     {
+        public uint cloneId;
+        public uint elementId;
     }
 
     [StructLayout(LayoutKind.Sequential)]
     public struct WUPP_CLONE_ELEMENT_PARAM_INT
     {
+        public uint cloneId;
+        public uint elementId;
+
         public WUPP_CLONE_ELEMENT_PARAM_INT(WUPP_CLONE_ELEMENT_PARAM src)
         {
+            cloneId = src.cloneId;
+            elementId = src.elementId;
         }
 
         public WUPP_CLONE_ELEMENT_PARAM_INT(WUPP_CLONE_UNREGISTERELEMENT_PARAM src)
         {
+            cloneId = src.cloneId;
+            elementId = src.elementId;
         }
     }
 
@@ -937,5 +962,6 @@ public partial class WiiUNexPlugin
         public CloneKind cloneType;
         public CloneElementKind elementType;
         public WiiUNexPluginUser.WUPP_USERCLONE_TYPENUM elementTypeNo;
+        public byte[] value;
     }
 }

@@ -151,12 +151,21 @@ public partial class WiiUNexPlugin
     public enum SearchTarget { }
     public enum SearchSortColumn { }
     public enum SearchSortOrder { }
-    [Flags] public enum DataFlag { }
-    [Flags] public enum ModificationFlag { }
+    [Flags] public enum DataFlag { DATA_FLAG_NONE = 0, DATA_FLAG_NEED_COMPLETION = 0x40 }
+    [Flags] public enum ModificationFlag
+    {
+        MODIFICATION_FLAG_NONE = 0,
+        MODIFICATION_FLAG_NAME = 0x1,
+        MODIFICATION_FLAG_ACCESS_PERMISSION = 0x2,
+        MODIFICATION_FLAG_UPDATE_PERMISSION = 0x4,
+        MODIFICATION_FLAG_PERIOD = 0x8,
+        MODIFICATION_FLAG_TAGS = 0x20,
+        MODIFICATION_FLAG_DATA_TYPE = 0x80
+    }
     [Flags] public enum ResultFlag { }
     [Flags] public enum Ranking2GetOptionFlags { }
     [Flags] public enum Ranking2SortFlags { }
-    public enum Ranking2Mode { }
+    public enum Ranking2Mode { USER_RANKING, NEAR_RANKING, RANGE_RANKING, FRIEND_RANKING }
 
     //==============================
     // Async results
@@ -264,10 +273,19 @@ public partial class WiiUNexPlugin
 
     public class WUNP_RANKINGSTATS
     {
+        public uint count;
+        public double sum;
+        public double min;
+        public double max;
+        public double average;
     }
 
     public struct WUNP_RANKINGCHANGEATTRB
     {
+        public byte group0;
+        public byte group1;
+        public ulong param;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);
@@ -276,6 +294,9 @@ public partial class WiiUNexPlugin
 
     public struct WUNP_GETCACHEDTOPXRANKINGSPARAM
     {
+        public List<uint> categories;
+        public byte length;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);
@@ -356,6 +377,8 @@ public partial class WiiUNexPlugin
 
     public struct WUNP_RANKING2GETBYLISTPARAM
     {
+        public uint category;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);
@@ -386,6 +409,9 @@ public partial class WiiUNexPlugin
 
     public class WUNP_RANKING2CATEGORYSETTING
     {
+        public uint minimumScore;
+        public uint maximumScore;
+        public uint lowestRank;
     }
 
     //==============================
@@ -394,6 +420,9 @@ public partial class WiiUNexPlugin
 
     public struct WUNP_POSTCONTENT_PARAM
     {
+        public List<uint> topics;
+        public string message;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);
@@ -403,6 +432,8 @@ public partial class WiiUNexPlugin
     [StructLayout(LayoutKind.Sequential)]
     public struct WUNP_GETCONTENT_PARAM
     {
+        public uint topic;
+        public uint size;
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -418,10 +449,16 @@ public partial class WiiUNexPlugin
         public IntPtr topics;
     }
 
-    public class WUNP_SUBSCRIBERCONTENT
+    public struct WUNP_SUBSCRIBERCONTENT
     {
+        public ulong contentId;
+        public uint principalId;
+        public List<uint> topics;
+        public string message;
+
         public WUNP_SUBSCRIBERCONTENT(IntPtr src)
         {
+            this = TakeOver<WUNP_SUBSCRIBERCONTENT>(src);
         }
     }
 
@@ -488,6 +525,19 @@ public partial class WiiUNexPlugin
 
     public class WUNP_DATASTOREMETAINFO
     {
+        public ulong dataId;
+        public uint ownerId;
+        public uint size;
+        public string name;
+        public ushort dataType;
+        public ushort period;
+        public WUNP_DATASTOREPERMISSION accessPermission;
+        public WUNP_DATASTOREPERMISSION updatePermission;
+        public List<string> tags;
+        public WUNP_DATETIME createdTime;
+        public WUNP_DATETIME updatedTime;
+        public WUNP_DATETIME referredTime;
+        public WUNP_DATETIME expireTime;
     }
 
     public class WUNP_DATASTORESEARCHRESULT
@@ -499,18 +549,30 @@ public partial class WiiUNexPlugin
 
     public class WUNP_DATASTORERESULT
     {
+        public ulong dataId;
+        public uint netErrCode;
     }
 
     public class WUNP_DATASTORERATINGINFO
     {
+        public sbyte slot;
+        public long totalValue;
+        public uint count;
+        public long initialValue;
     }
 
     public class WUNP_DATASTOREPERSISTENCEINFO
     {
+        public uint ownerId;
+        public ushort persistenceSlotId;
+        public ulong dataId;
     }
 
     public class WUNP_DATASTOREPASSWORDINFO
     {
+        public ulong dataId;
+        public ulong accessPassword;
+        public ulong updatePassword;
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -522,6 +584,9 @@ public partial class WiiUNexPlugin
 
     public struct WUNP_DATASTOREDELETEDATALIST
     {
+        public List<WUNP_DATASTOREDELETEPARAM> deleteParams;
+        public bool transactional;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);
@@ -557,6 +622,8 @@ public partial class WiiUNexPlugin
     [StructLayout(LayoutKind.Sequential)]
     public struct WUNP_DATASTORETOUCHPARAM
     {
+        public ulong dataId;
+        public ulong accessPassword;
     }
 
     public struct WUNP_DATASTOREGETMETAPARAM
@@ -633,15 +700,23 @@ public partial class WiiUNexPlugin
     [StructLayout(LayoutKind.Sequential)]
     public struct WUNP_DATASTORERATINGTARGET
     {
+        public ulong dataId;
+        public sbyte slot;
     }
 
     [StructLayout(LayoutKind.Sequential)]
     public struct WUNP_DATASTORERATEOBJECTPARAM
     {
+        public int rateValue;
+        public ulong accessPassword;
     }
 
     public struct WUNP_DATASTORERATEOBJECTDATALIST
     {
+        public List<WUNP_DATASTORERATINGTARGET> targets;
+        public List<WUNP_DATASTORERATEOBJECTPARAM> rateParams;
+        public bool transactional;
+
         public IntPtr ExchangeIntPtr(ref List<IntPtr> useptr)
         {
             return HandOver(this, ref useptr);

@@ -6,7 +6,8 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Every entry point copies its inputs into a NexRequest during the call (the caller frees
 /// them on return) and hands it to Request, the one way to the server. The server's answer is
-/// queued under the request's id and handed out by the next UpdateNexPiaPluginInt.
+/// queued under the request's id and handed out by the next UpdateNexPiaPluginInt. The login
+/// belongs to the console's account: under another account the plugin is logged out.
 /// </summary>
 public partial class WiiUNexPlugin
 {
@@ -15,7 +16,16 @@ public partial class WiiUNexPlugin
     private static List<IntPtr> s_DeliveredBlocks = new List<IntPtr>();
     private static uint s_LoginPid;
     private static bool s_Logined;
-    private static Dictionary<WUNP_ASYNCRESULT_NUM, uint> s_DataStoreSettings = new Dictionary<WUNP_ASYNCRESULT_NUM, uint>();
+
+    private static bool Logined
+    {
+        get
+        {
+            int principalId = 0;
+            WiiUAccountSystemPlugin.GetPrincipalId(ref principalId, WiiUAccountSystemPlugin.GetCurrentAccountSlotNumber());
+            return s_Logined && s_LoginPid == (uint)principalId;
+        }
+    }
 
     static bool UpdateNexPiaPluginInt(ref IntPtr src)
     {
@@ -38,7 +48,7 @@ public partial class WiiUNexPlugin
     private static bool Request(WUNP_ASYNCRESULT_NUM asyncNum, uint asyncId, params object[] args)
     {
         bool isServerCall = (int)asyncNum < PIA_ASYNCRESULT_NUM_FIRST && asyncNum != WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_LOGIN;
-        if (isServerCall && !s_Logined)
+        if (isServerCall && !Logined)
         {
             return false;
         }
@@ -68,9 +78,30 @@ public partial class WiiUNexPlugin
         result.asyncNum = asyncNum;
         result.netErrCode = answer.netErrCode;
         result.returnCode = answer.returnCode;
-        result.param1 = (answer.param1 == null) ? IntPtr.Zero : HandOver(answer.param1, ref s_PendingBlocks);
+        result.param1 = (answer.param1 == null) ? IntPtr.Zero : HandOverResult(asyncNum, answer.param1);
         result.param2 = (answer.param2 == null) ? IntPtr.Zero : HandOver(answer.param2, ref s_PendingBlocks);
         s_PendingResults.Add(result);
+    }
+
+    // The cached rankings and the subscriber contents cross as arrays of handles (the latter an
+    // array of arrays); every other result as one handle.
+    private static IntPtr HandOverResult(WUNP_ASYNCRESULT_NUM asyncNum, object result)
+    {
+        switch (asyncNum)
+        {
+            case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
+                return HandOverArray(((List<WUNP_RANKINGRESULT>)result).ConvertAll(r => HandOver(r, ref s_PendingBlocks)));
+            case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_GETCONTENTS:
+                return HandOverArray(((List<List<WUNP_SUBSCRIBERCONTENT>>)result).ConvertAll(topic => HandOverArray(topic.ConvertAll(c => HandOver(c, ref s_PendingBlocks)))));
+        }
+        return HandOver(result, ref s_PendingBlocks);
+    }
+
+    private static IntPtr HandOverArray(List<IntPtr> items)
+    {
+        CppArray_INT array = new CppArray_INT();
+        array.ptr = CppArray.ListToIntPtr(ref s_PendingBlocks, ref items);
+        return CopyStruct(array, ref s_PendingBlocks);
     }
 
     private static List<T> ReadArray<T>(IntPtr p)
@@ -128,7 +159,7 @@ public partial class WiiUNexPlugin
 
     static bool NGS_IsLoginedInt()
     {
-        return s_Logined;
+        return Logined;
     }
 
     //==============================
@@ -410,65 +441,41 @@ public partial class WiiUNexPlugin
     }
 
     //==============================
-    // DataStore settings (kept by the plugin itself)
+    // DataStore settings
     //==============================
-
-    private static bool SetDataStoreSetting(uint asyncId, WUNP_ASYNCRESULT_NUM asyncNum, WUNP_ASYNCRESULT_NUM getNum, uint value)
-    {
-        if (!s_Logined)
-        {
-            return false;
-        }
-        s_DataStoreSettings[getNum] = value;
-        Complete(asyncId, asyncNum, new NexAnswer());
-        return true;
-    }
-
-    private static bool GetDataStoreSetting(uint asyncId, WUNP_ASYNCRESULT_NUM getNum, uint defaultValue)
-    {
-        if (!s_Logined)
-        {
-            return false;
-        }
-        uint value;
-        NexAnswer answer = new NexAnswer();
-        answer.param1 = s_DataStoreSettings.TryGetValue(getNum, out value) ? value : defaultValue;
-        Complete(asyncId, getNum, answer);
-        return true;
-    }
 
     static bool DataStore_SetHttpThreadPriorityInt(uint asyncId, uint priority)
     {
-        return SetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPTHREADPRIORITY, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPTHREADPRIORITY, priority);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPTHREADPRIORITY, asyncId, priority);
     }
 
     static bool DataStore_GetHttpThreadPriorityInt(uint asyncId)
     {
-        return GetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPTHREADPRIORITY, 16u);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPTHREADPRIORITY, asyncId);
     }
 
     static bool DataStore_SetRelayBufferSizeInt(uint asyncId, uint size)
     {
-        return SetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETRELAYBUFFERSIZE, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE, size);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETRELAYBUFFERSIZE, asyncId, size);
     }
 
     static bool DataStore_GetRelayBufferSizeInt(uint asyncId)
     {
-        return GetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE, 64u * 1024u);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE, asyncId);
     }
 
     static bool DataStore_SetHttpBufferSizeInt(uint asyncId, uint size)
     {
-        return SetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPBUFFERSIZE, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE, size);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPBUFFERSIZE, asyncId, size);
     }
 
     static bool DataStore_GetHttpBufferSizeInt(uint asyncId)
     {
-        return GetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE, 64u * 1024u);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE, asyncId);
     }
 
     static bool DataStore_SetDataTransferTimeoutInt(uint asyncId, uint timeoutBytesPerSecond, int minimumTimeoutMilliSecond)
     {
-        return SetDataStoreSetting(asyncId, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETDATATRANSFERTIMEOUT, WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETDATATRANSFERTIMEOUT, timeoutBytesPerSecond);
+        return Request(WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETDATATRANSFERTIMEOUT, asyncId, timeoutBytesPerSecond, minimumTimeoutMilliSecond);
     }
 }

@@ -1,5 +1,9 @@
-// Plain stand-in for the console's online servers: the one place that answers the plugin's requests.
+// Plain stand-in for the console's online servers: the one place that answers the plugin's requests, the login and the ranking service.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using UnityEngine;
 
 /// <summary>
 /// One request as the plugin parsed it: args holds the entry point's inputs in call order
@@ -26,18 +30,52 @@ public class NexAnswer
         answer.netErrCode = netErrCode;
         return answer;
     }
+
+    public static NexAnswer Of(object param1, object param2 = null)
+    {
+        NexAnswer answer = new NexAnswer();
+        answer.param1 = param1;
+        answer.param2 = param2;
+        return answer;
+    }
 }
 
 /// <summary>
 /// Answers every request with "not available". A server for more services derives from this
-/// class, answers the requests it serves and leaves the rest to base.Answer; it is put in place
-/// by setting Current.
+/// class, answers the requests it serves and leaves the rest to base.Answer; each service's
+/// server derives from the one before it (login and Ranking, Ranking2, DataStore, Subscriber).
+/// The server belongs to the servers' folder (GAME_SERVERS, by default the data folder): a run
+/// under another folder meets another server, whose Ranking boards are that folder's file.
 /// </summary>
 public class NexServer
 {
     public const uint NET_ERR_NOT_AVAILABLE = 0x10FFFF;
 
-    public static NexServer Current = new NexRankingServer();
+    private static NexServer s_Current;
+
+    public readonly string Folder = ServersFolder;
+
+    public static string ServersFolder
+    {
+        get
+        {
+            string folder = Environment.GetEnvironmentVariable("GAME_SERVERS");
+            return string.IsNullOrEmpty(folder) ? Application.persistentDataPath : folder;
+        }
+    }
+
+    public static NexServer Current
+    {
+        get
+        {
+            if (s_Current == null || s_Current.Folder != ServersFolder)
+            {
+                s_Current = new NexSubscriberServer();
+            }
+            return s_Current;
+        }
+        set { s_Current = value; }
+    }
 
     public virtual NexAnswer Answer(NexRequest request)
     {
@@ -46,15 +84,18 @@ public class NexServer
 }
 
 /// <summary>
-/// The game server's login and its ranking service, kept in memory: scores per category and
-/// principal id, each player's common data (the name), and a unique id per player.
+/// The game server's login and its ranking service: scores per category and player, each
+/// player's common data (the name) and unique id. They are kept in the file RankingBoards.json
+/// in the servers' folder, read for each request and written back after it, so that runs under
+/// other accounts sharing the folder play on the same boards.
 /// </summary>
 public class NexRankingServer : NexServer
 {
     public const uint NET_ERR_RANKING_NO_DATA = 0x1030F1;
 
-    private class Score
+    public class Score
     {
+        public uint category;
         public uint principalId;
         public ulong nexUniqueId;
         public uint score;
@@ -64,11 +105,18 @@ public class NexRankingServer : NexServer
         public long sequence;
     }
 
-    private Dictionary<uint, List<Score>> m_Scores = new Dictionary<uint, List<Score>>();
-    private Dictionary<uint, WiiUNexPlugin.OrderBy> m_OrderBy = new Dictionary<uint, WiiUNexPlugin.OrderBy>();
-    private Dictionary<uint, List<byte>> m_CommonData = new Dictionary<uint, List<byte>>();
-    private Dictionary<uint, ulong> m_UniqueIds = new Dictionary<uint, ulong>();
-    private long m_Sequence;
+    public class Boards
+    {
+        public List<Score> scores = new List<Score>();
+        public Dictionary<uint, WiiUNexPlugin.OrderBy> orderBy = new Dictionary<uint, WiiUNexPlugin.OrderBy>();
+        public Dictionary<uint, List<byte>> commonData = new Dictionary<uint, List<byte>>();
+        public Dictionary<uint, ulong> uniqueIds = new Dictionary<uint, ulong>();
+        public long sequence;
+    }
+
+    private static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { IncludeFields = true };
+
+    private string BoardsFile { get { return Path.Combine(Folder, "RankingBoards.json"); } }
 
     public override NexAnswer Answer(NexRequest request)
     {
@@ -77,71 +125,160 @@ public class NexRankingServer : NexServer
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_LOGIN:
                 return Login((uint)request.args[2]);
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_GETUNIQUEID:
-                return UniqueId(request.principalId);
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPLOADSCORE:
-                return UploadScore(request.principalId, (WiiUNexPlugin.WUNP_RANKINGSCORE)request.args[0], (ulong)request.args[1]);
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPLOADCOMMONDATA:
-                m_CommonData[request.principalId] = new List<byte>((List<byte>)request.args[0]);
-                return new NexAnswer();
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKING:
-                uint principalId = (uint)request.args[1];
-                return GetRanking((WiiUNexPlugin.WUNP_RANKINGORDER)request.args[0], principalId == 0 ? request.principalId : principalId);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_DELETESCORE:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCOMMONDATA:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_DELETECOMMONDATA:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETSTATS:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYPIDLIST:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYUIDLIST:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETAPPROXORDER:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEATTRIBUTES:
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
+                Boards boards = Load();
+                NexAnswer answer = Ranking(boards, request, request.args);
+                Save(boards);
+                return answer;
         }
         return base.Answer(request);
     }
 
+    private Boards Load()
+    {
+        return File.Exists(BoardsFile) ? JsonSerializer.Deserialize<Boards>(File.ReadAllText(BoardsFile), s_Json) : new Boards();
+    }
+
+    private void Save(Boards boards)
+    {
+        Directory.CreateDirectory(Folder);
+        string written = BoardsFile + "." + Environment.ProcessId;
+        File.WriteAllText(written, JsonSerializer.Serialize(boards, s_Json));
+        File.Move(written, BoardsFile, true);
+    }
+
     private NexAnswer Login(uint principalId)
     {
-        if (principalId == 0)
-        {
-            return NexAnswer.Error(NET_ERR_NOT_AVAILABLE);
-        }
-        NexAnswer answer = new NexAnswer();
-        answer.param1 = principalId;
-        return answer;
+        return principalId == 0 ? NexAnswer.Error(NET_ERR_NOT_AVAILABLE) : NexAnswer.Of(principalId);
     }
 
-    private NexAnswer UniqueId(uint principalId)
+    private static NexAnswer Ranking(Boards boards, NexRequest request, object[] args)
     {
-        ulong uniqueId;
-        if (!m_UniqueIds.TryGetValue(principalId, out uniqueId))
+        uint pid = request.principalId;
+        switch (request.asyncNum)
         {
-            uniqueId = (ulong)m_UniqueIds.Count + 1;
-            m_UniqueIds[principalId] = uniqueId;
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_GETUNIQUEID:
+                ulong uniqueId;
+                if (!boards.uniqueIds.TryGetValue(pid, out uniqueId))
+                {
+                    uniqueId = (ulong)boards.uniqueIds.Count + 1;
+                    boards.uniqueIds[pid] = uniqueId;
+                }
+                return NexAnswer.Of(uniqueId);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPLOADSCORE:
+                UploadScore(boards, pid, (WiiUNexPlugin.WUNP_RANKINGSCORE)args[0], (ulong)args[1]);
+                return new NexAnswer();
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPLOADCOMMONDATA:
+                boards.commonData[pid] = new List<byte>((List<byte>)args[0]);
+                return new NexAnswer();
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCOMMONDATA:
+                List<byte> common;
+                return boards.commonData.TryGetValue(pid, out common) ? NexAnswer.Of(new List<byte>(common)) : NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_DELETECOMMONDATA:
+                return boards.commonData.Remove(pid) ? new NexAnswer() : NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_DELETESCORE:
+                return boards.scores.RemoveAll(Own(pid, (bool)args[0], (uint)args[1], (ulong)args[2])) > 0 ? new NexAnswer() : NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEATTRIBUTES:
+                WiiUNexPlugin.WUNP_RANKINGCHANGEATTRB attributes = (WiiUNexPlugin.WUNP_RANKINGCHANGEATTRB)args[0];
+                List<Score> changed = boards.scores.FindAll(Own(pid, (bool)args[1], (uint)args[2], (ulong)args[3]));
+                foreach (Score s in changed)
+                {
+                    s.group0 = attributes.group0;
+                    s.group1 = attributes.group1;
+                    s.param = attributes.param;
+                }
+                return changed.Count > 0 ? new NexAnswer() : NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
+                WiiUNexPlugin.WUNP_GETCACHEDTOPXRANKINGSPARAM top = (WiiUNexPlugin.WUNP_GETCACHEDTOPXRANKINGSPARAM)args[0];
+                List<WiiUNexPlugin.WUNP_RANKINGRESULT> results = new List<WiiUNexPlugin.WUNP_RANKINGRESULT>();
+                foreach (uint category in top.categories)
+                {
+                    results.Add(Rows(boards, Board(boards, category), 0, top.length, s => true));
+                }
+                return NexAnswer.Of(results);
         }
-        NexAnswer answer = new NexAnswer();
-        answer.param1 = uniqueId;
-        return answer;
+
+        WiiUNexPlugin.WUNP_RANKINGORDER order = (WiiUNexPlugin.WUNP_RANKINGORDER)args[0];
+        List<Score> board = Board(boards, order.category);
+        if (board.Count == 0)
+        {
+            return NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
+        }
+        switch (request.asyncNum)
+        {
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETSTATS:
+                WiiUNexPlugin.WUNP_RANKINGSTATS stats = new WiiUNexPlugin.WUNP_RANKINGSTATS();
+                stats.count = (uint)board.Count;
+                stats.min = double.MaxValue;
+                foreach (Score s in board)
+                {
+                    stats.sum += s.score;
+                    stats.min = Math.Min(stats.min, s.score);
+                    stats.max = Math.Max(stats.max, s.score);
+                }
+                stats.average = stats.sum / stats.count;
+                return NexAnswer.Of(stats);
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYPIDLIST:
+                List<uint> pids = (List<uint>)args[1];
+                return Found(Rows(boards, board, 0, int.MaxValue, s => pids.Contains(s.principalId)));
+            case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYUIDLIST:
+                List<ulong> uids = (List<ulong>)args[1];
+                return Found(Rows(boards, board, 0, int.MaxValue, s => uids.Contains(s.nexUniqueId)));
+        }
+
+        // GETRANKING and GETAPPROXORDER name a player (0: the one logged in) and a unique id.
+        uint player = (uint)args[1] == 0 ? pid : (uint)args[1];
+        int own = board.FindIndex(s => s.principalId == player && s.nexUniqueId == (ulong)args[2]);
+        if (request.asyncNum == WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETAPPROXORDER)
+        {
+            return own < 0 ? NexAnswer.Error(NET_ERR_RANKING_NO_DATA) : NexAnswer.Of((uint)own + 1);
+        }
+        int first = (int)order.offset;
+        if (order.mode == WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR)
+        {
+            first = own < 0 ? board.Count : Math.Max(0, Math.Min(own - order.length / 2, board.Count - order.length));
+        }
+        return Found(Rows(boards, board, first, order.length, s => true));
     }
 
-    private NexAnswer UploadScore(uint principalId, WiiUNexPlugin.WUNP_RANKINGSCORE upload, ulong nexUniqueId)
+    private static Predicate<Score> Own(uint principalId, bool useCategory, uint category, ulong nexUniqueId)
     {
-        List<Score> scores;
-        if (!m_Scores.TryGetValue(upload.category, out scores))
-        {
-            scores = new List<Score>();
-            m_Scores[upload.category] = scores;
-        }
-        m_OrderBy[upload.category] = upload.orderBy;
-        Score entry = scores.Find(s => s.principalId == principalId && s.nexUniqueId == nexUniqueId);
+        return s => s.principalId == principalId && s.nexUniqueId == nexUniqueId && (!useCategory || s.category == category);
+    }
+
+    private static void UploadScore(Boards boards, uint principalId, WiiUNexPlugin.WUNP_RANKINGSCORE upload, ulong nexUniqueId)
+    {
+        boards.orderBy[upload.category] = upload.orderBy;
+        Score entry = boards.scores.Find(Own(principalId, true, upload.category, nexUniqueId));
         if (entry == null)
         {
             entry = new Score();
+            entry.category = upload.category;
             entry.principalId = principalId;
             entry.nexUniqueId = nexUniqueId;
             entry.score = upload.score;
-            entry.sequence = ++m_Sequence;
-            scores.Add(entry);
+            entry.sequence = ++boards.sequence;
+            boards.scores.Add(entry);
         }
         else if (IsBetter(upload.score, entry.score, upload.orderBy))
         {
             entry.score = upload.score;
-            entry.sequence = ++m_Sequence;
+            entry.sequence = ++boards.sequence;
         }
         entry.group0 = upload.group0;
         entry.group1 = upload.group1;
         entry.param = upload.param;
-        return new NexAnswer();
     }
 
     private static bool IsBetter(uint score, uint than, WiiUNexPlugin.OrderBy orderBy)
@@ -149,50 +286,44 @@ public class NexRankingServer : NexServer
         return orderBy == WiiUNexPlugin.OrderBy.DESC ? score > than : score < than;
     }
 
-    private NexAnswer GetRanking(WiiUNexPlugin.WUNP_RANKINGORDER order, uint principalId)
+    // A category's scores, best first by the order of its last upload, ties to the earlier score.
+    private static List<Score> Board(Boards boards, uint category)
     {
-        List<Score> scores;
-        if (!m_Scores.TryGetValue(order.category, out scores) || scores.Count == 0)
-        {
-            return NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
-        }
-        WiiUNexPlugin.OrderBy orderBy = m_OrderBy[order.category];
-        List<Score> sorted = new List<Score>(scores);
-        sorted.Sort((a, b) => a.score != b.score ? (IsBetter(a.score, b.score, orderBy) ? -1 : 1) : a.sequence.CompareTo(b.sequence));
+        List<Score> board = boards.scores.FindAll(s => s.category == category);
+        WiiUNexPlugin.OrderBy orderBy;
+        boards.orderBy.TryGetValue(category, out orderBy);
+        board.Sort((a, b) => a.score != b.score ? (IsBetter(a.score, b.score, orderBy) ? -1 : 1) : a.sequence.CompareTo(b.sequence));
+        return board;
+    }
 
-        int first = (int)order.offset;
-        if (order.mode == WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR)
-        {
-            int own = sorted.FindIndex(s => s.principalId == principalId);
-            if (own < 0)
-            {
-                return NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
-            }
-            first = System.Math.Max(0, System.Math.Min(own - order.length / 2, sorted.Count - order.length));
-        }
-        if (first >= sorted.Count)
-        {
-            return NexAnswer.Error(NET_ERR_RANKING_NO_DATA);
-        }
-
+    // Up to count rows of the board from first on that match, each with its order on the board.
+    private static WiiUNexPlugin.WUNP_RANKINGRESULT Rows(Boards boards, List<Score> board, int first, int count, Predicate<Score> match)
+    {
         WiiUNexPlugin.WUNP_RANKINGRESULT result = new WiiUNexPlugin.WUNP_RANKINGRESULT();
-        for (int i = first; i < sorted.Count && i < first + order.length; ++i)
+        for (int i = Math.Max(0, first); i < board.Count && result.rankDataList.Count < count; ++i)
         {
+            if (!match(board[i]))
+            {
+                continue;
+            }
             WiiUNexPlugin.WUNP_RANKINGRANKDATA row = new WiiUNexPlugin.WUNP_RANKINGRANKDATA();
-            row.principalId = sorted[i].principalId;
-            row.nexUniqueId = sorted[i].nexUniqueId;
+            row.principalId = board[i].principalId;
+            row.nexUniqueId = board[i].nexUniqueId;
             row.order = (uint)i + 1;
-            row.category = order.category;
-            row.score = sorted[i].score;
-            row.group0 = sorted[i].group0;
-            row.group1 = sorted[i].group1;
-            row.param = sorted[i].param;
+            row.category = board[i].category;
+            row.score = board[i].score;
+            row.group0 = board[i].group0;
+            row.group1 = board[i].group1;
+            row.param = board[i].param;
             List<byte> commonData;
-            row.commonData = m_CommonData.TryGetValue(row.principalId, out commonData) ? new List<byte>(commonData) : null;
+            row.commonData = boards.commonData.TryGetValue(row.principalId, out commonData) ? new List<byte>(commonData) : null;
             result.rankDataList.Add(row);
         }
-        NexAnswer answer = new NexAnswer();
-        answer.param1 = result;
-        return answer;
+        return result;
+    }
+
+    private static NexAnswer Found(WiiUNexPlugin.WUNP_RANKINGRESULT result)
+    {
+        return result.rankDataList.Count == 0 ? NexAnswer.Error(NET_ERR_RANKING_NO_DATA) : NexAnswer.Of(result);
     }
 }

@@ -21,6 +21,7 @@ public static class NexServicesExample
         TextWriter log = HeadlessPlayer.Output;
         HeadlessPlayer.Output = TextWriter.Null;
 
+        Console.WriteLine("== Online services ==");
         GameObject services = new GameObject("NexServices");
         DataStore(services.AddComponent<WUNC_DataStore_Upload>(), services.AddComponent<WUNC_DataStore_Download>());
         Ranking2(services.AddComponent<WUNA_Ranking2>());

@@ -1,16 +1,20 @@
-/* Plain stand-in for the console libraries AccountSystemPlugin, MiiPlugin, OLVPlugin (the social posting service, with its posts kept in memory) and WiiU-nnPlugins (network auto-connect). */
+/* Plain stand-in for the console libraries AccountSystemPlugin, MiiPlugin, OLVPlugin (the social posting service, with its posts kept in memory) and WiiU-nnPlugins (network auto-connect). Uses the system's libjpeg. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
 #include <pthread.h>
+#include <jpeglib.h>
 
 #define OLV_ERROR_NO_SUCH_POST 1159404u
 #define OLV_ERROR_BAD_STAMP 1159400u
 #define MAX_TAGS 8
 #define APP_DATA_MAX 1024
 #define FFL_STORE_SIZE 96
+#define BODY_W 320
+#define BODY_H 120
+#define BODY_IMAGE_SIZE (18 + BODY_W * BODY_H * 4)
 
 typedef struct { int32_t netErrorCode; int32_t returnCode; int32_t isFail; } nnPluginResult;
 
@@ -29,6 +33,7 @@ typedef struct Post
     int64_t date;
     int feeling;
     uint8_t mii[FFL_STORE_SIZE];
+    uint8_t *image;
     struct Post *next;
 } Post;
 
@@ -186,10 +191,24 @@ char *AccountSystem_GetIndependentServerToken(const char *clientId, uint32_t *er
     return token;
 }
 
+/* The friends' principal ids from CONSOLE_FRIEND_IDS, separated by commas. */
 int AccountSystem_GetFriendListIDs(int32_t *ids, int cap, uint32_t *err)
 {
     *err = 0;
-    return 0;
+    const char *s = getenv("CONSOLE_FRIEND_IDS");
+    char *end;
+    int n = 0;
+    while (s && *s && n < cap)
+    {
+        uint32_t id = (uint32_t)strtoul(s, &end, 10);
+        if (end == s)
+        {
+            break;
+        }
+        ids[n++] = (int32_t)id;
+        s = *end == ',' ? end + 1 : end;
+    }
+    return n;
 }
 
 int AccountSystem_GetMiiName(uint16_t *buf, int cap, int slot, uint32_t *err)
@@ -208,6 +227,19 @@ uint8_t AccountSystem_GetFriendPresenceLanguageCode(uint32_t *err)
 int AccountSystem_AddRecentPlayRecords(int n, const uint8_t *me, const uint8_t *names, const uint8_t *lang, const uint32_t *pids, uint32_t *err)
 {
     *err = 0;
+    for (int i = 0; i < n; i++)
+    {
+        uint16_t name[17];
+        for (int c = 0; c < 17; c++)
+        {
+            name[c] = (uint16_t)(names[i * 34 + c * 2] << 8 | names[i * 34 + c * 2 + 1]);
+        }
+        name[16] = 0;
+        char *utf8 = utf16_to_utf8(name);
+        printf("account: played with %s (principal id %u, language %u)\n", utf8, pids[i], lang[i]);
+        free(utf8);
+    }
+    fflush(stdout);
     return n >= 0;
 }
 
@@ -332,6 +364,54 @@ int OLV_Init(uint32_t *err)
 
 void OLV_Finalize(void) { }
 
+/* A post's screenshot (JPEG) is kept as its body image: an 18-byte TGA header, then 320x120 pixels (BGRA, top row first) scaled from it. */
+static uint8_t *body_image(const uint8_t *jpeg, int len)
+{
+    if (!jpeg || len <= 0)
+    {
+        return NULL;
+    }
+    struct jpeg_decompress_struct d;
+    struct jpeg_error_mgr e;
+    d.err = jpeg_std_error(&e);
+    jpeg_create_decompress(&d);
+    jpeg_mem_src(&d, jpeg, (unsigned long)len);
+    jpeg_read_header(&d, TRUE);
+    d.out_color_space = JCS_RGB;
+    jpeg_start_decompress(&d);
+    int w = (int)d.output_width, h = (int)d.output_height;
+    uint8_t *rgb = malloc((size_t)w * h * 3);
+    while (d.output_scanline < d.output_height)
+    {
+        JSAMPROW row = rgb + (size_t)d.output_scanline * w * 3;
+        jpeg_read_scanlines(&d, &row, 1);
+    }
+    jpeg_finish_decompress(&d);
+    jpeg_destroy_decompress(&d);
+
+    uint8_t *tga = calloc(1, BODY_IMAGE_SIZE);
+    tga[2] = 2;
+    tga[12] = BODY_W & 0xFF;
+    tga[13] = BODY_W >> 8;
+    tga[14] = BODY_H;
+    tga[16] = 32;
+    tga[17] = 0x28;
+    for (int y = 0; y < BODY_H; y++)
+    {
+        for (int x = 0; x < BODY_W; x++)
+        {
+            const uint8_t *s = rgb + ((size_t)(y * h / BODY_H) * w + x * w / BODY_W) * 3;
+            uint8_t *t = tga + 18 + (y * BODY_W + x) * 4;
+            t[0] = s[2];
+            t[1] = s[1];
+            t[2] = s[0];
+            t[3] = 255;
+        }
+    }
+    free(rgb);
+    return tga;
+}
+
 int OLV_OpenPostApplication(const char *topic, const char **tags, int ntags, const char *text, const uint8_t *jpeg, int jpegLen, const uint8_t *app, int appLen, int maxBody, uint32_t *err)
 {
     *err = 0;
@@ -350,12 +430,13 @@ int OLV_OpenPostApplication(const char *topic, const char **tags, int ntags, con
     }
     p->date = (int64_t)time(NULL);
     fill_mii(p->mii, p->nickname, principal_id());
+    p->image = body_image(jpeg, jpegLen);
 
     pthread_mutex_lock(&s_lock);
     snprintf(p->id, sizeof p->id, "POST%08d", ++s_postCount);
     p->next = s_posts;
     s_posts = p;
-    s_postBytes += sizeof(Post) + strlen(p->text) + strlen(p->topic);
+    s_postBytes += sizeof(Post) + strlen(p->text) + strlen(p->topic) + (p->image ? BODY_IMAGE_SIZE : 0);
     pthread_mutex_unlock(&s_lock);
 
     printf("post composer: posted %s \"%s\" screenshot %d bytes, app data %u bytes, stamps %d\n", p->id, p->text, jpeg ? jpegLen : 0, p->appLen, s_stamps);
@@ -481,8 +562,14 @@ uint32_t OLV_GetDownloadedPostAppData(int i, uint8_t *buf, uint32_t *err)
 
 uint32_t OLV_GetDownloadedBodyImage(int i, uint8_t *buf, uint32_t *err)
 {
-    *err = downloaded(i) ? 0 : OLV_ERROR_NO_SUCH_POST;
-    return 0;
+    Post *p = downloaded(i);
+    *err = p ? 0 : OLV_ERROR_NO_SUCH_POST;
+    if (!p || !p->image)
+    {
+        return 0;
+    }
+    memcpy(buf, p->image, BODY_IMAGE_SIZE);
+    return BODY_IMAGE_SIZE;
 }
 
 int OLV_AddStamp(const uint8_t *bytes, uint32_t len, uint32_t *err)
@@ -490,6 +577,11 @@ int OLV_AddStamp(const uint8_t *bytes, uint32_t len, uint32_t *err)
     int ok = bytes && (len == 40018 || len == 160018);
     *err = ok ? 0 : OLV_ERROR_BAD_STAMP;
     s_stamps += ok;
+    if (ok)
+    {
+        printf("post composer: stamp %dx%d added, %d for the next post\n", bytes[12] | bytes[13] << 8, bytes[14] | bytes[15] << 8, s_stamps);
+        fflush(stdout);
+    }
     return ok;
 }
 

@@ -227,6 +227,19 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        // The console sends the game to the background while a system applet (the post composer) runs, and back.
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour b in Loop.Behaviours.ToArray())
+            {
+                System.Reflection.MethodInfo m = Messages.Find(b.GetType(), "OnApplicationPause", true);
+                if (m != null && !b.IsDestroyed && b.m_GameObject.activeInHierarchy)
+                {
+                    Messages.Invoke(b, m, paused);
+                }
+            }
+        }
+
         public static void Run(TextReader input, TextWriter output)
         {
             Output = output;

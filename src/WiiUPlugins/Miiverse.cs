@@ -56,9 +56,11 @@ public class Miiverse : MonoBehaviour {
 		if (s_instance == null)
 		{
 			s_instance = new GameObject("__Miiverse__").AddComponent<Miiverse>();
+			DontDestroyOnLoad(s_instance.gameObject);
 			// This thread serves _pendingSearches and stops only after _isAppExiting is set and it
 			// is woken.
 			System.Threading.Thread t = new System.Threading.Thread(s_instance.Run);
+			t.IsBackground = true;
 			t.Start();
 			if (useCache) {
 				s_instance._postCache = new MiiversePostCache();

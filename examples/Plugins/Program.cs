@@ -10,6 +10,8 @@ public static class Program
         PiaSessionsExample.Run();
         ConsolePluginsExample.Run();
         Console.Out.Flush();
+        // The social service's search thread keeps a process alive, as the start also knows.
+        Environment.Exit(0);
         return 0;
     }
 }

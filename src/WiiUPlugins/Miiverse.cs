@@ -60,7 +60,6 @@ public class Miiverse : MonoBehaviour {
 			// This thread serves _pendingSearches and stops only after _isAppExiting is set and it
 			// is woken.
 			System.Threading.Thread t = new System.Threading.Thread(s_instance.Run);
-			t.IsBackground = true;
 			t.Start();
 			if (useCache) {
 				s_instance._postCache = new MiiversePostCache();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -13,12 +12,6 @@ using Xunit;
 // service keeps its posts for the whole process, so each test posts under a topic of its own.
 public class ConsolePluginTests
 {
-    [DllImport("libc")]
-    private static extern int setenv(string name, string value, int overwrite);
-
-    [DllImport("libc")]
-    private static extern int unsetenv(string name);
-
     // Runs frames until done, giving the search thread time between them.
     private static bool Pump(Func<bool> done)
     {
@@ -152,9 +145,8 @@ public class ConsolePluginTests
     [Fact]
     public void TheAccountAnswersItsFriendsLanguageTokenAndId()
     {
-        string[] names = { "CONSOLE_FRIEND_IDS", "CONSOLE_PRINCIPAL_ID" };
-        setenv(names[0], "5,7", 1);
-        setenv(names[1], "42", 1);
+        GameRun.SetEnv("CONSOLE_FRIEND_IDS", "5,7");
+        GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", "42");
         try
         {
             GameRun.Boot();
@@ -169,18 +161,8 @@ public class ConsolePluginTests
         }
         finally
         {
-            foreach (string name in names)
-            {
-                string was = Environment.GetEnvironmentVariable(name);
-                if (was == null)
-                {
-                    unsetenv(name);
-                }
-                else
-                {
-                    setenv(name, was, 1);
-                }
-            }
+            GameRun.SetEnv("CONSOLE_FRIEND_IDS", null);
+            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
         }
     }
 

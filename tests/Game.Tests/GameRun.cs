@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -46,6 +47,26 @@ internal static class GameRun
         LeaderboardsGGManager.World = 1;
         LeaderboardsGGManager.Level = 1;
         Globals.LevelImages.Clear();
+    }
+
+    [DllImport("libc")]
+    private static extern int setenv(string name, string value, int overwrite);
+
+    [DllImport("libc")]
+    private static extern int unsetenv(string name);
+
+    // The account stand-in reads the process environment, which Environment.SetEnvironmentVariable leaves alone.
+    public static void SetEnv(string name, string value)
+    {
+        Environment.SetEnvironmentVariable(name, value);
+        if (value == null)
+        {
+            unsetenv(name);
+        }
+        else
+        {
+            setenv(name, value, 1);
+        }
     }
 
     // Runs frame by frame until done() holds; false if it still does not after the given seconds.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -11,26 +10,6 @@ using Xunit;
 // data folder, so its own servers), and the game's level board under two accounts sharing the servers.
 public class OnlineServicesTests
 {
-    [DllImport("libc")]
-    private static extern int setenv(string name, string value, int overwrite);
-
-    [DllImport("libc")]
-    private static extern int unsetenv(string name);
-
-    // The account stand-in reads the process environment, which Environment.SetEnvironmentVariable leaves alone.
-    private static void SetEnv(string name, string value)
-    {
-        Environment.SetEnvironmentVariable(name, value);
-        if (value == null)
-        {
-            unsetenv(name);
-        }
-        else
-        {
-            setenv(name, value, 1);
-        }
-    }
-
     private static T Component<T>() where T : Component
     {
         GameRun.Boot();
@@ -247,7 +226,7 @@ public class OnlineServicesTests
     public void ARequestBeforeLoginFailsWhenTheLoginIsRefused()
     {
         WUNC_Subscriber subscriber = Component<WUNC_Subscriber>();
-        SetEnv("CONSOLE_PRINCIPAL_ID", "0");
+        GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", "0");
         try
         {
             WUNC_Subscriber.POSTCONTENT_ARG post = new WUNC_Subscriber.POSTCONTENT_ARG();
@@ -257,20 +236,20 @@ public class OnlineServicesTests
         }
         finally
         {
-            SetEnv("CONSOLE_PRINCIPAL_ID", null);
+            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
         }
     }
 
     [Fact]
     public void TwoAccountsSharingTheServersFolderShareTheLevelBoard()
     {
-        SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
+        GameRun.SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
         try
         {
             foreach (string[] player in new[] { new[] { "7", "Ann", "1500" }, new[] { "8", "Bob", "900" } })
             {
-                SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
-                SetEnv("CONSOLE_MII_NAME", player[1]);
+                GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
+                GameRun.SetEnv("CONSOLE_MII_NAME", player[1]);
                 GameRun.ToMainMenu();
                 GameRun.Data.Levels[3].BestScore = int.Parse(player[2]);
                 GameRun.Data.Levels[3].BestTime = 20000;
@@ -285,9 +264,9 @@ public class OnlineServicesTests
         }
         finally
         {
-            SetEnv("GAME_SERVERS", null);
-            SetEnv("CONSOLE_PRINCIPAL_ID", null);
-            SetEnv("CONSOLE_MII_NAME", null);
+            GameRun.SetEnv("GAME_SERVERS", null);
+            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
+            GameRun.SetEnv("CONSOLE_MII_NAME", null);
         }
     }
 }

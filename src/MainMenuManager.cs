@@ -244,7 +244,7 @@ public class MainMenuManager : BaseSceneManager
         }
         else
         {
-            audios.PlayOneShot(accept, AudioManagerRefresh.SFXVolume);
+            GotToScene(AchievmentsScene);
         }
 	
 	}

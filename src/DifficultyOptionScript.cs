@@ -68,8 +68,8 @@ public class DifficultyOptionScript : MonoBehaviour
 	
 	public void GauntletModeDifficultyText()
 	{
-		// A GauntletLives value of 100 selects the fixed-difficulty hint.
-		if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives == 100 &&
+		// Any GauntletLives value but 100 (gauntlet off) selects the fixed-difficulty hint.
+		if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != 100 &&
 		    option != null)
 		{
 			option.HintText = "DIFFICULTY LEVEL IS FIXED WHEN IN GAUNTLET MODE AND CANNOT BE ADJUSTED!";

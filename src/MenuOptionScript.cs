@@ -8,8 +8,21 @@ using UnityEngine.UI;
 /// </summary>
 public class MenuOptionScript : MonoBehaviour, ISelectHandler
 {
-    public string HintText;
+    private string hintText;
     public Text hintLabel;
+
+    // A hint set while the option is selected shows at once.
+    public string HintText
+    {
+        set
+        {
+            hintText = value;
+            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
+            {
+                OnSelect(null);
+            }
+        }
+    }
 
     public void SetSelected()
     {
@@ -25,7 +38,7 @@ public class MenuOptionScript : MonoBehaviour, ISelectHandler
     {
         if (hintLabel != null)
         {
-            hintLabel.text = HintText;
+            hintLabel.text = hintText;
         }
     }
 }

@@ -84,12 +84,9 @@ public class LevelSelectManager : BaseSceneManager
            
             // The unlocked count is clamped to 1..40, that is four worlds of ten levels.
             unlockedLevels = Mathf.Clamp(SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.UnlockedLevels, 1, 40);
-            // Only the remainder within one world is used, and a remainder of 0 means a full
-            // world. For example 23 unlocks 3 slots and 20 unlocks all 10.
-            decimal maxLevelsToUnlock = unlockedLevels % MAX_LEVELS;
-
-            if (maxLevelsToUnlock == 0)
-                maxLevelsToUnlock = MAX_LEVELS;
+            // Only the part unlocked within the world shown is used: an earlier world is full, a
+            // later one empty. For example 23 unlocks all 10 slots of world 2 and 3 of world 3.
+            decimal maxLevelsToUnlock = Mathf.Clamp(unlockedLevels - WorldSelectManager.SelectedWorld * MAX_LEVELS, 0, MAX_LEVELS);
 
             for (int i = 0; i < maxLevelsToUnlock; i++)
             {

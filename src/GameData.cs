@@ -274,7 +274,7 @@ public class GameData : ISerializable
             return;
         }
 
-        if (this.UnlockedLevels <= this.CurrentLevel + ((this.CurrentWorld - 1) * GameData.MAX_LEVELS))
+        if (this.UnlockedLevels <= this.CurrentLevel)
         {
             if (this.CurrentLevel != 164)
             {

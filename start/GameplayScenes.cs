@@ -135,7 +135,7 @@ public static class GameplayScenes
         BuildResults(gm, canvas, tutorial);
         gm.popupManager = BuildPopUps(gm, canvas);
         SceneKit.Doors(SceneKit.Canvas("DoorCanvas", cam), false);
-        SceneKit.EventSystem(null);
+        MenuScenes.EventSystemWithoutNavigation(null);
     }
 
     private static void BuildResults(GameManagerRefresh gm, Transform canvas, bool tutorial)

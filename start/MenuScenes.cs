@@ -1,5 +1,6 @@
 // The menu scenes, built in code in place of the absent scene files: only the objects and fields their scripts read.
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class MenuScenes
@@ -311,7 +312,17 @@ public static class MenuScenes
         m.GamePadMusicVolumeSlider = VolumeSlider(canvas, "GamePadMusicVolume", "GAMEPAD MUSIC", -50, m.AlterGamePadMusicVolume);
         m.GamePadSFXVolumeSlider = VolumeSlider(canvas, "GamePadSFXVolume", "GAMEPAD SOUND EFFECTS", -150, m.AlterGamePadSFXVolume);
         SceneKit.LinkVertical(m.MusicVolumeSlider, m.SFXVolumeSlider, m.GamePadMusicVolumeSlider, m.GamePadSFXVolumeSlider);
-        SceneKit.EventSystem(m.MusicVolumeSlider.gameObject);
+        EventSystemWithoutNavigation(m.MusicVolumeSlider.gameObject);
+    }
+
+    // The EventSystem of a scene whose manager moves the selection itself along Up/Down (Settings, the pause menu):
+    // it sends no navigation events, and has no EventSystemTransitionManager to turn them back on.
+    public static EventSystem EventSystemWithoutNavigation(GameObject firstSelected)
+    {
+        EventSystem es = SceneKit.Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule)).GetComponent<EventSystem>();
+        es.firstSelectedGameObject = firstSelected;
+        es.sendNavigationEvents = false;
+        return es;
     }
 
     private static Slider VolumeSlider(Transform canvas, string name, string label, float y, System.Action<Slider> alter)

@@ -1,5 +1,6 @@
 // The menu scenes, built in code in place of the absent scene files: only the objects and fields their scripts read.
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -312,6 +313,14 @@ public static class MenuScenes
         m.GamePadMusicVolumeSlider = VolumeSlider(canvas, "GamePadMusicVolume", "GAMEPAD MUSIC", -50, m.AlterGamePadMusicVolume);
         m.GamePadSFXVolumeSlider = VolumeSlider(canvas, "GamePadSFXVolume", "GAMEPAD SOUND EFFECTS", -150, m.AlterGamePadSFXVolume);
         SceneKit.LinkVertical(m.MusicVolumeSlider, m.SFXVolumeSlider, m.GamePadMusicVolumeSlider, m.GamePadSFXVolumeSlider);
+        // The TV music slider's drag events call the manager, which lets only a drag change it.
+        EventTrigger drag = m.MusicVolumeSlider.gameObject.AddComponent<EventTrigger>();
+        foreach ((EventTriggerType id, UnityAction call) in new (EventTriggerType, UnityAction)[] { (EventTriggerType.BeginDrag, m.OnDragBegin), (EventTriggerType.EndDrag, m.OnDragEnd) })
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(e => call());
+            drag.triggers.Add(entry);
+        }
         EventSystemWithoutNavigation(m.MusicVolumeSlider.gameObject);
     }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
 
         public static Vector2 Stick;
         public static bool TouchThisFrame;
+        public static bool TouchLastFrame;
         public static Vector2 TouchPosition;
 
         public static bool Held(string button) { return s_Held.Contains(button); }
@@ -27,6 +28,7 @@ namespace UnityEngine
                 s_Held.UnionWith(held);
             }
             Stick = stick;
+            TouchLastFrame = TouchThisFrame;
             TouchThisFrame = touch;
             TouchPosition = touchPosition;
         }
@@ -37,6 +39,7 @@ namespace UnityEngine
             s_Previous.Clear();
             Stick = Vector2.zero;
             TouchThisFrame = false;
+            TouchLastFrame = false;
             TouchPosition = Vector2.zero;
         }
     }

@@ -23,6 +23,21 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
     public interface ISelectHandler : IEventSystemHandler
     {
         void OnSelect(BaseEventData eventData);
@@ -55,6 +70,9 @@ namespace UnityEngine.EventSystems
         private static readonly EventFunction<IPointerEnterHandler> s_PointerEnterHandler = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<IPointerDownHandler> s_PointerDownHandler = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<IPointerClickHandler> s_PointerClickHandler = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+        private static readonly EventFunction<IBeginDragHandler> s_BeginDragHandler = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
+        private static readonly EventFunction<IDragHandler> s_DragHandler = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
+        private static readonly EventFunction<IEndDragHandler> s_EndDragHandler = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
         private static readonly EventFunction<ISelectHandler> s_SelectHandler = (h, d) => h.OnSelect(d);
         private static readonly EventFunction<IDeselectHandler> s_DeselectHandler = (h, d) => h.OnDeselect(d);
         private static readonly EventFunction<IMoveHandler> s_MoveHandler = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
@@ -64,6 +82,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get { return s_PointerEnterHandler; } }
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return s_PointerDownHandler; } }
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return s_PointerClickHandler; } }
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get { return s_BeginDragHandler; } }
+        public static EventFunction<IDragHandler> dragHandler { get { return s_DragHandler; } }
+        public static EventFunction<IEndDragHandler> endDragHandler { get { return s_EndDragHandler; } }
         public static EventFunction<ISelectHandler> selectHandler { get { return s_SelectHandler; } }
         public static EventFunction<IDeselectHandler> deselectHandler { get { return s_DeselectHandler; } }
         public static EventFunction<IMoveHandler> moveHandler { get { return s_MoveHandler; } }

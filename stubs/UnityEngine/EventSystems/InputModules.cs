@@ -57,6 +57,9 @@ namespace UnityEngine.EventSystems
         [System.NonSerialized] private Vector2 m_LastMoveVector;
         [System.NonSerialized] private Vector2 m_PrevRawMove;
         [System.NonSerialized] private int m_ConsecutiveMoveCount;
+        [System.NonSerialized] private GameObject m_DragTarget;
+        [System.NonSerialized] private bool m_Dragging;
+        [System.NonSerialized] private Vector2 m_LastTouch;
 
         public bool forceModuleActive
         {
@@ -102,10 +105,43 @@ namespace UnityEngine.EventSystems
                 SendMoveEventToSelectedObject();
                 SendSubmitEventToSelectedObject();
             }
-            if (Input.touchCount > 0)
+            ProcessTouch();
+        }
+
+        // A touch taps on its first frame. While it is held and moves, the object it pressed that takes drags gets
+        // begin-drag and drag events, and end-drag when the touch is lifted.
+        private void ProcessTouch()
+        {
+            bool touching = Input.touchCount > 0;
+            if (touching && !VirtualInput.TouchLastFrame)
             {
-                ProcessTap(VirtualInput.TouchPosition);
+                m_Dragging = false;
+                m_DragTarget = ProcessTap(VirtualInput.TouchPosition);
             }
+            else if (touching && m_DragTarget != null && VirtualInput.TouchPosition != m_LastTouch)
+            {
+                if (!m_Dragging)
+                {
+                    m_Dragging = true;
+                    ExecuteEvents.Execute(m_DragTarget, Pointer(m_LastTouch), ExecuteEvents.beginDragHandler);
+                }
+                ExecuteEvents.Execute(m_DragTarget, Pointer(VirtualInput.TouchPosition), ExecuteEvents.dragHandler);
+            }
+            else if (!touching && m_Dragging)
+            {
+                m_Dragging = false;
+                ExecuteEvents.Execute(m_DragTarget, Pointer(m_LastTouch), ExecuteEvents.endDragHandler);
+            }
+            m_LastTouch = VirtualInput.TouchPosition;
+        }
+
+        // Pointer data at a touch position as the raycasters leave it (a raycaster may rescale the position in place).
+        private PointerEventData Pointer(Vector2 position)
+        {
+            PointerEventData pointer = new PointerEventData(eventSystem);
+            pointer.position = position;
+            eventSystem.RaycastAll(pointer, new List<RaycastResult>());
+            return pointer;
         }
 
         protected bool SendSubmitEventToSelectedObject()
@@ -187,7 +223,8 @@ namespace UnityEngine.EventSystems
             return y > 0 ? MoveDirection.Up : MoveDirection.Down;
         }
 
-        private void ProcessTap(Vector2 position)
+        // Returns the object under the tap that takes drags, if any.
+        private GameObject ProcessTap(Vector2 position)
         {
             PointerEventData pointer = new PointerEventData(eventSystem);
             pointer.position = position;
@@ -212,6 +249,7 @@ namespace UnityEngine.EventSystems
             {
                 ExecuteEvents.Execute(pressed, pointer, ExecuteEvents.pointerClickHandler);
             }
+            return ExecuteEvents.GetEventHandler<IDragHandler>(hit);
         }
     }
 }

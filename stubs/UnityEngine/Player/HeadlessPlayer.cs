@@ -147,6 +147,18 @@ namespace UnityEngine
             Frame(null, Vector2.zero, true, new Vector2(x, y));
         }
 
+        // Drags on the GamePad screen: the touch is held while it moves from the first point to the second
+        // over a fifth of a second, then lifted.
+        public static void Drag(float x1, float y1, float x2, float y2)
+        {
+            const int frames = 12;
+            for (int i = 0; i <= frames; i++)
+            {
+                Frame(null, Vector2.zero, true, Vector2.Lerp(new Vector2(x1, y1), new Vector2(x2, y2), i / (float)frames));
+            }
+            RunFrames(1);
+        }
+
         public static GameObject Selected
         {
             get { return EngineHooks.SelectedObject != null ? EngineHooks.SelectedObject() : null; }
@@ -290,6 +302,9 @@ namespace UnityEngine
                 case "touch":
                     Touch(Number(w[1]), Number(w[2]));
                     break;
+                case "drag":
+                    Drag(Number(w[1]), Number(w[2]), Number(w[3]), Number(w[4]));
+                    break;
                 case "wait":
                     RunSeconds(Number(w[1]));
                     break;
@@ -297,7 +312,7 @@ namespace UnityEngine
                     Output.Write(Show());
                     break;
                 default:
-                    throw new ArgumentException("unknown command (commands: press hold stick touch wait show quit)");
+                    throw new ArgumentException("unknown command (commands: press hold stick touch drag wait show quit)");
             }
         }
     }

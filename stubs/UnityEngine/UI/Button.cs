@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Button and Slider, the UI controls that act on submit, click and move.
+// Plain stand-in for the Unity engine: Button and Slider, the UI controls that act on submit, click, move and drag.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -40,7 +40,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -77,6 +77,9 @@ namespace UnityEngine.UI
         }
 
         private float stepSize { get { return (m_MaxValue - m_MinValue) * 0.1f; } }
+
+        // The screen shows a slider's value as its handle's place.
+        internal override string ShownText { get { return m_Value.ToString("0.00"); } }
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -125,6 +128,32 @@ namespace UnityEngine.UI
                     base.OnMove(eventData);
                     break;
             }
+        }
+
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            base.OnPointerDown(eventData);
+            UpdateDrag(eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                UpdateDrag(eventData);
+            }
+        }
+
+        // The value at the pointer's place along the slider's width: min at its left end, max at its right end.
+        private void UpdateDrag(PointerEventData eventData)
+        {
+            RectTransform rt = GetComponent<RectTransform>();
+            float x = GraphicRaycaster.LocalPoint(rt, eventData.position).x;
+            Set(Mathf.Lerp(m_MinValue, m_MaxValue, x / rt.sizeDelta.x + 0.5f), true);
         }
 
         public override Selectable FindSelectableOnLeft()

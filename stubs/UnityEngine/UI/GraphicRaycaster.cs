@@ -43,6 +43,17 @@ namespace UnityEngine.UI
             }
         }
 
+        // A point in layout pixels relative to the centre of a UI object on a root canvas, in the object's own units.
+        internal static Vector2 LocalPoint(RectTransform rt, Vector2 position)
+        {
+            Transform root = rt.root;
+            Vector3 centre = root.InverseTransformPoint(rt.position);
+            Vector3 scale = rt.lossyScale;
+            Vector3 rootScale = root.lossyScale;
+            Vector2 point = position - LayoutCentre;
+            return new Vector2((point.x - centre.x) * rootScale.x / scale.x, (point.y - centre.y) * rootScale.y / scale.y);
+        }
+
         private static bool Targetable(GameObject go)
         {
             foreach (Graphic graphic in go.GetComponents<Graphic>())

@@ -260,6 +260,16 @@ public class GameplayTests
     }
 
     [Fact]
+    public void ReplayingAFinishedLevelUnlocksNoMore()
+    {
+        Play(11);
+        GameRun.Data.CurrentWorld = 2;
+        GameRun.Data.UnlockedLevels = 12;
+        Assert.True(GameRun.RunUntil(Results, 40f), GameRun.Output.ToString());
+        Assert.Equal(12, GameRun.Data.UnlockedLevels);
+    }
+
+    [Fact]
     public void ResultsXRetriesAndBReturnsToTheMenu()
     {
         Play(1);
@@ -285,7 +295,12 @@ public class GameplayTests
         HeadlessPlayer.RunSeconds(1);
         Assert.Equal(x, X);
         Assert.Equal("Resume", GameRun.SelectedName);
-        GameRun.Choose("Restart");
+        // Held Down moves the selection one row, when it is let go (the pause menu's own navigation).
+        HeadlessPlayer.Hold("Down", 0.7f);
+        Assert.Equal("Resume", GameRun.SelectedName);
+        HeadlessPlayer.RunFrames(3);
+        Assert.Equal("Restart", GameRun.SelectedName);
+        HeadlessPlayer.Press("A");
         Assert.True(GameRun.RunUntil(() => Gm.IsGameRunning, 15f));
         Assert.True(X < 0.5f);
         HeadlessPlayer.Press("Start");

@@ -40,6 +40,7 @@ public class MenuTests
     [InlineData("PlayGame", MenuScenes.PlayGame)]
     [InlineData("Leaderboards", MenuScenes.Leaderboard)]
     [InlineData("Help", MenuScenes.Help)]
+    [InlineData("Achievements", MenuScenes.Achievements)]
     public void MainMenuButtonsOpenTheirMenus(string button, string scene)
     {
         GameRun.ToMainMenu();
@@ -61,20 +62,6 @@ public class MenuTests
         GameRun.Data.BonusUnlocked = true;
         HeadlessPlayer.Press("A");
         GameRun.Reach(MenuScenes.MarathonHunt);
-        HeadlessPlayer.Press("B");
-        GameRun.Reach(MenuScenes.MainMenu);
-    }
-
-    [Fact]
-    public void AchievementsStaysOnTheMainMenuAndItsMenuReturnsWithB()
-    {
-        GameRun.ToMainMenu();
-        GameRun.Choose("Achievements");
-        HeadlessPlayer.RunSeconds(2);
-        Assert.Equal(MenuScenes.MainMenu, GameRun.Scene);
-
-        HeadlessPlayer.LoadScene(MenuScenes.Achievements);
-        GameRun.Reach(MenuScenes.Achievements);
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.MainMenu);
     }
@@ -121,6 +108,16 @@ public class MenuTests
         HeadlessPlayer.RunFrames(2);
         Assert.Equal(": OFF", GameRun.Text("GauntletModeValue"));
         Assert.Equal(PlayGameMenuManager.GAUNTLET_MODE_OFF, GameRun.Data.GauntletLives);
+    }
+
+    [Fact]
+    public void DifficultyInGauntletModeShowsTheFixedNotice()
+    {
+        GameRun.ToGauntletPlayMenu();
+        GameRun.Choose("Difficulty");
+        HeadlessPlayer.RunFrames(2);
+        Assert.Equal(": HARD", GameRun.Text("DifficultyMode"));
+        Assert.Equal("DIFFICULTY LEVEL IS FIXED WHEN IN GAUNTLET MODE AND CANNOT BE ADJUSTED!", GameRun.Text("Hint"));
     }
 
     [Fact]
@@ -248,6 +245,35 @@ public class MenuTests
         Assert.Equal(1, GameRun.Data.CurrentWorld);
     }
 
+    // Presses Right until the cursor stops, and gives the level title shown there.
+    private static string LastLevelTitle()
+    {
+        for (int i = 0; i < 10; i++)
+        {
+            HeadlessPlayer.Press("Right");
+            HeadlessPlayer.RunSeconds(0.5f);
+        }
+        return GameRun.Text("Title");
+    }
+
+    [Fact]
+    public void LevelSelectOpensAllOfAnEarlierWorldAndTheUnlockedPartOfTheFurthest()
+    {
+        GameRun.ToMainMenu();
+        GameRun.Data.UnlockedLevels = 12;
+        OpenWorldSelect();
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.LevelSelect);
+        Assert.Equal("EARTH SHAKER", LastLevelTitle());
+        HeadlessPlayer.Press("B");
+        GameRun.Reach(MenuScenes.WorldSelect);
+        HeadlessPlayer.Press("Right");
+        Assert.True(GameRun.RunUntil(() => GameRun.Text("Title") == "SHARD CAVES", 3f));
+        HeadlessPlayer.Press("A");
+        GameRun.Reach(MenuScenes.LevelSelect);
+        Assert.Equal("ICICLE", LastLevelTitle());
+    }
+
     [Fact]
     public void HowToPlayCyclesItsPagesWithX()
     {
@@ -298,43 +324,59 @@ public class MenuTests
         GameRun.Reach(MenuScenes.Help);
     }
 
-    // The stick moves between the sliders (SettingsManager follows their links); Left/Right move the selected one.
-    private static void StickDown()
+    private static void ToSettings()
     {
-        HeadlessPlayer.Stick(0, -1, 0.1f);
-        HeadlessPlayer.RunFrames(2);
+        GameRun.ToHelp();
+        GameRun.Choose("Settings");
+        GameRun.Reach(MenuScenes.Settings);
+    }
+
+    [Fact]
+    public void SettingsUpAndDownMoveOneRowAPress()
+    {
+        ToSettings();
+        Assert.Equal("MusicVolume", GameRun.SelectedName);
+        foreach ((string button, string selected) in new[] { ("Down", "SFXVolume"), ("Down", "GamePadMusicVolume"), ("Up", "SFXVolume") })
+        {
+            HeadlessPlayer.Press(button);
+            HeadlessPlayer.RunFrames(3);
+            Assert.Equal(selected, GameRun.SelectedName);
+        }
+    }
+
+    // Drags on the GamePad screen along a settings slider (600 wide at x 200, rows 100 apart from y 150 on the
+    // 1920x1080 layout) from its left end to the given part of its width.
+    private static void DragSlider(int row, float part)
+    {
+        const float toPad = 854f / 1920f;
+        float y = (690 - 100 * row) * toPad;
+        HeadlessPlayer.Drag(860 * toPad, y, (860 + 600 * part) * toPad, y);
     }
 
     [Fact]
     public void SettingsSlidersChangeTheVolumesAndBSavesThem()
     {
-        GameRun.ToHelp();
-        GameRun.Choose("Settings");
-        GameRun.Reach(MenuScenes.Settings);
-        Assert.Equal("MusicVolume", GameRun.SelectedName);
-        StickDown();
-        Assert.Equal("SFXVolume", GameRun.SelectedName);
-        HeadlessPlayer.Press("Right");
+        ToSettings();
+        DragSlider(0, 0.5f);
+        Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
+        Assert.Equal(0.5f, AudioManagerRefresh.audios.volume, 3);
+        HeadlessPlayer.Touch(600, 690 * 854f / 1920f);
         HeadlessPlayer.RunFrames(1);
+        Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
+        DragSlider(1, 0.3f);
         Assert.Equal(0.3f, AudioManagerRefresh.SFXVolume, 3);
-        Assert.Equal(0.3f, GameRun.Data.SFXVolume, 3);
-        StickDown();
-        Assert.Equal("GamePadMusicVolume", GameRun.SelectedName);
-        HeadlessPlayer.Press("Right");
-        HeadlessPlayer.RunFrames(1);
-        Assert.Equal(0.1f, AudioManagerRefresh.GamePadMusicVolume, 3);
+        DragSlider(2, 0.1f);
         Assert.Equal(0.1f, AudioManagerRefresh.gamepadaudios.volume, 3);
-        StickDown();
-        Assert.Equal("GamePadSFXVolume", GameRun.SelectedName);
-        HeadlessPlayer.Press("Left");
-        HeadlessPlayer.RunFrames(1);
+        DragSlider(3, 0.1f);
         Assert.Equal(0.1f, AudioManagerRefresh.GamePadSFXVolume, 3);
 
         HeadlessPlayer.Press("B");
         GameRun.Reach(MenuScenes.Help);
         Assert.Equal(0.1f, PlayerPrefs.GetFloat("SOUND_VOLUME_GAMEPAD_MUSIC"), 3);
-        Assert.Contains("SOUND_VOLUME_GAMEPAD_SFX\t0.1", File.ReadAllText(Path.Combine(GameRun.DataFolder, "PlayerPrefs.txt")));
+        string prefs = System.Array.Find(File.ReadAllLines(Path.Combine(GameRun.DataFolder, "PlayerPrefs.txt")), line => line.Contains("SOUND_VOLUME_GAMEPAD_SFX"));
+        Assert.Equal(0.1f, float.Parse(prefs.Split('\t')[2], System.Globalization.CultureInfo.InvariantCulture), 3);
         GameData saved = GameData.DeserializeExternal(Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat"));
+        Assert.Equal(0.5f, saved.MusicVolume, 3);
         Assert.Equal(0.3f, saved.SFXVolume, 3);
     }
 

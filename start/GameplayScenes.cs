@@ -135,7 +135,7 @@ public static class GameplayScenes
         BuildResults(gm, canvas, tutorial);
         gm.popupManager = BuildPopUps(gm, canvas);
         SceneKit.Doors(SceneKit.Canvas("DoorCanvas", cam), false);
-        MenuScenes.EventSystemWithoutNavigation(null);
+        SceneKit.EventSystem(null);
     }
 
     private static void BuildResults(GameManagerRefresh gm, Transform canvas, bool tutorial)
@@ -227,7 +227,7 @@ public static class GameplayScenes
         Button resume = SceneKit.Button("Resume", pm.PauseImg.transform, "RESUME", gm.ResumeGame, 0, 60);
         Button restart = SceneKit.Button("Restart", pm.PauseImg.transform, "RESTART", gm.PausedRestartGame, 0, -40);
         Button levels = SceneKit.Button("LevelSelect", pm.PauseImg.transform, "LEVEL SELECT", gm.PausedGoLevelSelect, 0, -140);
-        SceneKit.LinkVertical(resume, restart, levels);
+        SceneKit.LinkForManager(resume, restart, levels);
         pm.Options = new[] { resume.gameObject.AddComponent<MenuOptionScript>(), restart.gameObject.AddComponent<MenuOptionScript>(), levels.gameObject.AddComponent<MenuOptionScript>() };
         pm.menuSlider = pm.PauseImg.gameObject.AddComponent<MenuSlideIn>();
         pm.Tutorial = SceneKit.Image("Tutorial", go.transform, 0, 0, 1200, 700);

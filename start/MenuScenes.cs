@@ -312,7 +312,7 @@ public static class MenuScenes
         m.SFXVolumeSlider = VolumeSlider(canvas, "SFXVolume", "TV SOUND EFFECTS", 50, m.AlterSFXVolume);
         m.GamePadMusicVolumeSlider = VolumeSlider(canvas, "GamePadMusicVolume", "GAMEPAD MUSIC", -50, m.AlterGamePadMusicVolume);
         m.GamePadSFXVolumeSlider = VolumeSlider(canvas, "GamePadSFXVolume", "GAMEPAD SOUND EFFECTS", -150, m.AlterGamePadSFXVolume);
-        SceneKit.LinkVertical(m.MusicVolumeSlider, m.SFXVolumeSlider, m.GamePadMusicVolumeSlider, m.GamePadSFXVolumeSlider);
+        SceneKit.LinkForManager(m.MusicVolumeSlider, m.SFXVolumeSlider, m.GamePadMusicVolumeSlider, m.GamePadSFXVolumeSlider);
         // The TV music slider's drag events call the manager, which lets only a drag change it.
         EventTrigger drag = m.MusicVolumeSlider.gameObject.AddComponent<EventTrigger>();
         foreach ((EventTriggerType id, UnityAction call) in new (EventTriggerType, UnityAction)[] { (EventTriggerType.BeginDrag, m.OnDragBegin), (EventTriggerType.EndDrag, m.OnDragEnd) })
@@ -321,17 +321,7 @@ public static class MenuScenes
             entry.callback.AddListener(e => call());
             drag.triggers.Add(entry);
         }
-        EventSystemWithoutNavigation(m.MusicVolumeSlider.gameObject);
-    }
-
-    // The EventSystem of a scene whose manager moves the selection itself along Up/Down (Settings, the pause menu):
-    // it sends no navigation events, and has no EventSystemTransitionManager to turn them back on.
-    public static EventSystem EventSystemWithoutNavigation(GameObject firstSelected)
-    {
-        EventSystem es = SceneKit.Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule)).GetComponent<EventSystem>();
-        es.firstSelectedGameObject = firstSelected;
-        es.sendNavigationEvents = false;
-        return es;
+        SceneKit.EventSystem(m.MusicVolumeSlider.gameObject);
     }
 
     private static Slider VolumeSlider(Transform canvas, string name, string label, float y, System.Action<Slider> alter)

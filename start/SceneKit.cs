@@ -90,6 +90,18 @@ public static class SceneKit
         }
     }
 
+    // Links that only the scene's manager follows (Settings, the pause menu): the EventSystem's own navigation finds none.
+    public static void LinkForManager(params Selectable[] items)
+    {
+        LinkVertical(items);
+        foreach (Selectable item in items)
+        {
+            Navigation nav = item.navigation;
+            nav.mode = Navigation.Mode.None;
+            item.navigation = nav;
+        }
+    }
+
     public static EventSystem EventSystem(GameObject firstSelected)
     {
         GameObject go = Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule), typeof(EventSystemTransitionManager));

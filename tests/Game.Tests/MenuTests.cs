@@ -344,30 +344,28 @@ public class MenuTests
         }
     }
 
-    // Drags on the GamePad screen along a settings slider (600 wide at x 200, rows 100 apart from y 150 on the
-    // 1920x1080 layout) from its left end to the given part of its width.
-    private static void DragSlider(int row, float part)
-    {
-        const float toPad = 854f / 1920f;
-        float y = (690 - 100 * row) * toPad;
-        HeadlessPlayer.Drag(860 * toPad, y, (860 + 600 * part) * toPad, y);
-    }
-
+    // Left/Right move the selected slider by a tenth; the TV music one takes only a drag on the GamePad screen.
     [Fact]
     public void SettingsSlidersChangeTheVolumesAndBSavesThem()
     {
         ToSettings();
-        DragSlider(0, 0.5f);
+        const float toPad = 854f / 1920f;
+        HeadlessPlayer.Drag(860 * toPad, 690 * toPad, 1160 * toPad, 690 * toPad);
         Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
         Assert.Equal(0.5f, AudioManagerRefresh.audios.volume, 3);
-        HeadlessPlayer.Touch(600, 690 * 854f / 1920f);
+        HeadlessPlayer.Touch(600, 690 * toPad);
         HeadlessPlayer.RunFrames(1);
         Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
-        DragSlider(1, 0.3f);
+        foreach ((string button, string slider) in new[] { ("Right", "SFXVolume"), ("Right", "GamePadMusicVolume"), ("Left", "GamePadSFXVolume") })
+        {
+            HeadlessPlayer.Press("Down");
+            HeadlessPlayer.RunFrames(2);
+            Assert.Equal(slider, GameRun.SelectedName);
+            HeadlessPlayer.Press(button);
+            HeadlessPlayer.RunFrames(1);
+        }
         Assert.Equal(0.3f, AudioManagerRefresh.SFXVolume, 3);
-        DragSlider(2, 0.1f);
         Assert.Equal(0.1f, AudioManagerRefresh.gamepadaudios.volume, 3);
-        DragSlider(3, 0.1f);
         Assert.Equal(0.1f, AudioManagerRefresh.GamePadSFXVolume, 3);
 
         HeadlessPlayer.Press("B");

@@ -159,6 +159,8 @@ public abstract class BaseSceneManager : MonoBehaviour
             Camera[] allCameras = GameObject.FindObjectsOfType<Camera>();
 
             adapter.camerasToRenderOnGamePad = allCameras;
+            wiiUOnResumeEvent = adapter.wiiUOnResumeEvent;
+            UnityEngine.WiiU.Notification.OnResume += wiiUOnResumeEvent;
            
         }
         else

@@ -32,6 +32,20 @@ public static class Boot
             return go;
         });
         PrefabRegistry.Register("wiiu/WiiUAdapter", adapter);
+
+        // The GamePad camera adapter: a mesh that shows a camera's texture, and a camera on the GamePad
+        // (display 1) that draws only that mesh, one unit in front of it.
+        GameObject cameraAdapter = PrefabRegistry.Build(() =>
+        {
+            GameObject go = new GameObject("wiiuCameraAdapterPrefab", typeof(MeshRenderer));
+            Camera cam = SceneKit.Obj("GamePadCamera", go.transform, typeof(Camera)).GetComponent<Camera>();
+            cam.transform.localPosition = new Vector3(0, 0, -1);
+            cam.orthographic = true;
+            cam.farClipPlane = 2;
+            cam.targetDisplay = 1;
+            return go;
+        });
+        PrefabRegistry.Register("WiiU/wiiuCameraAdapterPrefab", cameraAdapter);
     }
 
     private static GameObject Persistent(string name, params Type[] components)

@@ -46,6 +46,7 @@ static int s_downloadedCount;
 static volatile int s_downloading;
 static volatile int s_cancelled;
 static uint32_t s_postAppError;
+static uint32_t s_postError;
 static int s_stamps;
 static int s_accountConnected;
 static int s_networkConnected;
@@ -412,9 +413,17 @@ static uint8_t *body_image(const uint8_t *jpeg, int len)
     return tga;
 }
 
+/* The error code the composer gives at its next opening instead of posting (0: it posts); tests set it. */
+void OLV_SetPostError(uint32_t code) { s_postError = code; }
+
 int OLV_OpenPostApplication(const char *topic, const char **tags, int ntags, const char *text, const uint8_t *jpeg, int jpegLen, const uint8_t *app, int appLen, int maxBody, uint32_t *err)
 {
-    *err = 0;
+    *err = s_postError;
+    s_postError = 0;
+    if (*err)
+    {
+        return 0;
+    }
     Post *p = calloc(1, sizeof(Post));
     p->nickname = strdup(mii_name());
     p->topic = dup_or_empty(topic);

@@ -152,9 +152,9 @@ public class PCLeaderboardManager
         uint converter = 0;
         for (uint i = next; i < next + 10; i++)
         {
-            // converter = 10 - i. For next = 0, positions run 10 down to 1. After the sort,
-            // position 1 comes first and holds the largest score, "00010000".
-            converter = 11 - (i + 1); //We want the reverse of our desired list
+            // Positions run next + 9 down to next, so page 1 (next = 1) shows 10 down to 1. After
+            // the sort, position next comes first and holds the largest score, "00010000".
+            converter = next + 9 - (i - next); //We want the reverse of our desired list
             Entries.Add(new Entry("GEAR GAUNTLET" + (i + 1), converter.ToString(), ((Entries.Count + 1) * 1000).ToString("00000000")));
         }
 
@@ -186,9 +186,9 @@ public class PCLeaderboardManager
         uint converter = 0;
         for (uint i = next; i < next + 10; i++)
         {
-            // Same reversal as the hunt scores: for next = 0, position "1" ends up first with
-            // score "00010000".
-            converter = 11 - (i + 1); //We want the reverse of our desired list
+            // Same reversal as the hunt scores: position next ends up first with score
+            // "00010000".
+            converter = next + 9 - (i - next); //We want the reverse of our desired list
             Entries.Add(new Entry("GEAR GAUNTLET" + (i + 1), converter.ToString(), ((Entries.Count + 1) * 1000).ToString("00000000")));
         }
 

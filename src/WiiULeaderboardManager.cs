@@ -152,8 +152,8 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
                 {
                     mCategory = level + 200;
 
-                    // Tested after the decrement, so cases 0 and 1 are gauntlet levels 1 and 2;
-                    // both sort descending.
+                    // Tested after the decrement, so cases 0 and 1 are gauntlet levels 1 and 2:
+                    // lives sort descending, time ascending.
                     switch (level)
                     {
                         case 0:
@@ -163,7 +163,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
                             }
                         case 1:
                             {
-                                mOrderDesc = true;
+                                mOrderDesc = false;
                                 break;
                             }
                         default:
@@ -440,7 +440,8 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 
 	/// <summary>
 	/// Runs at most one stage per frame, in order: init, first upload, upload, download, refresh. A
-	/// stage in progress or in error blocks all later ones; error flags stay set until FullReset.
+	/// stage in progress or in error blocks all later ones; error flags stay set until FullReset,
+	/// except a download that found no data, which Reset clears.
 	/// </summary>
 	void Update()
 	{
@@ -552,6 +553,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 
         entries.Clear();
 
+        downloadError = downloadError && !downloadErrorNoData;
         downloadErrorNoData = false;
 	}
 

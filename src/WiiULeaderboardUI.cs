@@ -399,7 +399,7 @@ public class WiiULeaderboardUI : WiiULeaderboardManager
 					PlayerPrefs.SetInt(LEADERBOARD_FIRST_UPLOAD,0);
 					WiiUSaveWrapper.Save();
 				}
-				playerPosition = result.rankDataList[i].order;
+				playerIndex = i;
 				
 			}
 			else if (result.rankDataList[i].commonData!=null)

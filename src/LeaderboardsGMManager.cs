@@ -464,6 +464,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 			}
 		}
 
+		DisplayPlayerResults();
 		scrollDownPressed = false;
 	}
 

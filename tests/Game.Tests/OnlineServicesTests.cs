@@ -260,7 +260,7 @@ public class OnlineServicesTests
                 GameRun.RunUntil(() => HeadlessPlayer.Texts().Any(t => t.Text == player[1]), 5f);
             }
             string board = string.Join(" ", HeadlessPlayer.Texts().Where(t => t.Path.Contains("/Results/")).Select(t => t.Text));
-            Assert.Equal("#1 Ann 1500 #2 Bob 900", board);
+            Assert.Equal("#1 Ann 1500 #2 Bob 900 #2 Bob 900", board); // Bob's own row under the list
         }
         finally
         {

@@ -47,6 +47,11 @@ internal static class GameRun
         LeaderboardsGGManager.World = 1;
         LeaderboardsGGManager.Level = 1;
         Globals.LevelImages.Clear();
+        // A new process starts with empty tile registries; the engine reset destroys objects without OnDestroy.
+        BaseTile.MassDelete();
+        RareCollectibleTile.RareCollectibleTiles.Clear();
+        TutorialTrigger.tutorialTriggers.Clear();
+        Globals.WorldHorizontalDirection = Globals.HorizontalDirection.RIGHT;
     }
 
     [DllImport("libc")]

@@ -5,15 +5,6 @@ using Xunit;
 
 public class GameplayTests
 {
-    // A new process starts with empty tile registries; the engine reset destroys objects without OnDestroy.
-    public GameplayTests()
-    {
-        BaseTile.MassDelete();
-        RareCollectibleTile.RareCollectibleTiles.Clear();
-        TutorialTrigger.tutorialTriggers.Clear();
-        Globals.WorldHorizontalDirection = Globals.HorizontalDirection.RIGHT;
-    }
-
     private static GameManagerRefresh Gm { get { return GameManagerRefresh.Instance; } }
     private static Player Player { get { return GameManagerRefresh.Instance.player; } }
     private static float X { get { return Player.transform.position.x; } }

@@ -15,35 +15,6 @@ public class LeaderboardTests
     [DllImport("OLVPlugin")]
     private static extern void OLV_SetPostError(uint code);
 
-    [DllImport("libc")]
-    private static extern int setenv(string name, string value, int overwrite);
-
-    [DllImport("libc")]
-    private static extern int unsetenv(string name);
-
-    // The account stand-in reads the process environment, which Environment.SetEnvironmentVariable leaves alone.
-    private static void SetEnv(string name, string value)
-    {
-        Environment.SetEnvironmentVariable(name, value);
-        if (value == null)
-        {
-            unsetenv(name);
-        }
-        else
-        {
-            setenv(name, value, 1);
-        }
-    }
-
-    // A new process starts with empty tile registries; the engine reset destroys objects without OnDestroy.
-    public LeaderboardTests()
-    {
-        BaseTile.MassDelete();
-        RareCollectibleTile.RareCollectibleTiles.Clear();
-        TutorialTrigger.tutorialTriggers.Clear();
-        Globals.WorldHorizontalDirection = Globals.HorizontalDirection.RIGHT;
-    }
-
     // Quick Play of level 1 up to the results screen with its board and share button.
     private static void PlayToResults()
     {
@@ -95,13 +66,13 @@ public class LeaderboardTests
     [Fact]
     public void TheGauntletTimeBoardRanksTheFastestFirstAndShowsThePlayersOwnRow()
     {
-        SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
+        GameRun.SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
         try
         {
             foreach (string[] player in new[] { new[] { "7", "Ann", "40123" }, new[] { "8", "Bob", "50456" } })
             {
-                SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
-                SetEnv("CONSOLE_MII_NAME", player[1]);
+                GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
+                GameRun.SetEnv("CONSOLE_MII_NAME", player[1]);
                 GameRun.ToMainMenu();
                 PlayerPrefs.SetInt("gauntlet_complete", 1);
                 PlayerPrefs.SetInt("gauntlet_complete_lives", 50);
@@ -118,9 +89,9 @@ public class LeaderboardTests
         }
         finally
         {
-            SetEnv("GAME_SERVERS", null);
-            SetEnv("CONSOLE_PRINCIPAL_ID", null);
-            SetEnv("CONSOLE_MII_NAME", null);
+            GameRun.SetEnv("GAME_SERVERS", null);
+            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
+            GameRun.SetEnv("CONSOLE_MII_NAME", null);
         }
     }
 

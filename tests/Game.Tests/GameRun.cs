@@ -132,6 +132,45 @@ internal static class GameRun
         Reach(MenuScenes.PlayGame);
     }
 
+    // From the main menu.
+    public static void OpenLeaderboardMenu()
+    {
+        Choose("Leaderboards");
+        Reach(MenuScenes.Leaderboard);
+    }
+
+    // From the main menu: the Leaderboard menu, then the board that the named button opens.
+    public static void OpenBoard(string button, string scene)
+    {
+        OpenLeaderboardMenu();
+        Choose(button);
+        Reach(scene);
+    }
+
+    // Runs the game once for each named account (principal ids 7, 8, ...), each with its own data folder and
+    // all sharing one servers' folder, as consoles sharing the online servers would; run gets the name and
+    // its index on the main menu.
+    public static void AsAccounts(string[] names, Action<string, int> run)
+    {
+        SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
+        try
+        {
+            for (int i = 0; i < names.Length; i++)
+            {
+                SetEnv("CONSOLE_PRINCIPAL_ID", (7 + i).ToString());
+                SetEnv("CONSOLE_MII_NAME", names[i]);
+                ToMainMenu();
+                run(names[i], i);
+            }
+        }
+        finally
+        {
+            SetEnv("GAME_SERVERS", null);
+            SetEnv("CONSOLE_PRINCIPAL_ID", null);
+            SetEnv("CONSOLE_MII_NAME", null);
+        }
+    }
+
     // The Play menu with gauntlet mode unlocked by the save and turned on (99 lives).
     public static void ToGauntletPlayMenu()
     {

@@ -66,43 +66,25 @@ public class LeaderboardTests
     [Fact]
     public void TheGauntletTimeBoardRanksTheFastestFirstAndShowsThePlayersOwnRow()
     {
-        GameRun.SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
-        try
+        int[] times = { 40123, 50456 };
+        GameRun.AsAccounts(new[] { "Ann", "Bob" }, (name, i) =>
         {
-            foreach (string[] player in new[] { new[] { "7", "Ann", "40123" }, new[] { "8", "Bob", "50456" } })
-            {
-                GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
-                GameRun.SetEnv("CONSOLE_MII_NAME", player[1]);
-                GameRun.ToMainMenu();
-                PlayerPrefs.SetInt("gauntlet_complete", 1);
-                PlayerPrefs.SetInt("gauntlet_complete_lives", 50);
-                PlayerPrefs.SetInt("gauntlet_complete_time", int.Parse(player[2]));
-                GameRun.Choose("Leaderboards");
-                GameRun.Reach(MenuScenes.Leaderboard);
-                GameRun.Choose("GauntletMode");
-                GameRun.Reach(MenuScenes.BoardGM);
-                Assert.True(GameRun.RunUntil(() => GameRun.Text("ShowHiScores") != null, 5f), HeadlessPlayer.Show());
-                HeadlessPlayer.Press("X");
-                Assert.True(GameRun.RunUntil(() => Board().Contains(player[1] + " 00:"), 5f), HeadlessPlayer.Show());
-            }
-            Assert.Equal("#1 Ann 00:40:123 #2 Bob 00:50:456 #2 Bob 00:50:456", Board());
-        }
-        finally
-        {
-            GameRun.SetEnv("GAME_SERVERS", null);
-            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
-            GameRun.SetEnv("CONSOLE_MII_NAME", null);
-        }
+            PlayerPrefs.SetInt("gauntlet_complete", 1);
+            PlayerPrefs.SetInt("gauntlet_complete_lives", 50);
+            PlayerPrefs.SetInt("gauntlet_complete_time", times[i]);
+            GameRun.OpenBoard("GauntletMode", MenuScenes.BoardGM);
+            Assert.True(GameRun.RunUntil(() => GameRun.Text("ShowHiScores") != null, 5f), HeadlessPlayer.Show());
+            HeadlessPlayer.Press("X");
+            Assert.True(GameRun.RunUntil(() => Board().Contains(name + " 00:"), 5f), HeadlessPlayer.Show());
+        });
+        Assert.Equal("#1 Ann 00:40:123 #2 Bob 00:50:456 #2 Bob 00:50:456", Board());
     }
 
     [Fact]
     public void XOnAnEmptyLevelBoardShowsItsEmptyTimes()
     {
         GameRun.ToMainMenu();
-        GameRun.Choose("Leaderboards");
-        GameRun.Reach(MenuScenes.Leaderboard);
-        GameRun.Choose("Level4");
-        GameRun.Reach(MenuScenes.BoardGG);
+        GameRun.OpenBoard("Level4", MenuScenes.BoardGG);
         Assert.True(GameRun.RunUntil(() => Board() == "#0 No Scores Posted Yet 0", 5f), HeadlessPlayer.Show());
         HeadlessPlayer.Press("X");
         Assert.True(GameRun.RunUntil(() => Board() == "#0 No Times Posted Yet 00:00:00", 5f), HeadlessPlayer.Show());
@@ -115,10 +97,7 @@ public class LeaderboardTests
     public void DownOnTheMarathonHuntBoardShowsItsSecondPage()
     {
         GameRun.ToMainMenu();
-        GameRun.Choose("Leaderboards");
-        GameRun.Reach(MenuScenes.Leaderboard);
-        GameRun.Choose("MarathonHunt");
-        GameRun.Reach(MenuScenes.BoardMH);
+        GameRun.OpenBoard("MarathonHunt", MenuScenes.BoardMH);
         Assert.StartsWith("#1 GEAR GAUNTLET11 00010000 #2", Board());
         HeadlessPlayer.Press("Down");
         Assert.True(GameRun.RunUntil(() => Board().StartsWith("#11 GEAR GAUNTLET21 00010000 #12"), 3f), HeadlessPlayer.Show() + GameRun.Output);

@@ -381,8 +381,7 @@ public class MenuTests
     private static void ToLeaderboardMenu()
     {
         GameRun.ToMainMenu();
-        GameRun.Choose("Leaderboards");
-        GameRun.Reach(MenuScenes.Leaderboard);
+        GameRun.OpenLeaderboardMenu();
     }
 
     [Fact]

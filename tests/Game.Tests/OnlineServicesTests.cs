@@ -243,30 +243,15 @@ public class OnlineServicesTests
     [Fact]
     public void TwoAccountsSharingTheServersFolderShareTheLevelBoard()
     {
-        GameRun.SetEnv("GAME_SERVERS", Path.Combine(Path.GetTempPath(), "game-servers-" + Guid.NewGuid().ToString("N")));
-        try
+        int[] scores = { 1500, 900 };
+        GameRun.AsAccounts(new[] { "Ann", "Bob" }, (name, i) =>
         {
-            foreach (string[] player in new[] { new[] { "7", "Ann", "1500" }, new[] { "8", "Bob", "900" } })
-            {
-                GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", player[0]);
-                GameRun.SetEnv("CONSOLE_MII_NAME", player[1]);
-                GameRun.ToMainMenu();
-                GameRun.Data.Levels[3].BestScore = int.Parse(player[2]);
-                GameRun.Data.Levels[3].BestTime = 20000;
-                GameRun.Choose("Leaderboards");
-                GameRun.Reach(MenuScenes.Leaderboard);
-                GameRun.Choose("Level3");
-                GameRun.Reach(MenuScenes.BoardGG);
-                GameRun.RunUntil(() => HeadlessPlayer.Texts().Any(t => t.Text == player[1]), 5f);
-            }
-            string board = string.Join(" ", HeadlessPlayer.Texts().Where(t => t.Path.Contains("/Results/")).Select(t => t.Text));
-            Assert.Equal("#1 Ann 1500 #2 Bob 900 #2 Bob 900", board); // Bob's own row under the list
-        }
-        finally
-        {
-            GameRun.SetEnv("GAME_SERVERS", null);
-            GameRun.SetEnv("CONSOLE_PRINCIPAL_ID", null);
-            GameRun.SetEnv("CONSOLE_MII_NAME", null);
-        }
+            GameRun.Data.Levels[3].BestScore = scores[i];
+            GameRun.Data.Levels[3].BestTime = 20000;
+            GameRun.OpenBoard("Level3", MenuScenes.BoardGG);
+            GameRun.RunUntil(() => HeadlessPlayer.Texts().Any(t => t.Text == name), 5f);
+        });
+        string board = string.Join(" ", HeadlessPlayer.Texts().Where(t => t.Path.Contains("/Results/")).Select(t => t.Text));
+        Assert.Equal("#1 Ann 1500 #2 Bob 900 #2 Bob 900", board); // Bob's own row under the list
     }
 }

@@ -1,19 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
 
 public class PiaTests
 {
-    // A clean engine and network with the four Pia components on one object. WUNC_Core pumps once
-    // per frame number, and the engine's reset restarts the numbers, so the last one is forgotten too.
+    // A clean engine and network with the four Pia components on one object.
     private static GameObject Online()
     {
         HeadlessPlayer.Reset();
         PiaStation.Reset();
-        typeof(WUNC_Core).GetField("s_PumpedFrame", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
         GameObject online = null;
         HeadlessPlayer.Build(() => online = new GameObject("PiaOnline", typeof(WUNA_PiaSession), typeof(WUNA_PiaTransport), typeof(WUNA_PiaSync), typeof(WUNA_PiaClone)));
         return online;

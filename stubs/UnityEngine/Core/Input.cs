@@ -98,7 +98,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return Live && button == 0 && VirtualInput.TouchThisFrame;
+            return Live && button == 0 && VirtualInput.TouchThisFrame && !VirtualInput.TouchLastFrame;
         }
 
         public static int touchCount { get { return Live && VirtualInput.TouchThisFrame ? 1 : 0; } }

@@ -47,7 +47,7 @@ public partial class WiiUNexPlugin
 
     private static bool Request(WUNP_ASYNCRESULT_NUM asyncNum, uint asyncId, params object[] args)
     {
-        bool isServerCall = (int)asyncNum < PIA_ASYNCRESULT_NUM_FIRST && asyncNum != WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_LOGIN;
+        bool isServerCall = asyncNum != WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGS_LOGIN;
         if (isServerCall && !Logined)
         {
             return false;
@@ -62,10 +62,6 @@ public partial class WiiUNexPlugin
         {
             s_Logined = true;
             s_LoginPid = (uint)answer.param1;
-        }
-        if (asyncNum == WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_STARTUP && answer.netErrCode == 0 && answer.returnCode == 0)
-        {
-            s_SessionStarted = true;
         }
         Complete(asyncId, asyncNum, answer);
         return true;

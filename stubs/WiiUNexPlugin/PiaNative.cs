@@ -82,10 +82,7 @@ public partial class WiiUNexPlugin
     {
         if (allowed)
         {
-            NexAnswer answer = new NexAnswer();
-            answer.param1 = param1;
-            answer.param2 = param2;
-            Complete(asyncId, asyncNum, answer);
+            Complete(asyncId, asyncNum, NexAnswer.Of(param1, param2));
         }
         return allowed;
     }
@@ -738,21 +735,14 @@ public partial class WiiUNexPlugin
         return false;
     }
 
-    private static List<T> PiaList<T>(IntPtr p)
-    {
-        List<T> list = new List<T>();
-        new CppArray(p).ToList(ref list);
-        return list;
-    }
-
     private static List<uint> CloneIds(IntPtr cloneParams)
     {
-        return PiaList<WUPP_CLONE_PARAM_INT>(cloneParams).ConvertAll(c => c.cloneId);
+        return ReadArray<WUPP_CLONE_PARAM_INT>(cloneParams).ConvertAll(c => c.cloneId);
     }
 
     private static List<KeyValuePair<uint, uint>> Elements(IntPtr elementParams)
     {
-        return PiaList<WUPP_CLONE_ELEMENT_PARAM_INT>(elementParams).ConvertAll(e => new KeyValuePair<uint, uint>(e.cloneId, e.elementId));
+        return ReadArray<WUPP_CLONE_ELEMENT_PARAM_INT>(elementParams).ConvertAll(e => new KeyValuePair<uint, uint>(e.cloneId, e.elementId));
     }
 
     private static bool SetCloneState(CloneState from, CloneState to)

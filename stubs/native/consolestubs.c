@@ -5,6 +5,7 @@
 #include <string.h>
 #include <time.h>
 #include <pthread.h>
+#include <setjmp.h>
 #include <jpeglib.h>
 
 #define OLV_ERROR_NO_SUCH_POST 1159404u
@@ -365,6 +366,14 @@ int OLV_Init(uint32_t *err)
 
 void OLV_Finalize(void) { }
 
+static __thread jmp_buf s_jpegFailed;
+
+static void jpeg_failed(j_common_ptr info)
+{
+    (void)info;
+    longjmp(s_jpegFailed, 1);
+}
+
 /* A post's screenshot (JPEG) is kept as its body image: an 18-byte TGA header, then 320x120 pixels (BGRA, top row first) scaled from it. */
 static uint8_t *body_image(const uint8_t *jpeg, int len)
 {
@@ -374,14 +383,23 @@ static uint8_t *body_image(const uint8_t *jpeg, int len)
     }
     struct jpeg_decompress_struct d;
     struct jpeg_error_mgr e;
+    uint8_t *volatile rgb = NULL;
     d.err = jpeg_std_error(&e);
+    e.error_exit = jpeg_failed;
     jpeg_create_decompress(&d);
+    if (setjmp(s_jpegFailed))
+    {
+        /* A screenshot that is no JPEG: the post keeps no body image. */
+        jpeg_destroy_decompress(&d);
+        free(rgb);
+        return NULL;
+    }
     jpeg_mem_src(&d, jpeg, (unsigned long)len);
     jpeg_read_header(&d, TRUE);
     d.out_color_space = JCS_RGB;
     jpeg_start_decompress(&d);
     int w = (int)d.output_width, h = (int)d.output_height;
-    uint8_t *rgb = malloc((size_t)w * h * 3);
+    rgb = malloc((size_t)w * h * 3);
     while (d.output_scanline < d.output_height)
     {
         JSAMPROW row = rgb + (size_t)d.output_scanline * w * 3;

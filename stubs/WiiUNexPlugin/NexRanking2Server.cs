@@ -91,7 +91,7 @@ public class NexRanking2Server : NexRankingServer
     }
 
     // The user's row, a window of length around it, length rows from offset, or the user among
-    // friends (the account has none on this server, so the user's row alone).
+    // friends (this server stand-in keeps no friend graph, so the user's row alone).
     private NexAnswer GetRanking(WiiUNexPlugin.WUNP_RANKING2GETPARAM param, uint loggedIn)
     {
         uint player = param.principalId == 0 ? loggedIn : param.principalId;

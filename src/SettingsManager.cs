@@ -260,8 +260,8 @@ public class SettingsManager : BaseSceneManager
         if (dragging == true || canSlide == true)        
             return;
 
-        MusicVolumeSlider.value = previousSliderVal;
         checkedSliderVal = true;
+        MusicVolumeSlider.value = previousSliderVal;
     }
 
 

@@ -344,7 +344,8 @@ public class MenuTests
         }
     }
 
-    // Left/Right move the selected slider by a tenth; the TV music one takes only a drag on the GamePad screen.
+    // Left/Right move the selected slider by a tenth; the TV music one takes only a drag on the GamePad screen,
+// and each Left/Right press on it is reverted.
     [Fact]
     public void SettingsSlidersChangeTheVolumesAndBSavesThem()
     {
@@ -353,9 +354,12 @@ public class MenuTests
         HeadlessPlayer.Drag(860 * toPad, 690 * toPad, 1160 * toPad, 690 * toPad);
         Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
         Assert.Equal(0.5f, AudioManagerRefresh.audios.volume, 3);
-        HeadlessPlayer.Touch(600, 690 * toPad);
-        HeadlessPlayer.RunFrames(1);
-        Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
+        for (int press = 0; press < 3; press++)
+        {
+            HeadlessPlayer.Press("Right");
+            HeadlessPlayer.RunFrames(1);
+            Assert.Equal(0.5f, AudioManagerRefresh.MusicVolume, 3);
+        }
         foreach ((string button, string slider) in new[] { ("Right", "SFXVolume"), ("Right", "GamePadMusicVolume"), ("Left", "GamePadSFXVolume") })
         {
             HeadlessPlayer.Press("Down");

@@ -1677,7 +1677,9 @@ public class GameManagerRefresh : BaseSceneManager
                     continue;
                 }
 
-                if (i >= leaderboardManager.Entries.Count || leaderboardManager.Entries == null) {
+                // The near list holds the rows around the player; the player's own row is at PlayerIndex.
+                int p = ((WiiULeaderboardManager)leaderboardManager).PlayerIndex;
+                if (p < 0 || p >= leaderboardManager.Entries.Count || leaderboardManager.Entries == null) {
                     o.SetActive(false);
                     continue;
                 }
@@ -1722,18 +1724,18 @@ public class GameManagerRefresh : BaseSceneManager
                 //This is the only way to achieve the desired text and layout configuration.
                 if (texts != null)
                 {
-                    texts[0].text = "#" + leaderboardManager.Entries[i].Position.ToUpper();
-                    texts[1].text = leaderboardManager.Entries[i].Name;
+                    texts[0].text = "#" + leaderboardManager.Entries[p].Position.ToUpper();
+                    texts[1].text = leaderboardManager.Entries[p].Name;
 
                     if (isHiScore)
                     {
-                        texts[2].text = leaderboardManager.Entries[i].Value.ToUpper();
+                        texts[2].text = leaderboardManager.Entries[p].Value.ToUpper();
                     }
                     else
                     {
                         // The player's own row uses the same millisecond-to-"MM:SS:ms" conversion
                         // as the top-five rows.
-                        TimeSpan t = System.TimeSpan.FromMilliseconds(double.Parse(leaderboardManager.Entries[i].Value));
+                        TimeSpan t = System.TimeSpan.FromMilliseconds(double.Parse(leaderboardManager.Entries[p].Value));
                         DateTime d = new DateTime(t.Ticks);
 
                         string msec = d.ToString("fff");

@@ -151,6 +151,11 @@ public class LeaderboardsGGManager : BaseSceneManager
             input.OnButtonBPressed -= this.ButtonBPressed;
             input.OnButtonYPressed -= this.ButtonYPressed;
             input.OnButtonXPressed -= this.ButtonXPressed;
+            input.OnUpPressed -= this.UpPressed;
+            input.OnDownPressed -= this.DownPressed;
+            input.OnLeftPressed -= this.LeftPressed;
+            input.OnRightPressed -= this.RightPressed;
+            input.OnButtonAPressed -= this.ButtonAPressed;
         }
         
         if (Fader.thisFader != null) 
@@ -180,6 +185,11 @@ public class LeaderboardsGGManager : BaseSceneManager
         input.OnButtonBPressed += this.ButtonBPressed;
         input.OnButtonYPressed += this.ButtonYPressed;
         input.OnButtonXPressed += this.ButtonXPressed;
+        input.OnUpPressed += this.UpPressed;
+        input.OnDownPressed += this.DownPressed;
+        input.OnLeftPressed += this.LeftPressed;
+        input.OnRightPressed += this.RightPressed;
+        input.OnButtonAPressed += this.ButtonAPressed;
     }
 
     /// <summary>

@@ -122,6 +122,8 @@ public class LeaderboardsGMManager : BaseSceneManager {
 			input.OnButtonBPressed -= ButtonBPressed;
 			input.OnButtonYPressed -= ButtonYPressed;
 			input.OnButtonXPressed -= ButtonXPressed;
+			input.OnUpPressed -= UpPressed;
+			input.OnDownPressed -= DownPressed;
 		}
 		if (Fader.thisFader != null)
 		{
@@ -145,6 +147,8 @@ public class LeaderboardsGMManager : BaseSceneManager {
 		input.OnButtonBPressed += ButtonBPressed;
 		input.OnButtonYPressed += ButtonYPressed;
 		input.OnButtonXPressed += ButtonXPressed;
+		input.OnUpPressed += UpPressed;
+		input.OnDownPressed += DownPressed;
 	}
 
 	IEnumerator SetupRows()

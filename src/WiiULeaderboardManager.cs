@@ -93,6 +93,8 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
     public ScoreType                scoreType;
     protected WiiUNexPlugin.RankingMode     mMode;
     protected int                           mRange;
+    // The 1-based rank that a top list page starts at (the loads' next); a near list ignores it.
+    protected uint                          mNext = 1;
 
 	private int loadWaitCount = 0;
 
@@ -598,6 +600,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
     /// </summary>
     public void LoadTopScores(int world, int level, uint next, bool isGlobal)
     {
+        mNext = next;
         Reset(true);
 
         SetCategory(level, WiiULeaderboardManager.ScoreType.Score);
@@ -624,6 +627,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
     /// </summary>
     public void LoadBestTimes(int world, int level, uint next, bool isGlobal)
     {
+        mNext = next;
         SetCategory(level, WiiULeaderboardManager.ScoreType.Time);
 
         SetMode(WiiUNexPlugin.RankingMode.RANKING_MODE_RANGE, 5);
@@ -646,6 +650,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 
     public void LoadTopGauntletLives(uint next, bool isGlobal)
     {
+        mNext = next;
         Reset(true);
 
         // Gauntlet level 1 maps to category 200, stored lives.
@@ -669,6 +674,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 
     public void LoadGauntletTimes(uint next, bool isGlobal)
     {
+        mNext = next;
         Reset(true);
 
         // Gauntlet level 2 maps to category 201, stored time.

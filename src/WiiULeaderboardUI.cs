@@ -66,6 +66,7 @@ public class WiiULeaderboardUI : WiiULeaderboardManager
 		ranking.m_GetCategory = categoryString;
 		ranking.m_GetMode = mMode;
 		ranking.m_GetLength = mRange;
+		ranking.m_GetOffset = (mNext > 0 ? mNext - 1 : 0).ToString();
 		ranking.m_UpOrderby = mOrderDesc ? WiiUNexPlugin.OrderBy.DESC : WiiUNexPlugin.OrderBy.ASC;
 		
 		Debug.Log("Leaderboard: Initialising : " + ranking.m_ColumnCategory + "," + ranking.m_UpCategory + "," + ranking.m_GetCategory + "," + ranking.m_GetMode + "," + ranking.m_GetLength);

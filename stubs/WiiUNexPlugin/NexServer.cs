@@ -249,7 +249,9 @@ public class NexRankingServer : NexServer
         {
             first = own < 0 ? board.Count : Math.Max(0, Math.Min(own - order.length / 2, board.Count - order.length));
         }
-        return Found(Rows(boards, board, first, order.length, s => true));
+        // A top list page past the end of a board that has rows comes back empty, not as no data.
+        WiiUNexPlugin.WUNP_RANKINGRESULT rows = Rows(boards, board, first, order.length, s => true);
+        return order.mode != WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR && board.Count > 0 ? NexAnswer.Of(rows) : Found(rows);
     }
 
     private static Predicate<Score> Own(uint principalId, bool useCategory, uint category, ulong nexUniqueId)

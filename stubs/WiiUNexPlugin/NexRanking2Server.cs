@@ -102,8 +102,7 @@ public class NexRanking2Server : NexRankingServer
             case WiiUNexPlugin.Ranking2Mode.RANGE_RANKING:
                 return Rows(board, (int)param.offset, param.length, s => true);
             case WiiUNexPlugin.Ranking2Mode.NEAR_RANKING:
-                int first = own < 0 ? board.Count : Math.Max(0, Math.Min(own - param.length / 2, board.Count - param.length));
-                return Rows(board, first, param.length, s => true);
+                return Rows(board, NearFirst(own, board.Count, param.length), param.length, s => true);
         }
         return Rows(board, own < 0 ? board.Count : own, 1, s => true);
     }

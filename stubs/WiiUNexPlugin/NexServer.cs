@@ -86,8 +86,8 @@ public class NexServer
 /// <summary>
 /// The game server's login and its ranking service: scores per category and player, each
 /// player's common data (the name) and unique id. They are kept in the file RankingBoards.json
-/// in the servers' folder, read for each request and written back after it, so that runs under
-/// other accounts sharing the folder play on the same boards.
+/// in the servers' folder, read for each request and written back when it changes them, so that
+/// runs under other accounts sharing the folder play on the same boards.
 /// </summary>
 public class NexRankingServer : NexServer
 {
@@ -137,24 +137,24 @@ public class NexRankingServer : NexServer
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETAPPROXORDER:
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEATTRIBUTES:
             case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
-                Boards boards = Load();
+                string read = File.Exists(BoardsFile) ? File.ReadAllText(BoardsFile) : null;
+                Boards boards = read == null ? new Boards() : JsonSerializer.Deserialize<Boards>(read, s_Json);
                 NexAnswer answer = Ranking(boards, request, request.args);
-                Save(boards);
+                string written = JsonSerializer.Serialize(boards, s_Json);
+                if (written != read)
+                {
+                    Save(written);
+                }
                 return answer;
         }
         return base.Answer(request);
     }
 
-    private Boards Load()
-    {
-        return File.Exists(BoardsFile) ? JsonSerializer.Deserialize<Boards>(File.ReadAllText(BoardsFile), s_Json) : new Boards();
-    }
-
-    private void Save(Boards boards)
+    private void Save(string json)
     {
         Directory.CreateDirectory(Folder);
         string written = BoardsFile + "." + Environment.ProcessId;
-        File.WriteAllText(written, JsonSerializer.Serialize(boards, s_Json));
+        File.WriteAllText(written, json);
         File.Move(written, BoardsFile, true);
     }
 
@@ -244,14 +244,18 @@ public class NexRankingServer : NexServer
         {
             return own < 0 ? NexAnswer.Error(NET_ERR_RANKING_NO_DATA) : NexAnswer.Of((uint)own + 1);
         }
-        int first = (int)order.offset;
         if (order.mode == WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR)
         {
-            first = own < 0 ? board.Count : Math.Max(0, Math.Min(own - order.length / 2, board.Count - order.length));
+            return Found(Rows(boards, board, NearFirst(own, board.Count, order.length), order.length, s => true));
         }
-        // A top list page past the end of a board that has rows comes back empty, not as no data.
-        WiiUNexPlugin.WUNP_RANKINGRESULT rows = Rows(boards, board, first, order.length, s => true);
-        return order.mode != WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR && board.Count > 0 ? NexAnswer.Of(rows) : Found(rows);
+        // A top list page past the end of the board comes back empty, not as no data.
+        return NexAnswer.Of(Rows(boards, board, (int)order.offset, order.length, s => true));
+    }
+
+    // The first of length rows around the row at own, kept within the board; past its end when own is -1.
+    protected static int NearFirst(int own, int count, int length)
+    {
+        return own < 0 ? count : Math.Max(0, Math.Min(own - length / 2, count - length));
     }
 
     private static Predicate<Score> Own(uint principalId, bool useCategory, uint category, ulong nexUniqueId)

@@ -18,11 +18,7 @@ public class PiaTests
 
     private static void RunUntil(Func<bool> done)
     {
-        for (int i = 0; i < 30 && !done(); i++)
-        {
-            HeadlessPlayer.RunFrames(1);
-        }
-        Assert.True(done());
+        Assert.True(GameRun.RunUntil(done, 0.5f));
     }
 
     // Creates a session (starting up on the way) and returns the remote station that joins it.

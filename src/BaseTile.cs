@@ -122,16 +122,17 @@ public abstract class BaseTile : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Every pair at the same exact position erases both members, because each sees the other, so
-	/// no copy is kept. Cost is n squared.
+	/// For every group of tiles at the same exact position, all but the last are erased, so one
+	/// copy is kept. Cost is n squared.
 	/// </summary>
 	public static void CleaUpDuplicates(BaseTile[] Tiles ){
 		for( int i = 0 ; i < Tiles.Length; i++){
-			for(int j =0 ; j < Tiles.Length; j++){
+			for(int j = i + 1 ; j < Tiles.Length; j++){
 				if(Tiles[j] != Tiles[i]){
 					if(Tiles[j].transform.position.x == Tiles[i].transform.position.x){
 						if(Tiles[j].transform.position.y == Tiles[i].transform.position.y){
 							Tiles[i].Erase();
+							break;
 						}
 					}
 				}

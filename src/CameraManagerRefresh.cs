@@ -261,7 +261,7 @@ public class CameraManagerRefresh : MonoBehaviour
 
                     case Globals.WorldDirection.DOWN:
                         localCamera.transform.position = new Vector3(localCamera.transform.position.x,
-                                                                     localCamera.transform.position.y - (movementSpeedX - player.BoostSpeed * 0.018f) * deltaTime * difference,
+                                                                     localCamera.transform.position.y - (movementSpeedX + player.BoostSpeed * 0.018f) * deltaTime * difference,
                                                                      localCamera.transform.position.z);
                         break;
                 }
@@ -287,7 +287,7 @@ public class CameraManagerRefresh : MonoBehaviour
 
                     case Globals.WorldDirection.UP:
                         localCamera.transform.position = new Vector3(localCamera.transform.position.x,
-                                                                     localCamera.transform.position.y - (movementSpeedX - player.BoostSpeed * 0.018f) * Time.fixedDeltaTime * difference,
+                                                                     localCamera.transform.position.y - (movementSpeedX + player.BoostSpeed * 0.018f) * Time.fixedDeltaTime * difference,
                                                                      localCamera.transform.position.z);
                         break;
 
@@ -632,7 +632,7 @@ public class CameraManagerRefresh : MonoBehaviour
         float difference = camWidth * 0.003f * (int)Globals.WorldHorizontalDirection;
 
         //set position
-        localCamera.transform.position = new Vector3(-difference, 0, 0);
+        localCamera.transform.position = new Vector3(-difference, 0, localCamera.transform.position.z);
 
         //set rotation
         localCamera.transform.eulerAngles = new Vector3(localCamera.transform.eulerAngles.x,

@@ -129,11 +129,11 @@ public class ChronoTile : BaseTile {
 	}
 	
 	/// <summary>
-	/// With the default pOnlyDead the loop resets nothing; only false resets every tile.
+	/// With the default pOnlyDead only dead tiles are reset; false resets every tile.
 	/// </summary>
 	public static void MassReset(bool pOnlyDead = true){
 		for( int i = 0 ; i < ChronoTiles.Count; i++){
-			if(!pOnlyDead) ChronoTiles[i].Reset();
+			if(!pOnlyDead || !ChronoTiles[i].IsAlive) ChronoTiles[i].Reset();
 		}
 	}
 

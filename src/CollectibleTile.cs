@@ -102,11 +102,11 @@ public class CollectibleTile : BaseTile {
 	}
 	
 	/// <summary>
-	/// Tiles reset only when pOnlyDead is false; the default does nothing.
+	/// Resets only dead tiles when pOnlyDead is true; resets every tile when it is false.
 	/// </summary>
 	public static void MassReset(bool pOnlyDead = true){
 		for( int i = 0 ; i < CollectibleTiles.Count; i++){
-			if(!pOnlyDead){
+			if(!pOnlyDead || !CollectibleTiles[i].IsAlive){
 				CollectibleTiles[i].Reset();
 				CollectibleTiles[i].InitAnimator();
 			}

@@ -140,7 +140,7 @@ public class CreditsManager : BaseSceneManager
 
     public void SpeedUpCredits()
     {
-        if (Fader.thisFader.State != Fader.FadeState.FaddedOut || !this.gameObject.activeInHierarchy)
+        if (Fader.thisFader == null || input == null || Fader.thisFader.State != Fader.FadeState.FaddedOut || !this.gameObject.activeInHierarchy)
         {
             return;
         }

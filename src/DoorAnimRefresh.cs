@@ -219,7 +219,7 @@ public class DoorAnimRefresh : MonoBehaviour
 	
 			if (doorCloseStart != null)
 			{
-                      StartCoroutine("PlayDoorSFX", 0);
+                      StartCoroutine("PlayDoorSFX", 0f);
                }
 		}
 		else if (openDoor)

@@ -45,8 +45,9 @@ public class EventSystemTransitionManager : MonoBehaviour
 	{
 		// Navigation is allowed only when fully faded out or paused, so input cannot move focus
 		// during fades.
-		if (Fader.thisFader.State != Fader.FadeState.FaddedOut &&
-			Fader.thisFader.State != Fader.FadeState.Paused)
+		if (Fader.thisFader == null ||
+			(Fader.thisFader.State != Fader.FadeState.FaddedOut &&
+			Fader.thisFader.State != Fader.FadeState.Paused))
 		{
 			es.sendNavigationEvents = false;
 		}

@@ -81,7 +81,10 @@ public class FadeScript : MonoBehaviour
         }
 
         // The loop can stop short of 1, so full opacity is set explicitly.
-        fadeTexture.color = new Vector4(1, 1, 1, 1);
+        if (fadeTexture != null)
+        {
+            fadeTexture.color = new Vector4(1, 1, 1, 1);
+        }
 
         yield return new WaitForSeconds(0.05f);		// a short delay to prevent a race condition
 

@@ -895,7 +895,7 @@ public class GameManagerRefresh : BaseSceneManager
 
         // If the call count is already at 9 or more before the first download, the limit message
         // replaces the rows.
-        if(((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() >= 9) {
+        if(this.leaderboardManager != null && ((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() >= 9) {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results
             this.HideEntriesSpecial();
@@ -1841,6 +1841,10 @@ public class GameManagerRefresh : BaseSceneManager
             else if (uploadTime)
             {
                 StartCoroutine("StartUploadHighTime");
+            }
+            else if (uploadGauntlet)
+            {
+                StartCoroutine("StartUploadGauntletScore");
             }
             else
             {

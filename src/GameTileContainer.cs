@@ -149,11 +149,38 @@ public class GameTileContainer : ISerializable
             //Returns actual result
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter BF =
                 new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            BF.Binder = new ExternalLevelBinder();
             //Ensure that the position is reset to the beginning before deserialization
             fs.Position = 0;
             GameTileContainer data = null;
             data = (GameTileContainer)BF.Deserialize(fs);
             return data;
+        }
+    }
+
+    /// <summary>
+    /// Limits the types read from an external level file to game types and simple values.
+    /// </summary>
+    private sealed class ExternalLevelBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            string simpleName = new AssemblyName(assemblyName).Name;
+            Assembly own = typeof(GameTileContainer).Assembly;
+            Assembly core = typeof(string).Assembly;
+            Type type = null;
+            if (simpleName == own.GetName().Name)
+                type = own.GetType(typeName);
+            else if (simpleName == core.GetName().Name)
+                type = core.GetType(typeName);
+            Type element = type;
+            while (element != null && element.IsArray)
+                element = element.GetElementType();
+            if (element != null && (element.Assembly == own || element.IsPrimitive || element.IsEnum
+                || element == typeof(string) || element == typeof(decimal)
+                || element == typeof(DateTime) || element == typeof(TimeSpan)))
+                return type;
+            throw new SerializationException("Type not permitted in level file: " + typeName);
         }
     }
 

@@ -38,9 +38,9 @@ public class GateTileCollision : MonoBehaviour {
 				}
 			}
 			
-			// Set even when the collider is not a Player, so any other trigger touching a live
-			// gate also disables it.
-			lGateTile.IsDisabled = true;
+			// Set only when the collider is a Player, so other triggers touching a live
+			// gate leave it enabled.
+			if (lPlayer != null) lGateTile.IsDisabled = true;
 		}
 	}
 	

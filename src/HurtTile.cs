@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -251,11 +252,11 @@ public class HurtTile : BaseTile
 					{
 						string[] lWaypointItem = arrWaypoints[i].Split(',');
 						
-						float lX = (float)Convert.ToDouble(lWaypointItem[0]); 
-						float lY = (float)Convert.ToDouble(lWaypointItem[1]); 
-						float lSpeed = (float)Convert.ToDouble(lWaypointItem[2]); 
-						float lDelay = (float)Convert.ToDouble(lWaypointItem[3]); 
-						float lWait = lWaypointItem.Length == 5 ? (float)Convert.ToDouble(lWaypointItem[4]) :0;
+						float lX = (float)Convert.ToDouble(lWaypointItem[0], CultureInfo.InvariantCulture); 
+						float lY = (float)Convert.ToDouble(lWaypointItem[1], CultureInfo.InvariantCulture); 
+						float lSpeed = (float)Convert.ToDouble(lWaypointItem[2], CultureInfo.InvariantCulture); 
+						float lDelay = (float)Convert.ToDouble(lWaypointItem[3], CultureInfo.InvariantCulture); 
+						float lWait = lWaypointItem.Length == 5 ? (float)Convert.ToDouble(lWaypointItem[4], CultureInfo.InvariantCulture) :0;
 						
 						if(lWaypointItem != null)
 						{

@@ -9,7 +9,7 @@ public class HurtTileCollision : MonoBehaviour {
 		
 		// IsDisabled stops a second kill on later Stay frames while the player still exists.
 		if (lHurtTile.IsDisabled) return;
-		if (lHurtTile.IsAlive && lPlayer.IsAlive) {
+		if (lHurtTile.IsAlive && lPlayer != null && lPlayer.IsAlive) {
 
 			if ( !Globals.IsGodMode) 
 			{

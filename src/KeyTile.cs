@@ -105,14 +105,15 @@ public class KeyTile : BaseTile
 					{
 						string[] lLockObjects = lLockItem.Split(',');
 						
-						int lKeyIdx = Convert.ToInt32(lLockObjects[0]);
-						float lX = (float)Convert.ToDouble(lLockObjects[1]);
-						float lY = (float)Convert.ToDouble(lLockObjects[2]);	
-						
 						if(lLockObjects != null && lLockObjects.Length == 3)
 						{
+							int lKeyIdx = Convert.ToInt32(lLockObjects[0]);
+							float lX = (float)Convert.ToDouble(lLockObjects[1]);
+							float lY = (float)Convert.ToDouble(lLockObjects[2]);	
+							
 							mTargets.Add(new Vector2(lX, lY));
-							Locks.Add(lKeyIdx);
+							if(!Locks.Contains(lKeyIdx))
+								Locks.Add(lKeyIdx);
 						}
 					}
 				}

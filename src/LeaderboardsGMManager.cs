@@ -462,7 +462,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 					// Minutes wrap at an hour, and a zero millisecond part prints "00".
 					TimeSpan timer = TimeSpan.FromMilliseconds(double.Parse(leaderboardManager.Entries[i].Value));
 					DateTime tempDate = new DateTime(timer.Ticks);
-					string parsedTime = string.Format("{0:00}:{1:00}:{2:000}",  tempDate.Minute, tempDate.Second, double.Parse(tempDate.ToString("fff")) <= 0d ? "00" : tempDate.ToString("fff").TrimStart('0'));
+					string parsedTime = string.Format("{0:00}:{1:00}:{2:000}",  tempDate.Minute, tempDate.Second, double.Parse(tempDate.ToString("fff")) <= 0d ? "00" : tempDate.ToString("fff"));
 					texts[2].text = parsedTime;
 				}
 			}
@@ -567,7 +567,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 					} else {
 						TimeSpan timer = TimeSpan.FromMilliseconds(double.Parse(leaderboardManager.UserEntry.Value));
 						DateTime tempDate = new DateTime(timer.Ticks);
-						string parsedTime = string.Format("{0:00}:{1:00}:{2:000}",  tempDate.Minute, tempDate.Second, double.Parse(tempDate.ToString("fff")) <= 0d ? "00" : tempDate.ToString("fff").TrimStart('0'));
+						string parsedTime = string.Format("{0:00}:{1:00}:{2:000}",  tempDate.Minute, tempDate.Second, double.Parse(tempDate.ToString("fff")) <= 0d ? "00" : tempDate.ToString("fff"));
 						texts[2].text = parsedTime;
 					}
 				}

@@ -142,7 +142,7 @@ public class LockTile : BaseTile
 	    else
 	    {
 			sr.color = new Color(1f,1f,1f, 1f);
-			BoxCollider2D lbc = GetComponent<BoxCollider2D>();
+			BoxCollider2D lbc = GetComponentInChildren<BoxCollider2D>();
 			if(lbc != null)
 			{
 				lbc.isTrigger = false;
@@ -153,6 +153,9 @@ public class LockTile : BaseTile
 	public override void Reset ()
 	{
 		IsAlive = true;
+		SpriteRenderer sr = GetComponentInChildren<SpriteRenderer>();
+		if(sr != null)
+			sr.enabled = true;
 		mState = mStartState;
 		SwitchState(true);
 	}

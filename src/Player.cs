@@ -1138,8 +1138,10 @@ public class Player : MonoBehaviour {
             }
         }
 
-        // Charge refills at 0.5 per second only when no colour button is held, and is clamped to
-        // 0..10. This runs every frame, including during free movement.
+        // Charge drains one per second while a colour button is held and refills at 0.5 per
+        // second otherwise, clamped to 0..10. This runs every frame, including during free
+        // movement.
+        TakeColourPower();
         RefillColourPower();
     }
 

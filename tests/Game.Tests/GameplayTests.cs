@@ -85,6 +85,7 @@ public class GameplayTests
         Assert.InRange(Player.transform.position.y, -0.1f, 0.1f);
         HeadlessPlayer.Hold("Y", 0.3f);
         Assert.Equal(Globals.Colour.BLUE, Player.GearColour);
+        Assert.InRange(Player.SoulCharge, 9.6f, 9.8f);
         HeadlessPlayer.RunFrames(2);
         Assert.Equal(Globals.Colour.WHITE, Player.GearColour);
     }

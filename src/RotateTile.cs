@@ -106,8 +106,10 @@ public class RotateTile : BaseTile
 						{
 							_levelDesignXmlTileElementProperty = _levelDesignXmlTileElements[i].Split(',');
 							
-							// Parsing runs before the length check, so an entry with fewer than
-							// four fields throws here instead of being skipped.
+							// Entries without exactly four fields are skipped before parsing.
+							if ( _levelDesignXmlTileElementProperty == null || _levelDesignXmlTileElementProperty.Length != 4 )
+								continue;
+							
 							int pKeyIndex = Convert.ToInt32(_levelDesignXmlTileElementProperty[0]);
 							
 							float pX = (float)Convert.ToDouble(_levelDesignXmlTileElementProperty[1]);

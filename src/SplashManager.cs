@@ -124,6 +124,11 @@ public class SplashManager : BaseSceneManager
 			doors.OnAnimationEnd -= AnimationEnded;
 		}
 
+		if (SaveLoadManagerRefresh.Instance != null)
+			SaveLoadManagerRefresh.Instance.OnUserProcessFinished -= InitStart;
+		if (UserManagerRefresh.Instance != null)
+			UserManagerRefresh.Instance.OnUserProcessFinished -= CreateStorage;
+
 	}
 
 	/// <summary>

@@ -339,8 +339,8 @@ public class WUNA_PiaTransport : WUNC_Core
 
         if(isOk)
         {
-            // Only the first successful StartReceive per handle is recorded. If an entry for the
-            // handle already exists, the earlier id is kept and the new one is not stored.
+            // Each successful StartReceive records its id for the handle. If an entry for the
+            // handle already exists, the newer id replaces the earlier one.
             if (m_AsyncIdDict.ContainsKey(local.handle) == false)
             {
                 WUNC_LOG("Not m_AsyncIdDict.ContainsKey!{0}:{1}", local.handle, local.asyncId);
@@ -350,6 +350,10 @@ public class WUNA_PiaTransport : WUNC_Core
 
                     WUNC_LOG("Add Success! m_AsyncIdDict.ContainsKey!{0}:{1}", local.handle, m_AsyncIdDict[local.handle]);
                 }
+            }
+            else
+            {
+                m_AsyncIdDict[local.handle] = local.asyncId;
             }
         }
         // CoreAfter runs whether or not the start succeeded, so the failure is still reported

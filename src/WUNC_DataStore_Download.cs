@@ -899,9 +899,8 @@ public class WUNC_DataStore_Download : WUNC_DataStore_Core
 			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamRange Child Object Count = 0");
 			return false;
 		}
-		// The range is half-open, [begin, end). Because end must also be below the child count,
-		// the last child can never be included; with 5 children, begin 0 and end 4 request
-		// children 0 to 3.
+		// The range is half-open, [begin, end). end may equal the child count, so the last
+		// child can be included; with 5 children, begin 0 and end 5 request children 0 to 4.
 		if(begin>=end)
 		{
 			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamRange begin >= end");
@@ -912,9 +911,9 @@ public class WUNC_DataStore_Download : WUNC_DataStore_Core
 			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamRange Child Object Count <= begin");
 			return false;
 		}
-		if(end>=childObjList.Count)
+		if(end>childObjList.Count)
 		{
-			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamRange Child Object Count <= end");
+			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamRange Child Object Count < end");
 			return false;
 		}
 		UInt32 num = end-begin;
@@ -953,16 +952,16 @@ public class WUNC_DataStore_Download : WUNC_DataStore_Core
 			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamIndex Child Object Count <= index");
 			return false;
 		}
-		// num must be strictly less than the child count and index+num must also be below it, so
-		// with 5 children index 1 allows num up to 3.
-		if(num>=childObjList.Count)
+		// num may not exceed the child count and index+num may not exceed it either, so
+		// with 5 children index 1 allows num up to 4.
+		if(num>childObjList.Count)
 		{
-			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamIndex Child Object Count <= num");
+			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamIndex Child Object Count < num");
 			return false;
 		}
-		if(index+num>=childObjList.Count)
+		if(index+num>childObjList.Count)
 		{
-			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamIndex Child Object Count <= index + num");
+			WUNC_Core.WUNC_LOG("WUNC_DataStore_Downloader::GetGetMetaListParamIndex Child Object Count < index + num");
 			return false;
 		}
 		UInt32 n = num;

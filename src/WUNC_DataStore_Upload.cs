@@ -834,9 +834,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core {
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count <= begin");
             return false;
         }
-        if (end >= uploadObjectList.Count)
+        if (end > uploadObjectList.Count)
         {
-            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count <= end");
+            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count < end");
             return false;
         }
 
@@ -1184,9 +1184,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core {
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count <= begin");
             return false;
         }
-        if (end >= uploadObjectList.Count)
+        if (end > uploadObjectList.Count)
         {
-            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count <= end");
+            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count < end");
             return false;
         }
 

@@ -9,6 +9,8 @@ public class WarpTileCollision : MonoBehaviour
 		if (_parent.IsAlive == true)
 		{
 						Player _player = pOther.GetComponent<Player>();
+			if (_player == null)
+				return;
 						_player.PlayTeleportAudio();
 			_player.DisablePlayer();
 						_player.t();

@@ -725,14 +725,14 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 	}
     
 	/// <summary>
-	/// Only indices from 1 to Count-1 are read or written. Otherwise get returns a new Entry and
+	/// Only indices from 0 to Count-1 are read or written. Otherwise get returns a new Entry and
 	/// set does nothing.
 	/// </summary>
 	public Entry UserEntry
 	{
 		get 
 		{
-			if (playerIndex > 0 && playerIndex < entries.Count)
+			if (playerIndex >= 0 && playerIndex < entries.Count)
 			{
 				return entries[playerIndex];
 			}
@@ -741,7 +741,7 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
 		}
         set
         {
-            if (playerIndex > 0 && playerIndex < entries.Count)
+            if (playerIndex >= 0 && playerIndex < entries.Count)
             {
                 entries[playerIndex] = value;
             }

@@ -132,7 +132,7 @@ public class LeaderboardTests
     }
 
     // Two accounts with their own data folders and one servers' folder finish the gauntlet, Ann
-    // faster; Bob sees Ann first, and his own row under the list.
+    // faster; each sees their own row under the list, Ann at the top of it, and Bob sees Ann first.
     [Fact]
     public void TheGauntletTimeBoardRanksTheFastestFirstAndShowsThePlayersOwnRow()
     {
@@ -145,7 +145,8 @@ public class LeaderboardTests
             GameRun.OpenBoard("GauntletMode", MenuScenes.BoardGM);
             Assert.True(GameRun.RunUntil(() => GameRun.Text("ShowHiScores") != null, 5f), HeadlessPlayer.Show());
             HeadlessPlayer.Press("X");
-            Assert.True(GameRun.RunUntil(() => Board().Contains(name + " 00:"), 5f), HeadlessPlayer.Show());
+            string own = "#" + (i + 1) + " " + name + " " + (i == 0 ? "00:40:123" : "00:50:456");
+            Assert.True(GameRun.RunUntil(() => Board().EndsWith(own + " " + own), 5f), HeadlessPlayer.Show());
         });
         Assert.Equal("#1 Ann 00:40:123 #2 Bob 00:50:456 #2 Bob 00:50:456", Board());
     }

@@ -332,6 +332,10 @@ public class WiiULevelQuadOptimiser : MonoBehaviour
         }
 
 
+        activeQuads.Clear();
+        turningOn.Clear();
+        turningOff.Clear();
+
         // This uses the player position, while UpdatePlayerQuad uses the camera position.
         currentXQuad = (int)((player.transform.position.x - this.minX) / this.quadSize);
         currentYQuad = (int)((player.transform.position.y - this.minY) / this.quadSize);
@@ -349,7 +353,7 @@ public class WiiULevelQuadOptimiser : MonoBehaviour
                             this.quads[i][j][k].renderer.enabled = true;
                         }
 
-                        // The cells are added to the existing activeQuads and do not replace them.
+                        // The cells replace the earlier activeQuads, which were cleared above.
                         activeQuads.Add(this.quads[i][j]);
                     }
                 }

@@ -84,7 +84,11 @@ public class Miiverse : MonoBehaviour {
 
 	void OnApplicationQuit()
 	{
-		_isAppExiting = true;
+		lock (_pendingSearches)
+		{
+			_isAppExiting = true;
+			System.Threading.Monitor.Pulse(_pendingSearches);
+		}
 	}
 
 	public SearchParameters GetSearchParameters()
@@ -295,12 +299,16 @@ public class Miiverse : MonoBehaviour {
 	{
 		if (Platform.GetPlatform() == Platform.PlatformTypes.WIIU) {
 			// Cancel runs first so a running download releases the bridge lock; Enter then blocks
-			// the main thread until it does. The lock is held until OnApplicationPause sees the
-			// resume.
+			// the main thread until it does. If the post application opens, the lock is held until
+			// OnApplicationPause sees the resume.
 			MiiverseBridge.Cancel();
 			Debug.Log("Waiting for miiverse bridge lock to post");
 			System.Threading.Monitor.Enter(_miiverseBridgeLock); 
 			_isPosting = MiiverseBridge.OpenPostApplication(p) == 0;
+			if (!_isPosting)
+			{
+				System.Threading.Monitor.Exit(_miiverseBridgeLock);
+			}
 		}
 	}
 
@@ -311,6 +319,10 @@ public class Miiverse : MonoBehaviour {
 			Debug.Log("Waiting for miiverse bridge lock to post");
 			System.Threading.Monitor.Enter(_miiverseBridgeLock); 
 			_isPosting = MiiverseBridge.OpenPostApplicationForComment(p.postID);
+			if (!_isPosting)
+			{
+				System.Threading.Monitor.Exit(_miiverseBridgeLock);
+			}
 		}
 	}
 
@@ -542,9 +554,9 @@ public class Miiverse : MonoBehaviour {
 			
 			lock(_pendingSearches)
 			{
-				// Waits only when the queue is empty; Pulse from AsynchFetch or
-				// AsynchFetchImportant wakes it.
-				if (_pendingSearches.Count == 0)
+				// Waits only when the queue is empty and the app is not exiting; Pulse from
+				// AsynchFetch, AsynchFetchImportant or OnApplicationQuit wakes it.
+				if (_pendingSearches.Count == 0 && !_isAppExiting)
 				{
 					Debug.Log("No pending searches, waiting");
 					System.Threading.Monitor.Wait(_pendingSearches);

@@ -157,12 +157,13 @@ public class WiiUPostToMiiverse : MonoBehaviour
 			if ( screenshot==null)
 			{
 				Debug.Log ("Leaderboard: Miiverse : screenshot == null");
-				if (Camera.current != null)
+				Camera gamepadCamera = System.Array.Find(Camera.allCameras, c => c.targetDisplay == 1);
+				if (gamepadCamera != null)
 				{
 					Debug.Log ("Leaderboard: Miiverse : current camera != null");
-					// The capture only starts when the current camera renders to display 1;
+					// The capture only starts when an enabled camera renders to display 1;
 					// otherwise the request stays pending each frame.
-					if (Camera.current.targetDisplay == 1)
+					if (gamepadCamera.targetDisplay == 1)
 					{
 						Debug.Log ("Leaderboard: Miiverse : gamepad screen");
 							StartCoroutine( postScreenshotToMiiverseOnClick() );

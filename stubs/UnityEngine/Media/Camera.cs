@@ -41,21 +41,9 @@ namespace UnityEngine
             }
         }
 
-        // The camera that rendered last: the last enabled camera in display order.
-        public static Camera current
+        public static Camera[] allCameras
         {
-            get
-            {
-                Camera last = null;
-                foreach (Camera c in Live())
-                {
-                    if (last == null || c.targetDisplay >= last.targetDisplay)
-                    {
-                        last = c;
-                    }
-                }
-                return last;
-            }
+            get { return Live().ToArray(); }
         }
 
         internal static List<Camera> Live()

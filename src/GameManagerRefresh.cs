@@ -709,14 +709,12 @@ public class GameManagerRefresh : BaseSceneManager
         TimeSpan t = TimeSpan.FromMilliseconds(levelData.TargetTime);
         DateTime d = new DateTime(t.Ticks);
 
-        // "fff" gives three digits. Leading zeros are trimmed, so 050 ms becomes "50" and 000 ms
-        // becomes "00". The string is inserted as-is, because the "000" format in the next line
-        // does not pad string arguments. For example, 65,050 ms prints as "01:05:50".
+        // "fff" gives three digits, so 050 ms stays "050", while 000 ms becomes "00". The string
+        // is inserted as-is, because the "000" format in the next line does not pad string
+        // arguments. For example, 65,050 ms prints as "01:05:050".
         string msec = d.ToString("fff");
         if (Double.Parse(msec) <= 0)
             msec = "00";
-        else
-            msec = msec.TrimStart(new Char[] { '0' });
 
         string time = string.Format("{0:00}:{1:00}:{2:000}", d.Minute, d.Second, msec);
 
@@ -1445,7 +1443,7 @@ public class GameManagerRefresh : BaseSceneManager
                 else
                 {
                     // Leaderboard values in time mode are parsed as milliseconds. They are shown
-                    // with the same minute/second/trimmed-millisecond formatting that AddBonus
+                    // with the same minute/second/millisecond formatting that AddBonus
                     // uses for the target time.
                     TimeSpan t = System.TimeSpan.FromMilliseconds(double.Parse(leaderboardManager.Entries[i].Value));
                     DateTime d = new DateTime(t.Ticks);
@@ -1453,8 +1451,6 @@ public class GameManagerRefresh : BaseSceneManager
                     string msec = d.ToString("fff");
                     if (Double.Parse(msec) <= 0)
                         msec = "00";
-                    else
-                        msec = msec.TrimStart(new Char[] { '0' });
 
                     string time = string.Format("{0:00}:{1:00}:{2:000}", d.Minute, d.Second, msec);
 
@@ -1741,8 +1737,6 @@ public class GameManagerRefresh : BaseSceneManager
                         string msec = d.ToString("fff");
                         if (Double.Parse(msec) <= 0)
                             msec = "00";
-                        else
-                            msec = msec.TrimStart(new Char[] { '0' });
 
                         string time = string.Format("{0:00}:{1:00}:{2:000}", d.Minute, d.Second, msec);
 

@@ -606,10 +606,10 @@ public class LeaderboardsGGManager : BaseSceneManager
                     // as "01:23:456".
                     TimeSpan time = TimeSpan.FromMilliseconds(Double.Parse(this.leaderboardManager.Entries[i].Value));
                     DateTime startTime = new DateTime(time.Ticks);
-                    // Milliseconds lose their leading zeros, so 5 ms prints as "5", not "005". A
-                    // zero part prints as "00". The {2:000} format has no effect because the
-                    // argument is a string.
-                    string timerString = string.Format("{0:00}:{1:00}:{2:000}", startTime.Minute, startTime.Second, (Double.Parse(startTime.ToString("fff")) <= 0 ? "00" : startTime.ToString("fff").TrimStart(new char[] {'0'}))); // total time
+                    // Milliseconds keep their leading zeros, so 5 ms prints as "005". A zero part
+                    // prints as "00". The {2:000} format has no effect because the argument is a
+                    // string.
+                    string timerString = string.Format("{0:00}:{1:00}:{2:000}", startTime.Minute, startTime.Second, (Double.Parse(startTime.ToString("fff")) <= 0 ? "00" : startTime.ToString("fff"))); // total time
                     texts2[2].text = timerString;
                 }
 

@@ -69,11 +69,11 @@ public class FinishTile : BaseTile {
 	}
 	
 	/// <summary>
-	/// Only pOnlyDead false resets anything; the default leaves every finish tile alone.
+	/// With the default pOnlyDead only dead finish tiles are reset; false resets every one.
 	/// </summary>
 	public static void MassReset(bool pOnlyDead = true){
 		foreach ( FinishTile ct in FinishTiles ){
-			if(!pOnlyDead) ct.Reset();
+			if(!pOnlyDead || !ct.IsAlive) ct.Reset();
 		}
 	}
 	

@@ -103,13 +103,13 @@ public class RareCollectibleTile : BaseTile {
 	}
 
 	/// <summary>
-	/// Dead-only resets do nothing; only a call with false resets tracked tiles.
+	/// With the default pOnlyDead only dead tiles are reset; false resets every tracked tile.
 	/// </summary>
 	public static void MassReset (bool pOnlyDead = true)
 	{
 		for(int i = 0; i < RareCollectibleTiles.Count; i++)
 		{
-			if(!pOnlyDead )
+			if(!pOnlyDead || !RareCollectibleTiles[i].IsAlive)
 				RareCollectibleTiles[i].Reset();
 		}
 	}

@@ -94,14 +94,14 @@ public class SaveTile : BaseTile
 	#endregion
 	
 	/// <summary>
-	/// With the default argument nothing is reset, so used checkpoints stay used; only passing
-	/// false revives them.
+	/// With the default argument only used checkpoints are revived; passing false resets every
+	/// one.
 	/// </summary>
 	public static void MassReset (bool pOnlyDead = true)
 	{
 		foreach ( SaveTile _tile in SaveTiles )
 		{
-			if ( !pOnlyDead )
+			if ( !pOnlyDead || !_tile.IsAlive )
 				_tile.Reset();
 		}
 	}

@@ -6,13 +6,12 @@ public class BoostTileCollision : MonoBehaviour
 	
 	void OnTriggerStay2D(Collider2D pOther)
 	{
-		// The tile is found on the parent, and pOther is assumed to carry a Player; anything else
-		// throws.
+		// The tile is found on the parent; a collider without a Player is ignored.
 		BoostTile tempBoostTile = transform.parent.GetComponent<BoostTile>();
 		Player tempPlayer = pOther.GetComponent<Player>();
 		
 		// Because of the IsAlive check a boost is given once for each entry, not once per frame.
-		if (tempBoostTile.IsAlive && tempPlayer.isAlive)
+		if (tempBoostTile.IsAlive && tempPlayer != null && tempPlayer.isAlive)
 		{
 			tempPlayer.PlayBoostAudio();
 			tempPlayer.AddBoost();

@@ -8,6 +8,8 @@ public class FinishTileCollision : MonoBehaviour {
 		FinishTile eggTile = transform.parent.GetComponent<FinishTile>();
 		if(eggTile.IsAlive) {
 			Player player = pOther.GetComponent<Player>();
+			if (player == null)
+				return;
 			player.PlayFinishAudio();
 			player.CanMove = false;
 			player.DisablePlayer();

@@ -7,7 +7,9 @@ public class KeyTileCollision : MonoBehaviour {
 		
 		if (lKeyTile.IsAlive) {
 			Player lPlayer = pOther.GetComponent<Player>();
-			// The other collider is assumed to carry a Player; nothing else is checked.
+			// A collider without a Player is ignored.
+			if (lPlayer == null)
+				return;
 			lPlayer.PlayKeyUnlocked();
 			lKeyTile.UnlockTiles();
 			lKeyTile.Destroy();

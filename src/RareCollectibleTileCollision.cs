@@ -8,6 +8,8 @@ public class RareCollectibleTileCollision : MonoBehaviour {
 		if (lRareCogTile.IsAlive) 
 		{
 			Player lPlayer = pOther.GetComponent<Player>();
+			if (lPlayer == null)
+				return;
 			lPlayer.PlayRare();
 	 		// The bonus is handed to the game manager; the tile only hides itself.
 	 		GameManagerRefresh.Instance.CollectedRare();

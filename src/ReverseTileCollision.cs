@@ -6,6 +6,8 @@ public class ReverseTileCollision : MonoBehaviour {
 		if (lReverse.IsAlive) 
 	{
 			Player lPlayer = pOther.GetComponent<Player>();
+			if (lPlayer == null)
+				return;
 			lPlayer.PlayReverseAudio();			
 			lPlayer.CheckBoostDirection();
 	

@@ -16,6 +16,8 @@ public class RotateTileCollision : MonoBehaviour
 		if (_parent.IsAlive == true)
 		{
 						Player _player = pOther.GetComponent<Player>();			
+			if (_player == null)
+				return;
 			// Snapping the player to the tile centre before rotating keeps it on the grid after
 			// the turn.
 			_player.transform.position = new Vector3(transform.position.x, transform.position.y, _player.transform.position.z);

@@ -9,6 +9,8 @@ public class SaveTileCollision : MonoBehaviour {
 		if (_parent.IsAlive == true)
 		{
 			Player _player = pOther.GetComponent<Player>();			
+			if (_player == null)
+				return;
 			_player.PlayCheckpointAudio();				
 			_player.SetStartPosition ( transform.position );
 			_player.SetStartWorldDirection();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -108,8 +109,8 @@ public class KeyTile : BaseTile
 						if(lLockObjects != null && lLockObjects.Length == 3)
 						{
 							int lKeyIdx = Convert.ToInt32(lLockObjects[0]);
-							float lX = (float)Convert.ToDouble(lLockObjects[1]);
-							float lY = (float)Convert.ToDouble(lLockObjects[2]);	
+							float lX = (float)Convert.ToDouble(lLockObjects[1], CultureInfo.InvariantCulture);
+							float lY = (float)Convert.ToDouble(lLockObjects[2], CultureInfo.InvariantCulture);	
 							
 							mTargets.Add(new Vector2(lX, lY));
 							if(!Locks.Contains(lKeyIdx))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -112,11 +113,11 @@ public class RotateTile : BaseTile
 							
 							int pKeyIndex = Convert.ToInt32(_levelDesignXmlTileElementProperty[0]);
 							
-							float pX = (float)Convert.ToDouble(_levelDesignXmlTileElementProperty[1]);
-							float pY = (float)Convert.ToDouble(_levelDesignXmlTileElementProperty[2]);
+							float pX = (float)Convert.ToDouble(_levelDesignXmlTileElementProperty[1], CultureInfo.InvariantCulture);
+							float pY = (float)Convert.ToDouble(_levelDesignXmlTileElementProperty[2], CultureInfo.InvariantCulture);
 							// Every entry overwrites the direction, so the last entry's value is
 							// the one used.
-							rotateDirection = (int)Convert.ToDouble(_levelDesignXmlTileElementProperty[3]);
+							rotateDirection = (int)Convert.ToDouble(_levelDesignXmlTileElementProperty[3], CultureInfo.InvariantCulture);
 							
 							if ( _levelDesignXmlTileElementProperty != null && _levelDesignXmlTileElementProperty.Length == 4 )
 							{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -134,7 +135,7 @@ public class TargetTile : BaseTile
 					
 					if ( _levelDesignXmlTileElementProperty.Length > 2 )
 					{
-						mDelay = (float)Convert.ToDouble( _levelDesignXmlTileElementProperty[2] );
+						mDelay = (float)Convert.ToDouble( _levelDesignXmlTileElementProperty[2], CultureInfo.InvariantCulture );
 					}
 				}
 				

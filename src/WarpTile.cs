@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -81,7 +82,7 @@ public class WarpTile : BaseTile
 				transform.position = new Vector3( (pGameTile.X * 0.48f), (pGameTile.Y * 0.48f *-1), transform.position.z);
 
 				// Editor units to world: x*0.01*1.5, with y negated; (200,100) becomes (3,-1.5).
-				target = new Vector2( ( (float.Parse(_levelDesignXmlTileElementProperty[0]) * 0.01f) * 1.5f), ( (float.Parse(_levelDesignXmlTileElementProperty[1]) * -0.01f) * 1.5f) );
+				target = new Vector2( ( (float.Parse(_levelDesignXmlTileElementProperty[0], CultureInfo.InvariantCulture) * 0.01f) * 1.5f), ( (float.Parse(_levelDesignXmlTileElementProperty[1], CultureInfo.InvariantCulture) * -0.01f) * 1.5f) );
 				// Uses come from the fourth field; the third is not read.
 				useLimit = int.Parse( _levelDesignXmlTileElementProperty[3] );
 

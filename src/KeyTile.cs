@@ -138,6 +138,7 @@ public class KeyTile : BaseTile
 		SpriteRenderer sr = GetComponentInChildren<SpriteRenderer>();
 	    if(sr != null)
 	    {
+			sr.enabled = true;
 		}
 	}
 

@@ -123,7 +123,8 @@ public class RotateTile : BaseTile
 							{
 								mTargets.Add( new Vector2( (pX), (pY) ) );
 
-								Locks.Add( pKeyIndex );
+								if ( !Locks.Contains( pKeyIndex ) )
+									Locks.Add( pKeyIndex );
 							}
 						}
 					}

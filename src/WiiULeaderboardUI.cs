@@ -185,15 +185,15 @@ public class WiiULeaderboardUI : WiiULeaderboardManager
 		pArg.param.score = (uint)GetBestScore();	//Set new score(pArg.param.score is 4byte unsigned int)
 		pArg.uniqueIdUseCurrentLogin = false;		//Set pArg.uniqueIdUseCurrentLogin true, if you want to use unique ID of current login. If you want to specify another user, set false and set pArg.uniqueId by manual.
 		pArg.uniqueId = 0;							//Set pArg.uniqueId (8byte unsigned long), if you want to set pArg.uniqueIdUseCurrentLogin = false.
-		pArg.callback = OnUpload;					//Set callback(Callback will be called, after async processing of UploadRankAsync is finished.)
+		pArg.callback = OnUpload;					//Set callback(Callback will be called, after async processing of UploadAsync is finished.)
 		
 		uploading=true;
 		APICallTimestamps.Add(Time.realtimeSinceStartup);
 		Debug.Log("Leaderboard: uploading rank....");
-		ranking.SendMessage("UploadAsync", pArg);	//Call UploadRankAsync	
+		ranking.SendMessage("UploadAsync", pArg);	//Call UploadAsync	
 	}
 	
-	//Of UploadRankAsync
+	//Of UploadAsync
 	private void OnUpload(bool ret,WUNC_Core.ASYNCRESULT result)
 	{
 		uint neterrcode = result.netErrCode;

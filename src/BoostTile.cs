@@ -58,9 +58,9 @@ public class BoostTile : BaseTile {
 	public override void InstantiateTile(GameTile pGameTile)
 	{
 		if (pGameTile == null) return;
-		if (pGameTile.Idx != 4) return;
+		if (pGameTile.Idx != GameTile.BOOST_TILE) return;
 		Reset();
-		Index = 4;
+		Index = GameTile.BOOST_TILE;
 		transform.position = new Vector3(pGameTile.X * 0.48f, pGameTile.Y * -0.48f, transform.position.z);
 		Rotation = pGameTile.R;
 		SetRotation();

@@ -77,9 +77,9 @@ public class ChronoTile : BaseTile {
 
 	public override void InstantiateTile(GameTile pGameTile){
 		if( pGameTile == null ) return;
-		if(pGameTile.Idx != 7) return;
+		if(pGameTile.Idx != GameTile.CHRONO_TILE) return;
 		Reset();
-		Index = 7;
+		Index = GameTile.CHRONO_TILE;
 		// The timer is the first comma field of P; a non-numeric field throws.
 		timer = Convert.ToInt32(pGameTile.P.Split(',')[0]);
 		

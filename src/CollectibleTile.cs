@@ -63,9 +63,9 @@ public class CollectibleTile : BaseTile {
 
 	public override void InstantiateTile(GameTile pGameTile){
 		if( pGameTile == null ) return;
-		if(pGameTile.Idx != 5) return;
+		if(pGameTile.Idx != GameTile.COLLECTIBLE_TILE) return;
 		Reset();
-		Index = 5;
+		Index = GameTile.COLLECTIBLE_TILE;
 		cogValue = -1;
 		string[] tempPoints = pGameTile.P.Split(',');
 		transform.position = new Vector3 (pGameTile.X * 0.48f, pGameTile.Y * -0.48f, transform.position.z);

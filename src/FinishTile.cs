@@ -41,9 +41,9 @@ public class FinishTile : BaseTile {
 	
 	public override void InstantiateTile(GameTile pGameTile){
 		if( pGameTile == null ) return;
-		if(pGameTile.Idx != 2) return;
+		if(pGameTile.Idx != GameTile.FINISH_TILE) return;
 		Reset();
-		Index = 2;
+		Index = GameTile.FINISH_TILE;
 		transform.position = new Vector3 (pGameTile.X * 0.48f, pGameTile.Y * -0.48f, transform.position.z);
 		Rotation = pGameTile.R;
 		SetRotation();

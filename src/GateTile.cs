@@ -94,9 +94,9 @@ public class GateTile : BaseTile
 	public override void InstantiateTile(GameTile pGameTile)
 	{
 		if (pGameTile == null) return;
-		if (pGameTile.Idx != 1) return;
+		if (pGameTile.Idx != GameTile.GATE_TILE) return;
 		Reset();
-		Index = 1;
+		Index = GameTile.GATE_TILE;
 		gateValue = -1;
 		// The colour value is the first comma field of P and is parsed after the position is set.
 		string[] tempPoints = pGameTile.P.Split(',');

@@ -235,10 +235,10 @@ public class HurtTile : BaseTile
 	#region Public Methods
 	public override void InstantiateTile(GameTile pGameTile)
 	{
-		if(pGameTile != null && pGameTile.Idx == 12) 
+		if(pGameTile != null && pGameTile.Idx == GameTile.HURT_TILE) 
 		{
 			Reset ();
-			Index = 12;
+			Index = GameTile.HURT_TILE;
 			
 			if(!string.IsNullOrEmpty(pGameTile.P))
 			{

@@ -88,10 +88,10 @@ public class KeyTile : BaseTile
 	#region Public Methods
 	public override void InstantiateTile(GameTile pGameTile)
 	{
-		if(pGameTile != null && pGameTile.Idx == 8) 
+		if(pGameTile != null && pGameTile.Idx == GameTile.KEY_TILE) 
 		{
 			Reset ();
-			Index = 8;
+			Index = GameTile.KEY_TILE;
 			transform.position = new Vector3(pGameTile.X * 0.48f, pGameTile.Y * 0.48f * -1 ,transform.position.z);
 			
 			if(!string.IsNullOrEmpty(pGameTile.P))

@@ -88,9 +88,9 @@ public class LockTile : BaseTile
 	#region Public Methods
 	public override void InstantiateTile(GameTile pGameTile)
 	{
-		if(pGameTile != null && pGameTile.Idx == 9) 
+		if(pGameTile != null && pGameTile.Idx == GameTile.LOCK_TILE) 
 		{
-			Index = 9;
+			Index = GameTile.LOCK_TILE;
 			transform.position = new Vector3(pGameTile.X * 0.48f, pGameTile.Y * 0.48f * -1 ,transform.position.z);
 			// P is "keyIndex,state" with state as 0 or 1; 1 means solid at the start.
 			keyIndex = Convert.ToInt32(pGameTile.P.Split(',')[0]);

@@ -77,9 +77,9 @@ public class RareCollectibleTile : BaseTile {
 	#region Public Methods
 	public override void InstantiateTile(GameTile pGameTile)
 	{
-		if(pGameTile != null && pGameTile.Idx == 16) {
+		if(pGameTile != null && pGameTile.Idx == GameTile.RARE_COLLECTIBLE_TILE) {
 			Reset();
-			Index = 16;
+			Index = GameTile.RARE_COLLECTIBLE_TILE;
 			transform.position = new Vector3(pGameTile.X * 0.48f, pGameTile.Y * 0.48f * -1 ,transform.position.z);
 			Rotation = pGameTile.R;
 			SetRotation();

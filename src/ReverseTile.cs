@@ -66,10 +66,10 @@ public class ReverseTile : BaseTile
 	#region Public Methods
 	public override void InstantiateTile(GameTile pGameTile)
 	{
-		if(pGameTile != null && pGameTile.Idx == 14) 
+		if(pGameTile != null && pGameTile.Idx == GameTile.REVERSE_TILE) 
 		{
 			Reset ();
-			Index = 14;
+			Index = GameTile.REVERSE_TILE;
 			
 			reverseDirection = Convert.ToInt32(pGameTile.P);
 			

@@ -83,11 +83,11 @@ public class RotateTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 11 )
+			if ( pGameTile.Idx == GameTile.ROTATE_TILE )
 			{
 				Reset();
 				
-				Index = 11;
+				Index = GameTile.ROTATE_TILE;
 				
 				// Grid to world: each cell is 0.48 units and grid Y grows downward, so cell (3,2)
 				// lands at (1.44, -0.96).

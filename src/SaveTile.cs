@@ -55,11 +55,11 @@ public class SaveTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 3 )
+			if ( pGameTile.Idx == GameTile.SAVE_TILE )
 			{
 				Reset();
 				
-				Index = 3;
+				Index = GameTile.SAVE_TILE;
 				
 				transform.position = new Vector3( (pGameTile.X * 0.48f), (pGameTile.Y * 0.48f *-1), transform.position.z);
 							

@@ -38,11 +38,11 @@ public class SceneryTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 13 )
+			if ( pGameTile.Idx == GameTile.SCENERY_TILE )
 			{
 				Reset();
 				
-				Index = 13;
+				Index = GameTile.SCENERY_TILE;
 				
 				transform.position = new Vector3( (pGameTile.X * 0.48f), (pGameTile.Y * 0.48f *-1), transform.position.z);
 

@@ -117,11 +117,11 @@ public class TargetTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 15 )
+			if ( pGameTile.Idx == GameTile.TARGET_TILE )
 			{
 				Reset();
 				
-				Index = 15;
+				Index = GameTile.TARGET_TILE;
 				
 				// P is parentType,speed[,delay]; speed must be an integer and a second field is
 				// required.

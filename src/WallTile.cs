@@ -51,11 +51,11 @@ public class WallTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 0 )
+			if ( pGameTile.Idx == GameTile.WALL_TILE )
 			{
 				Reset();
 				
-				Index = 0;
+				Index = GameTile.WALL_TILE;
 				
 				transform.position = new Vector3( (pGameTile.X * 0.48f), (pGameTile.Y * 0.48f *-1), transform.position.z);
 				tk2dSprite sp = gameObject.GetComponentInChildren<tk2dSprite>();

@@ -71,11 +71,11 @@ public class WarpTile : BaseTile
 	{
 		if ( pGameTile != null)
 		{
-			if ( pGameTile.Idx == 10 )
+			if ( pGameTile.Idx == GameTile.WARP_TILE )
 			{
 				Reset();
 
-				Index = 10;
+				Index = GameTile.WARP_TILE;
 
 				string[] _levelDesignXmlTileElementProperty = pGameTile.P.Split(',');
 				

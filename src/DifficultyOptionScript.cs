@@ -69,7 +69,7 @@ public class DifficultyOptionScript : MonoBehaviour
 	public void GauntletModeDifficultyText()
 	{
 		// Any GauntletLives value but 100 (gauntlet off) selects the fixed-difficulty hint.
-		if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != 100 &&
+		if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != PlayGameMenuManager.GAUNTLET_MODE_OFF &&
 		    option != null)
 		{
 			option.HintText = "DIFFICULTY LEVEL IS FIXED WHEN IN GAUNTLET MODE AND CANNOT BE ADJUSTED!";

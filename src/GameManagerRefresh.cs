@@ -1041,7 +1041,7 @@ public class GameManagerRefresh : BaseSceneManager
         }
 
         // The optional HUD part is hidden on INSANE difficulty and during gauntlet runs.
-        if (PlayGameMenuManager.Difficulty == Globals.Difficulty.INSANE || SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != 100)
+        if (PlayGameMenuManager.Difficulty == Globals.Difficulty.INSANE || SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != PlayGameMenuManager.GAUNTLET_MODE_OFF)
         {
             toggableHud.SetActive(false);
         }
@@ -1284,7 +1284,7 @@ public class GameManagerRefresh : BaseSceneManager
 
         // Health is drawn as the bar's x scale, so it is expected to stay within 0..1.
         playerHealth.transform.localScale = new Vector3(player.PlayerHealth, 1f, 1f);
-        if (gauntletLives != null && gauntletLives.isActiveAndEnabled && SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != 100)
+        if (gauntletLives != null && gauntletLives.isActiveAndEnabled && SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives != PlayGameMenuManager.GAUNTLET_MODE_OFF)
         {
         gauntletLives.text = string.Format("LIVES LEFT: {0}", SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives);
         }

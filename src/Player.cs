@@ -381,7 +381,7 @@ public class Player : MonoBehaviour {
                     SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives -= 1;
                     if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives <= 0)
                     {
-                        SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives = 100;
+                        SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives = PlayGameMenuManager.GAUNTLET_MODE_OFF;
                         SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.TotalFinishTime = 0.0;
                         SaveLoadManagerRefresh.Instance.SaveProgress(false);
                         GameManagerRefresh.Instance.ShowGameOver();
@@ -417,7 +417,7 @@ public class Player : MonoBehaviour {
                         SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives -= 1;
                         if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives <= 0)
                         {
-                            SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives = 100;
+                            SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives = PlayGameMenuManager.GAUNTLET_MODE_OFF;
                             SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.TotalFinishTime = 0.0;
                             SaveLoadManagerRefresh.Instance.SaveProgress(false);
                             GameManagerRefresh.Instance.ShowGameOver();

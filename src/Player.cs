@@ -68,7 +68,7 @@ public class Player : MonoBehaviour {
     bool isFinished = false;
     public bool IsFinished { get { return isFinished; } set { isFinished = value; } }
     int totalAttempts = 1;
-    float soulCharge = 10f;
+    float soulCharge = MAXCHARGE;
 
     Globals.Colour gearColour = Globals.Colour.WHITE;
     public Globals.Colour GearColour { get { return gearColour; } set { gearColour = value; } }
@@ -223,7 +223,7 @@ public class Player : MonoBehaviour {
         isAlive = true;
         movementFree = false;
         currentAnimation = WHITE;
-        soulCharge = 10f;
+        soulCharge = MAXCHARGE;
 
         greenColourEnabled = true; blueColourEnabled = true; yellowColourEnabled = true; redColourEnabled = true;
         gearColourChanged = false;
@@ -358,7 +358,7 @@ public class Player : MonoBehaviour {
         canMove = false;
 
         velocity = Vector2.zero;
-        soulCharge = 10f;
+        soulCharge = MAXCHARGE;
         ChangeSoulColourWhite();
         gearColourChanged = false;
         gearColour = Globals.Colour.WHITE;
@@ -1161,7 +1161,7 @@ public class Player : MonoBehaviour {
 
     public void FullCharge()
     {
-        soulCharge = 10f;
+        soulCharge = MAXCHARGE;
         soulCharge = Mathf.Clamp(soulCharge, 0f, MAXCHARGE);
     }
 

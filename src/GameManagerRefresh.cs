@@ -893,7 +893,7 @@ public class GameManagerRefresh : BaseSceneManager
 
         // If the call count is already at 9 or more before the first download, the limit message
         // replaces the rows.
-        if(this.leaderboardManager != null && ((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() >= 9) {
+        if(this.leaderboardManager != null && ((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() >= WiiULeaderboardUI.API_CALL_LIMIT) {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results
             this.HideEntriesSpecial();
@@ -1459,7 +1459,7 @@ public class GameManagerRefresh : BaseSceneManager
             }
         }
 
-        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= 9) {
+        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= WiiULeaderboardUI.API_CALL_LIMIT) {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results
             subTitle.text = "LEADERBOARD DOWNLOAD LIMIT REACHED. PLEASE " +
@@ -1751,7 +1751,7 @@ public class GameManagerRefresh : BaseSceneManager
             shareButton.SetActive(true);
         }
 
-        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= 9)
+        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= WiiULeaderboardUI.API_CALL_LIMIT)
         {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results
@@ -1818,7 +1818,7 @@ public class GameManagerRefresh : BaseSceneManager
         
         // if API count has exceeded, just grey out all the buttons and display
         // a request to the user to wait a few minutes before trying again
-        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= 9)
+        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= WiiULeaderboardUI.API_CALL_LIMIT)
         {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results
@@ -1852,7 +1852,7 @@ public class GameManagerRefresh : BaseSceneManager
         Debug.Log("GameManagerRefresh: Load standard leaderboards post upload");
         // NOTE: this is a required safety check as it seems the FPD software
         // gets stuck into a loop if too many score records are uploaded to the leaderboard
-        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= 9)
+        if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() >= WiiULeaderboardUI.API_CALL_LIMIT)
         {
             //handle edge case: if more than x scores posted in y seconds we reach the limit
             //which results in failure to retrieve leaderboard results

@@ -128,7 +128,7 @@ public class LeaderboardMenuManager : BaseSceneManager
     {
         if (WiiULeaderboardManager.Instance != null)
         {
-            if (((WiiULeaderboardUI)WiiULeaderboardManager.Instance).GetAPICalls() > 9)
+            if (((WiiULeaderboardUI)WiiULeaderboardManager.Instance).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT)
             {
                 hintText.text = "LEADERBOARD DOWNLOAD LIMIT REACHED. PLEASE WAIT A FEW MINUTES BEFORE TRYING AGAIN";
 
@@ -173,7 +173,7 @@ public class LeaderboardMenuManager : BaseSceneManager
     {
         if (WiiULeaderboardManager.Instance != null)
         {
-            if (((WiiULeaderboardUI)WiiULeaderboardManager.Instance).GetAPICalls() > 9)
+            if (((WiiULeaderboardUI)WiiULeaderboardManager.Instance).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT)
             {
                 hintText.text = "LEADERBOARD DOWNLOAD LIMIT REACHED. PLEASE WAIT A FEW MINUTES BEFORE TRYING AGAIN";
 

@@ -289,7 +289,7 @@ public class LeaderboardsGGManager : BaseSceneManager
     void Update()
     {
         // disable tabs while updating and making calls
-        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > 9)
+        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT)
         {
             if (this.filter != null && this.filter.activeSelf)
             {
@@ -365,7 +365,7 @@ public class LeaderboardsGGManager : BaseSceneManager
     private void ButtonXPressed(System.Object sender, EventArgs e) 
     {
         // disable tabs while updating and making calls
-        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > 9 || this.toggleButtonsPanel.activeSelf == false)
+        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT || this.toggleButtonsPanel.activeSelf == false)
         {
             return;
         }
@@ -386,7 +386,7 @@ public class LeaderboardsGGManager : BaseSceneManager
     private void ButtonYPressed(System.Object sender, EventArgs e) 
     {
         // disable tabs while updating and making calls
-        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > 9 || this.toggleButtonsPanel.activeSelf == false)
+        if (((WiiULeaderboardUI)this.leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT || this.toggleButtonsPanel.activeSelf == false)
         {
             return;
         }

@@ -263,7 +263,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 	{
 		// Once more than 9 API calls have been made the filter and toggle prompts are hidden, and
 		// X/Y below are refused at the same threshold.
-		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > 9) {
+		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT) {
 			if (filter.activeSelf) {
 				toggle1.SetActive (false);
 				toggle2.SetActive (false);
@@ -306,7 +306,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 
 	void ButtonXPressed(object sender, EventArgs e)
 	{
-		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > 9) {
+		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT) {
 			return;
 		}
 
@@ -333,7 +333,7 @@ public class LeaderboardsGMManager : BaseSceneManager {
 
 	void ButtonYPressed(object sender, EventArgs e)
 	{
-		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > 9) {
+		if (((WiiULeaderboardUI)leaderboardManager).GetAPICalls() > WiiULeaderboardUI.API_CALL_LIMIT) {
 			return;
 		}
 

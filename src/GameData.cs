@@ -392,58 +392,58 @@ public class GameData : ISerializable
         switch (name)
         {
             case "CurrentLevel":
-                value = (int)this.CurrentLevel;
+                value = this.CurrentLevel;
                 break;
             case "CurrentWorld":
-                value = (int)this.CurrentWorld;
+                value = this.CurrentWorld;
                 break;
             case "DataChanged":
-                value = (bool)this.DataChanged;
+                value = this.DataChanged;
                 break;
             case "GauntletModeUnlocked":
-                value = (bool)this.GauntletModeUnlocked;
+                value = this.GauntletModeUnlocked;
                 break;
             case "Levels":
                 value = this.Levels;
                 break;
             case "UnlockedLevels":
-                value = (int)this.UnlockedLevels;
+                value = this.UnlockedLevels;
                 break;
             case "UnlockedWorlds":
-                value = (int)this.UnlockedWorlds;
+                value = this.UnlockedWorlds;
                 break;
             case "BonusUnlocked":
-                value = (bool)this.BonusUnlocked;
+                value = this.BonusUnlocked;
                 break;
             case "GauntletLives":
-                value = (int)this.GauntletLives;
+                value = this.GauntletLives;
                 break;
             case "MusicVolume":
-                value = (float)this.MusicVolume;
+                value = this.MusicVolume;
                 break;
             case "SFXVolume":
-                value = (float)this.SFXVolume;
+                value = this.SFXVolume;
                 break;
             case "TotalFinishTime":
-                value = (double)this.TotalFinishTime;
+                value = this.TotalFinishTime;
                 break;
             case "BarrierGreenCount":
-                value = (int)this.BarrierGreenCount;
+                value = this.BarrierGreenCount;
                 break;
             case "BarrierBlueCount":
-                value = (int)this.BarrierBlueCount;
+                value = this.BarrierBlueCount;
                 break;
             case "BarrierRedCount":
-                value = (int)this.BarrierRedCount;
+                value = this.BarrierRedCount;
                 break;
             case "BarrierYellowCount":
-                value = (int)this.BarrierYellowCount;
+                value = this.BarrierYellowCount;
                 break;
             case "Difficulty":
-                value = (int)this.Difficulty;
+                value = this.Difficulty;
                 break;
             case "GauntletModeNew":
-                value = (bool)this.GauntletModeNew;
+                value = this.GauntletModeNew;
                 break;
         }
         return value;

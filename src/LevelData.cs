@@ -201,40 +201,40 @@ public class LevelData : ISerializable
         switch (name)
         {
             case "LevelName":
-                value = (string)this.LevelName;
+                value = this.LevelName;
                 break;
             case "WorldName":
-                value = (string)this.WorldName;
+                value = this.WorldName;
                 break;
             case "Grade":
-                value = (int)this.Grade;
+                value = this.Grade;
                 break;
             case "WorldIndex":
-                value = (int)this.WorldIndex;
+                value = this.WorldIndex;
                 break;
             case "TargetScore":
-                value = (int)this.TargetScore;
+                value = this.TargetScore;
                 break;
             case "TargetAttempts":
-                value = (int)this.TargetAttempts;
+                value = this.TargetAttempts;
                 break;
             case "RareCollected":
-                value = (bool)this.RareCollected;
+                value = this.RareCollected;
                 break;
             case "Index":
-                value = (int)this.Index;
+                value = this.Index;
                 break;
             case "BestScore":
-                value = (int)this.BestScore;
+                value = this.BestScore;
                 break;
             case "BestTime":
-                value = (double)this.BestTime;
+                value = this.BestTime;
                 break;
             case "TargetTime":
-                value = (double)this.TargetTime;
+                value = this.TargetTime;
                 break;
             case "Attempts":
-                value = (int)this.Attempts;
+                value = this.Attempts;
                 break;
         }
         return value;

@@ -1211,7 +1211,7 @@ public class Player : MonoBehaviour {
         // RIGHT is the first value and UP the last.
         if (pTartgetRotation < 0)
         {
-            worldDirection = (Globals.WorldDirection)(worldDirection + 1);
+            worldDirection = worldDirection + 1;
 
             if (worldDirection > Globals.WorldDirection.UP)
             {
@@ -1220,7 +1220,7 @@ public class Player : MonoBehaviour {
         }
         else
         {
-            worldDirection = (Globals.WorldDirection)(worldDirection - 1);
+            worldDirection = worldDirection - 1;
 
             if (worldDirection < 0)
             {

@@ -187,7 +187,7 @@ public class WUNA_PiaTransport : WUNC_Core
                WiiUNexPlugin.WUPP_TRANSPORT_RELIABLEBROADCAST cast = s_PiaBroadCastList[i];
                // The received data is fetched only for entries whose setting carries this exact
                // station id. All other entries pass through with an empty buffer.
-               if(cast.setting.stationId == (ulong)0xFFFFFFFFFFFFFFFD)
+               if(cast.setting.stationId == 0xFFFFFFFFFFFFFFFD)
                {
                      // The data is fetched only once the transfer has stopped running and ended in
                      // success or failure.

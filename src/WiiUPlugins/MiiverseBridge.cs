@@ -234,7 +234,7 @@ public class MiiverseBridge
 			int appDataBytesSize = 0;
 			if (p.appData != null)
 			{
-				appDataBytesSize = (int)p.appData.Length;
+				appDataBytesSize = p.appData.Length;
 			}
 
 			// A null key array is passed with a count of 0.
@@ -372,7 +372,7 @@ public class MiiverseBridge
 			// Setting Length to 0 clears the previous post's text but keeps the 1024 capacity
 			// passed below.
 			s_stringBuilder.Length = 0;
-			bool getData = OLV_GetDownloadedPostID(s_stringBuilder, (int)s_stringBuilder.Capacity , i, ref errorCode);
+			bool getData = OLV_GetDownloadedPostID(s_stringBuilder, s_stringBuilder.Capacity , i, ref errorCode);
 			if (getData)
 			{
 				postID = s_stringBuilder.ToString();
@@ -400,7 +400,7 @@ public class MiiverseBridge
 			post.postID = postID;
 
 			s_stringBuilder.Length = 0;
-			getData = OLV_GetDownloadedPostMiiNickname(s_stringBuilder, (int)s_stringBuilder.Capacity , i);
+			getData = OLV_GetDownloadedPostMiiNickname(s_stringBuilder, s_stringBuilder.Capacity , i);
 			if (didDownload)
 			{
 				post.miiNickname = s_stringBuilder.ToString();
@@ -414,7 +414,7 @@ public class MiiverseBridge
 			}
 		
 			s_stringBuilder.Length = 0;
-			getData = OLV_GetDownloadedPostTopic(s_stringBuilder, (int)s_stringBuilder.Capacity , i);
+			getData = OLV_GetDownloadedPostTopic(s_stringBuilder, s_stringBuilder.Capacity , i);
 			if (didDownload)
 			{
 				post.topic = s_stringBuilder.ToString();
@@ -453,7 +453,7 @@ public class MiiverseBridge
 
 			errorCode = 0;
 			s_stringBuilder.Length = 0;
-			getData = OLV_GetDownloadedPostText(s_stringBuilder, (int)s_stringBuilder.Capacity , i, ref errorCode);
+			getData = OLV_GetDownloadedPostText(s_stringBuilder, s_stringBuilder.Capacity , i, ref errorCode);
 			if (getData)
 			{
 				post.bodyText = s_stringBuilder.ToString();

@@ -30,11 +30,7 @@ public class BytesLogoSceneManager : BaseSceneManager
 
         if(wiiUOnResumeEvent != null)
 	    {
-		    UnityEngine.WiiU.Notification.ResumeEvent onResumeEvent;
-
-		    onResumeEvent = wiiUOnResumeEvent;
-
-		    UnityEngine.WiiU.Notification.OnResume -= onResumeEvent;
+		    UnityEngine.WiiU.Notification.OnResume -= wiiUOnResumeEvent;
 
 		    Debug.Log("BaseSceneManager: removing Wii U OnResume when destroying scene");
 	    }

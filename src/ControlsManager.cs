@@ -48,11 +48,7 @@ public class ControlsManager : BaseSceneManager
 
         if (wiiUOnResumeEvent != null)
         {
-            UnityEngine.WiiU.Notification.ResumeEvent onResumeEvent;
-
-            onResumeEvent = wiiUOnResumeEvent;
-
-            UnityEngine.WiiU.Notification.OnResume -= onResumeEvent;
+            UnityEngine.WiiU.Notification.OnResume -= wiiUOnResumeEvent;
 
             Debug.Log("BaseSceneManager: removing Wii U OnResume when destroying scene");
         }

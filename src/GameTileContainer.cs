@@ -152,9 +152,7 @@ public class GameTileContainer : ISerializable
             BF.Binder = new ExternalLevelBinder();
             //Ensure that the position is reset to the beginning before deserialization
             fs.Position = 0;
-            GameTileContainer data = null;
-            data = (GameTileContainer)BF.Deserialize(fs);
-            return data;
+            return (GameTileContainer)BF.Deserialize(fs);
         }
     }
 

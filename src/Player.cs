@@ -482,11 +482,9 @@ public class Player : MonoBehaviour {
         {
             camManager.CurrentCameraMode = CameraManagerRefresh.CameraMode.FOLLOW;
             camManager.helper = false;
-            float value = 0;
             MoveClamp();
             gameManager.clamp.SetActive(true);
-            value = camManager.rotateTarget;
-            camManager.ResetRotation(value);
+            camManager.ResetRotation(camManager.rotateTarget);
             transform.localRotation = camManager.LocalCamera.transform.localRotation;
         }
 

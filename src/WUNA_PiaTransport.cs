@@ -517,9 +517,7 @@ public class WUNA_PiaTransport : WUNC_Core
     {
         // The plugin writes the error and return codes straight into the caller's result through
         // ref.
-        bool ret = Impl.Transport_CheckTransportStatus(ref assetResult.netErrCode, ref assetResult.returnCode);
-
-        return ret;
+        return Impl.Transport_CheckTransportStatus(ref assetResult.netErrCode, ref assetResult.returnCode);
     }
 
     public static bool IsTemporaryUnavailable()

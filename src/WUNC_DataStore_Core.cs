@@ -262,8 +262,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 
     public int GetMinimumTimeoutMilliSecondSetting()
     {
-        int setting = m_MinimumTimeoutMilliSecond;
-        return setting;
+        return m_MinimumTimeoutMilliSecond;
     }
 
 

@@ -921,7 +921,7 @@ public class Player : MonoBehaviour {
         camManager = pCameraManager;
     }
 
-	public void t()
+	public void StartCameraCatchUp()
 	{
 		GameManagerRefresh.Instance.clamp.SetActive (false);
 		camManager.helper = true;

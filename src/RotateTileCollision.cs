@@ -22,7 +22,7 @@ public class RotateTileCollision : MonoBehaviour
 			// the turn.
 			_player.transform.position = new Vector3(transform.position.x, transform.position.y, _player.transform.position.z);
 			
-			_player.t ();
+			_player.StartCameraCatchUp ();
 
 			_player.PlayRotateAudio();
 

@@ -13,7 +13,7 @@ public class WarpTileCollision : MonoBehaviour
 				return;
 						_player.PlayTeleportAudio();
 			_player.DisablePlayer();
-						_player.t();
+						_player.StartCameraCatchUp();
 			// The camera is held back for 3 seconds so it does not jump with the player.
 			_player.CamDelay = 3f;
 

@@ -145,14 +145,14 @@ public class UserManager : MonoBehaviour {
 		return false;
 	}
 
-    public void Stuff() {
+    public void CreateOrLoadStorage() {
         if(Application.platform == RuntimePlatform.XboxOne) {
 			SaveLoadManager.Instance.CreateStorage();
         } else
             SaveLoadManager.Instance.StartLoadData();
     }
 
-    System.Collections.IEnumerator tt() {
+    System.Collections.IEnumerator WaitWhileSyncing() {
         while(SaveLoadManager.Instance.IsSyncing)
             yield return null;
     }

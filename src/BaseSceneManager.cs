@@ -7,7 +7,7 @@ using System.Collections;
 [AddComponentMenu("Scripts/Managers/SceneManager")]
 public abstract class BaseSceneManager : MonoBehaviour
 {
-    protected UnityEngine.AsyncOperation ff;
+    protected UnityEngine.AsyncOperation loadOperation;
     /// <summary>
     /// The next scene to load.
     /// </summary>
@@ -66,8 +66,8 @@ public abstract class BaseSceneManager : MonoBehaviour
 
     protected virtual IEnumerator LoadScene()
     {
-        this.ff = Application.LoadLevelAsync(NextScene);
-        yield return ff;
+        this.loadOperation = Application.LoadLevelAsync(NextScene);
+        yield return loadOperation;
     }
 
     protected virtual void OnBackToSplash()

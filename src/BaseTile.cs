@@ -12,12 +12,12 @@ public abstract class BaseTile : MonoBehaviour {
 	protected BoxCollider2D boxCollider;
 	protected CircleCollider2D circleCollider;
 	
-	protected SpriteRenderer r;
+	protected SpriteRenderer spriteRenderer;
 
 	public int Rotation;
 
 	private tk2dSprite sprite;
-	private Renderer rr;
+	private Renderer sceneryRenderer;
 
 	private float timeVisible;
 
@@ -40,15 +40,15 @@ public abstract class BaseTile : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Off-screen tiles skip all further work; r is looked up lazily because it may not exist until
-	/// later.
+	/// Off-screen tiles skip all further work; spriteRenderer is looked up lazily because it may not
+	/// exist until later.
 	/// </summary>
 	protected virtual void Update(){
 		UpdateAnimOn();
-		if(r == null ){
-			r = GetComponentInChildren<SpriteRenderer>();
+		if(spriteRenderer == null ){
+			spriteRenderer = GetComponentInChildren<SpriteRenderer>();
 		}
-		if(r != null && !r.isVisible )
+		if(spriteRenderer != null && !spriteRenderer.isVisible )
 			return;
 	
 
@@ -59,24 +59,24 @@ public abstract class BaseTile : MonoBehaviour {
 			if(sprite == null)
 				sprite = GetComponentInChildren<tk2dSprite>();
 			if (sprite == null) return;
-			if(rr == null)
-				rr =  sprite.GetComponent<Renderer>();
-			if( !rr.isVisible )
+			if(sceneryRenderer == null)
+				sceneryRenderer =  sprite.GetComponent<Renderer>();
+			if( !sceneryRenderer.isVisible )
 				return;
 
-			if(IsAlive && rr.enabled)
-				rr.enabled = false;
+			if(IsAlive && sceneryRenderer.enabled)
+				sceneryRenderer.enabled = false;
 			
 			return;
 		}
 
-		if(r == null)
+		if(spriteRenderer == null)
 			return;
 		// Colliders follow visibility, so off-screen tiles have no collision.
 		if(boxCollider != null)
-			boxCollider.enabled = r.isVisible;
+			boxCollider.enabled = spriteRenderer.isVisible;
 		if(this != null && circleCollider != null)
-			circleCollider.enabled = r.isVisible;
+			circleCollider.enabled = spriteRenderer.isVisible;
 
 		if(IsAlive ){
 
@@ -93,8 +93,8 @@ public abstract class BaseTile : MonoBehaviour {
 	/// ToggleAnim(true) was called; off screen it is always off.
 	/// </summary>
 	private void UpdateAnimOn(){
-		if(anim != null && r != null){
-			if(r.isVisible){
+		if(anim != null && spriteRenderer != null){
+			if(spriteRenderer.isVisible){
 				timeVisible += Time.deltaTime;
 				if(timeVisible > 1f){
 					if(!animOn &&  anim.enabled){
@@ -215,12 +215,12 @@ public abstract class BaseTile : MonoBehaviour {
 		if(this is WallTile)
 			return;
 		
-		BoxCollider2D test = GetComponent<BoxCollider2D>();
-		if(test){
-			test.enabled = false;
+		BoxCollider2D ownBox = GetComponent<BoxCollider2D>();
+		if(ownBox){
+			ownBox.enabled = false;
 		}else{
-			CircleCollider2D test2 = GetComponent<CircleCollider2D>();
-			if(test2 != null) test2.enabled = false;
+			CircleCollider2D ownCircle = GetComponent<CircleCollider2D>();
+			if(ownCircle != null) ownCircle.enabled = false;
 		}
 		
 	}

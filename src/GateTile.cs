@@ -56,10 +56,10 @@ public class GateTile : BaseTile
 		// stays null, so Reset and Destroy do not change it.
 		if (SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.Difficulty == 0)
 		{
-			GateTileCollision test = GetComponentInChildren<GateTileCollision>();
-			if(test != null)
+			GateTileCollision gateCollision = GetComponentInChildren<GateTileCollision>();
+			if(gateCollision != null)
 			{
-				childBoxCollider = test.gameObject.GetComponent<Collider2D>();
+				childBoxCollider = gateCollision.gameObject.GetComponent<Collider2D>();
 				if(childBoxCollider != null)
 				{
 					childBoxCollider.isTrigger = false;

@@ -63,19 +63,19 @@ public class WorldSelectManager : BaseSceneManager
 		if (Globals.IsGodMode) {
 			EnabledWorlds = new bool[] {true, true, true, true};
 		} else {
-			int ra = 1;
+			int furthestLevel = 1;
 			// Clamped to 1..40 so it can index GameData.Levels; progress past the last level still
 			// maps to level 40.
-			ra = Mathf.Clamp(SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.UnlockedLevels
+			furthestLevel = Mathf.Clamp(SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.UnlockedLevels
 				, 1
 				, 40);
-			// Worlds before the world of the furthest unlocked level are enabled, all but ilvl
-			// entries stay false.
-			int ilvl = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.Levels [ra].WorldIndex;
+			// Worlds before the world of the furthest unlocked level are enabled, all but
+			// furthestWorld entries stay false.
+			int furthestWorld = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.Levels [furthestLevel].WorldIndex;
 			EnabledWorlds = new bool[MAX_WORLDS];
-			// Assumes ilvl never exceeds MAX_WORLDS; a larger WorldIndex would overrun
+			// Assumes furthestWorld never exceeds MAX_WORLDS; a larger WorldIndex would overrun
 			// EnabledWorlds.
-			for (int i = 0; i < ilvl; ++i) {
+			for (int i = 0; i < furthestWorld; ++i) {
 				EnabledWorlds [i] = true;
 			}
 		}

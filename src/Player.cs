@@ -944,11 +944,10 @@ public class Player : MonoBehaviour {
 		}
 	}
 
-    private bool ButtonAPressed()
+    private bool GreenButtonPressed()
     {
-		// The A-named helper reads the wrapper's B button. The four helpers swap their letters
-		// pairwise, so a colour follows the physical button the wrapper reports, not the helper's
-		// name.
+		// The green helper reads the wrapper's B button. Each colour helper reads the button
+		// that its colour is on: green B, blue Y, yellow X and red A.
 		if (InputWrapper.Instance != null)
 			return InputWrapper.Instance.ButtonBPressed;
 			
@@ -957,7 +956,7 @@ public class Player : MonoBehaviour {
 		return true;
     }
 
-    private bool ButtonXPressed()
+    private bool BlueButtonPressed()
     {
 		if (InputWrapper.Instance != null)
 			return InputWrapper.Instance.ButtonYPressed;
@@ -965,7 +964,7 @@ public class Player : MonoBehaviour {
 		return true;
     }
 
-    private bool ButtonYPressed()
+    private bool YellowButtonPressed()
     {
 		if (InputWrapper.Instance != null)
 			return InputWrapper.Instance.ButtonXPressed;
@@ -973,7 +972,7 @@ public class Player : MonoBehaviour {
 		return true;
     }
 
-    private bool ButtonBPressed()
+    private bool RedButtonPressed()
     {
         if (InputWrapper.Instance != null)
             return InputWrapper.Instance.ButtonAPressed;
@@ -1007,7 +1006,7 @@ public class Player : MonoBehaviour {
             // order green, blue, yellow, red wins.
             if (!gearColourChanged || gearColour == Globals.Colour.WHITE)
             {
-                if (ButtonAPressed() && soulCharge > 0f && greenColourEnabled)
+                if (GreenButtonPressed() && soulCharge > 0f && greenColourEnabled)
                 {
                     gearColour = Globals.Colour.GREEN;
                     gearColourChanged = true;
@@ -1030,7 +1029,7 @@ public class Player : MonoBehaviour {
                         playerTrail.startColor = new Vector4(0, 1, 0, playerTrailAlpha);
                     }
                 }
-                else if (soulCharge > 0f && blueColourEnabled && ButtonXPressed())
+                else if (soulCharge > 0f && blueColourEnabled && BlueButtonPressed())
                 {
                     gearColour = Globals.Colour.BLUE;
                     gearColourChanged = true;
@@ -1053,7 +1052,7 @@ public class Player : MonoBehaviour {
                         playerTrail.startColor = new Vector4(0, 0, 1, playerTrailAlpha);
                     }
                 }
-                else if (soulCharge > 0f && yellowColourEnabled && ButtonYPressed())
+                else if (soulCharge > 0f && yellowColourEnabled && YellowButtonPressed())
                 {
                     gearColour = Globals.Colour.YELLOW;
                     gearColourChanged = true;
@@ -1076,7 +1075,7 @@ public class Player : MonoBehaviour {
                         playerTrail.startColor = new Vector4(1, 1, 0, playerTrailAlpha);
                     }
                 }
-                else if (soulCharge > 0f && redColourEnabled && ButtonBPressed())
+                else if (soulCharge > 0f && redColourEnabled && RedButtonPressed())
                 {
                     gearColour = Globals.Colour.RED;
                     gearColourChanged = true;
@@ -1107,25 +1106,25 @@ public class Player : MonoBehaviour {
                 switch (gearColour)
                 {
                     case Globals.Colour.GREEN:
-                        if (soulCharge <= 0f || !ButtonAPressed())
+                        if (soulCharge <= 0f || !GreenButtonPressed())
                         {
                             ChangeSoulColourWhite();
                         }
                         break;
                     case Globals.Colour.BLUE:
-                        if (soulCharge <= 0f || !ButtonXPressed())
+                        if (soulCharge <= 0f || !BlueButtonPressed())
                         {
                             ChangeSoulColourWhite();
                         }
                         break;
                     case Globals.Colour.YELLOW:
-                        if (soulCharge <= 0f || !ButtonYPressed())
+                        if (soulCharge <= 0f || !YellowButtonPressed())
                         {
                             ChangeSoulColourWhite();
                         }
                         break;
                     case Globals.Colour.RED:
-                        if (soulCharge <= 0f || !ButtonBPressed())
+                        if (soulCharge <= 0f || !RedButtonPressed())
                         {
                             ChangeSoulColourWhite();
                         }
@@ -1146,7 +1145,7 @@ public class Player : MonoBehaviour {
     private void TakeColourPower()
     {
         // This drains one charge per second while any colour button is held, clamped to 0..10.
-        if (ButtonXPressed() || ButtonYPressed() || ButtonAPressed() || ButtonBPressed())
+        if (BlueButtonPressed() || YellowButtonPressed() || GreenButtonPressed() || RedButtonPressed())
         {
             if (soulCharge > 0f)
             {
@@ -1166,7 +1165,7 @@ public class Player : MonoBehaviour {
     private void RefillColourPower()
     {
         // With no input wrapper, all buttons read as pressed, so this refill never applies.
-        if (!ButtonXPressed() && !ButtonYPressed() && !ButtonAPressed() && !ButtonBPressed())
+        if (!BlueButtonPressed() && !YellowButtonPressed() && !GreenButtonPressed() && !RedButtonPressed())
         {
             soulCharge += Time.deltaTime * 0.5f;
         }

@@ -1343,13 +1343,13 @@ public class Player : MonoBehaviour {
         }
     }
 
-    public void PlayCollectibleAudio(int pWorth)
+    public void PlayCollectibleAudio(int pCogValue)
     {
         if (AudioSource == null)
             return;
 
         // Worth 0, 1 and 2 map to bronze, silver and gold. Other values play nothing.
-        switch (pWorth)
+        switch (pCogValue)
         {
             case 0:
                 AudioSource.PlayOneShot(bronzeCogClip, AudioManagerRefresh.SFXVolume);
@@ -1366,7 +1366,7 @@ public class Player : MonoBehaviour {
 
         if (gamepadAudioSource != null)
         {
-            switch (pWorth)
+            switch (pCogValue)
             {
                 case 0:
                     gamepadAudioSource.PlayOneShot(bronzeCogClip, AudioManagerRefresh.GamePadSFXVolume);

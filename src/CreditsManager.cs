@@ -19,7 +19,7 @@ public class CreditsManager : BaseSceneManager
     public AudioClip back;
     public AudioClip toggle;
 
-    private float dblSpeed = 0.2f;
+    private float fastSpeed = 0.2f;
     private float origSpeed;
 
     //small sfx vars
@@ -47,7 +47,7 @@ public class CreditsManager : BaseSceneManager
 
         hostHalf = HostCanvas.sizeDelta.y / 2.0f;
 
-        dblSpeed = speed * 4.0f;
+        fastSpeed = speed * 4.0f;
         origSpeed = speed;
         
         base.Start();
@@ -143,7 +143,7 @@ public class CreditsManager : BaseSceneManager
 
         if (input.ButtonAPressed)
         {
-            this.speed = dblSpeed;
+            this.speed = fastSpeed;
             if (!sfxPlayed)
             {
                 audios.PlayOneShot(toggle, AudioManagerRefresh.SFXVolume);

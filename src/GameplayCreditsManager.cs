@@ -30,7 +30,7 @@ public class GameplayCreditsManager : BaseSceneManager
     public RectTransform creditsTextRectTransform;
     public RectTransform HostCanvas;
     public float speed = 0.1f;
-    private float dblSpeed = 0.2f;
+    private float fastSpeed = 0.2f;
 
     private float origSpeed; //when speeding up the credits ends, it will be set back to this speed value
 
@@ -56,7 +56,7 @@ public class GameplayCreditsManager : BaseSceneManager
 
         // The fast speed is always four times the inspector speed, e.g. 0.1 becomes 0.4 units per
         // frame.
-        dblSpeed = speed * 4;
+        fastSpeed = speed * 4;
 
         origSpeed = speed;
         base.Start();
@@ -171,7 +171,7 @@ public class GameplayCreditsManager : BaseSceneManager
 
         if (input.ButtonAPressed == true)
         {
-            speed = dblSpeed;
+            speed = fastSpeed;
 
             // The toggle sound plays once per press, not on every frame the button is held.
             if(sfxPlayed == false)

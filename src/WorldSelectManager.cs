@@ -128,8 +128,8 @@ public class WorldSelectManager : BaseSceneManager
     private void SetStartPosition()
     {
         // The whole list width is kept here and halved on the next line to get the screen centre.
-        float listHalf = LevelList.sizeDelta.x;
-        float screenHalf = listHalf / 2;
+        float listWidth = LevelList.sizeDelta.x;
+        float screenHalf = listWidth / 2;
         // One step spans two tile heights, so each world is placed 2 * sizeDelta.y apart along x.
         ScrollStep = LevelList.sizeDelta.y * 2;
 
@@ -147,8 +147,8 @@ public class WorldSelectManager : BaseSceneManager
         Title.text = LevelNames[CurrentSelected];
         BackgroundManager.thisBackgroundManager.SetActiveBackground(CurrentSelected);
         // Each world holds ten levels; world 2 starts after 20 levels.
-        int valuePercent = CurrentSelected * 10;
-        int valueMax = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.UnlockedLevels - valuePercent;
+        int levelsBeforeWorld = CurrentSelected * 10;
+        int valueMax = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.UnlockedLevels - levelsBeforeWorld;
 
         // Ten levels per world, so each completed level adds 10 percent; the clamp keeps the text
         // within 0..100.

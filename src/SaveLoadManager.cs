@@ -100,13 +100,13 @@ public class SaveLoadManager : MonoBehaviour
         }
     }
 
-    public int WorldGradeSCount(int levelIndex)
+    public int WorldGradeSCount(int worldIndex)
     {
         int retVal = 0;
         // skip zero because it is fluff data
         for (int index = 1; index < GameData.Levels.Length; index++)
         {
-            if (GameData.Levels[index].Grade == 0 && GameData.Levels[index].WorldIndex == levelIndex)
+            if (GameData.Levels[index].Grade == 0 && GameData.Levels[index].WorldIndex == worldIndex)
             {
                 retVal++;
             }
@@ -142,14 +142,14 @@ public class SaveLoadManager : MonoBehaviour
         }
     }
 
-    public int WorldRareCount(int levelIndex)
+    public int WorldRareCount(int worldIndex)
     {
         int retVal = 0;
 
         // skip zero because it is fluff data
         for (int index = 1; index < GameData.Levels.Length; index++)
         {
-            if (GameData.Levels[index].RareCollected && GameData.Levels[index].WorldIndex == levelIndex)
+            if (GameData.Levels[index].RareCollected && GameData.Levels[index].WorldIndex == worldIndex)
             {
                 retVal++;
             }

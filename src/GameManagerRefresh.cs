@@ -817,14 +817,14 @@ public class GameManagerRefresh : BaseSceneManager
             // Record that game has been completed in gauntlet mode
             PlayerPrefs.SetInt("gauntlet_complete",1);
             // Save highest gauntlet lives
-            int lowestLives = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives;
+            int bestLives = SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.GauntletLives;
             if(PlayerPrefs.HasKey("gauntlet_complete_lives")) {
                 // Across completed gauntlet runs the stored value keeps the higher lives count,
                 // while the stored time below keeps the lower one.
-                lowestLives = Mathf.Max(lowestLives, PlayerPrefs.GetInt("gauntlet_complete_lives"));
+                bestLives = Mathf.Max(bestLives, PlayerPrefs.GetInt("gauntlet_complete_lives"));
             }
-            Debug.Log("Gauntlet mode complete: Setting gauntlet lives: " + lowestLives);
-            PlayerPrefs.SetInt("gauntlet_complete_lives",lowestLives);
+            Debug.Log("Gauntlet mode complete: Setting gauntlet lives: " + bestLives);
+            PlayerPrefs.SetInt("gauntlet_complete_lives",bestLives);
             // Save lowest gauntlet time
             int lowestTime = (int)SaveLoadManagerRefresh.Instance.saveLoadManager.GameData.TotalFinishTime;
             if(PlayerPrefs.HasKey("gauntlet_complete_time")) {

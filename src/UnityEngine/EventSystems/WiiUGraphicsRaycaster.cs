@@ -20,10 +20,10 @@ namespace UnityEngine.EventSystems
             // Scales pointer coordinates by 1920/854, about 2.25, so a touch lines up with UI laid
             // out at the main screen size. An event is scaled once, so the canvases after the first
             // and the click and drag handlers after them all read it scaled once.
-            float aspectPercent = 1920.0f / 854.0f;
+            float touchToCanvasScale = 1920.0f / 854.0f;
             if (eventData != lastEvent || eventData.position != lastPosition)
             {
-                eventData.position = new Vector2(eventData.position.x * aspectPercent, eventData.position.y * aspectPercent);
+                eventData.position = new Vector2(eventData.position.x * touchToCanvasScale, eventData.position.y * touchToCanvasScale);
             }
             lastEvent = eventData;
             lastPosition = eventData.position;

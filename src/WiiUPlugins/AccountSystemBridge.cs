@@ -164,13 +164,13 @@ namespace WiiUPlugins
 
                 // Copies only the used prefix so callers see exactly size entries, e.g. 3 friends
                 // gives a 3-element array.
-                int[] names = new int[size]; 
+                int[] friendIds = new int[size]; 
 
                 for (int i = 0; i < size; i++)
                 {
-                    names[i] = idArray[i];
+                    friendIds[i] = idArray[i];
                 }
-                return names;            
+                return friendIds;            
             }
             return new int[0];
         }

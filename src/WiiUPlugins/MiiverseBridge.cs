@@ -217,18 +217,17 @@ public class MiiverseBridge
 			uint errorCode = 0;
 			
 			byte[] bytes = null;
-			int width = 0;
+			int screenshotByteCount = 0;
 		
 			Texture2D texture = p.GetAttachedScreenshot();
 
 			if (texture != null)
 			{
-				// JPEG quality is 50. The count passed with the bytes is the encoded byte length,
-				// not a pixel width.
+				// JPEG quality is 50. The count passed with the bytes is the encoded byte length.
 				JPGEncoder jpgEncoder = new JPGEncoder(texture, 50f, true);
 
 				bytes = jpgEncoder.GetBytes();
-				width = bytes.GetLength(0);
+				screenshotByteCount = bytes.GetLength(0);
 			}
 
 			int appDataBytesSize = 0;
@@ -241,7 +240,7 @@ public class MiiverseBridge
 			int searchTagCount = p.searchKeys == null ? 0 : p.searchKeys.Length;
 
 			UnityEngine.Debug.Log("MiiverseBridge: OLV_OpenPostApplication ");
-			bool didPost = OLV_OpenPostApplication(p.topic, p.searchKeys, searchTagCount, p.text, bytes, width,
+			bool didPost = OLV_OpenPostApplication(p.topic, p.searchKeys, searchTagCount, p.text, bytes, screenshotByteCount,
 			                                       p.appData, appDataBytesSize,
 			                                       p.maxBodyLength, ref errorCode);
 			
@@ -250,7 +249,7 @@ public class MiiverseBridge
 		return 0x01;
 	}
 
-	static public uint test(string topicTag,
+	static public uint TestOpenPostApplication(string topicTag,
 		                    [MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.LPStr, SizeParamIndex=2)] string[] searchTag, 
 		                    int searchTagCount,
 		                    string text,
@@ -328,10 +327,10 @@ public class MiiverseBridge
 
 	/// <summary>
 	/// Returns null when not initialized, on native failure, on cancel (with wasCancelled set) or
-	/// when nothing was downloaded. Posts whose ID is already in postHash are left out, so a
+	/// when nothing was downloaded. Posts whose ID is already in postCache are left out, so a
 	/// non-null list can still be empty.
 	/// </summary>
-	static public List<MiiversePost> DownloadPosts(string searchKey, int numToDownload, bool includeSpoilers, MiiversePostCache postHash, out bool wasCancelled)
+	static public List<MiiversePost> DownloadPosts(string searchKey, int numToDownload, bool includeSpoilers, MiiversePostCache postCache, out bool wasCancelled)
 	{
 		List<MiiversePost> posts = null;
 		wasCancelled = false;
@@ -387,9 +386,9 @@ public class MiiverseBridge
 			}
 
 			// A cached post is skipped before any further native reads for it.
-			if (postHash != null)
+			if (postCache != null)
 			{
-				post = postHash.GetPost(postID);
+				post = postCache.GetPost(postID);
 				if (post != null)
 				{
 					continue;

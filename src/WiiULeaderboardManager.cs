@@ -460,11 +460,11 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
             else
             {
                 // True when the key is missing or 0, which is when FirstUpload runs.
-                bool firstUploadCompletedSave = !PlayerPrefs.HasKey(LEADERBOARD_FIRST_UPLOAD) || PlayerPrefs.GetInt(LEADERBOARD_FIRST_UPLOAD) == 0;
+                bool firstUploadPending = !PlayerPrefs.HasKey(LEADERBOARD_FIRST_UPLOAD) || PlayerPrefs.GetInt(LEADERBOARD_FIRST_UPLOAD) == 0;
 
                 if (!firstUploading && !firstUploadError)
                 {
-                    if (firstUploadCompletedSave && !firstUploadComplete)
+                    if (firstUploadPending && !firstUploadComplete)
                     {
                         FirstUpload();
                     }
@@ -473,9 +473,9 @@ public abstract class WiiULeaderboardManager : MonoBehaviour, ILeaderboardManage
                         if (!uploading && !uploadError)
                         {
                             // upload forces an upload even when this category's key is non-zero.
-                            bool uploadCompletedSave = upload || !PlayerPrefs.HasKey(LEADERBOARD_UPLOAD_ + categoryString) || PlayerPrefs.GetInt(LEADERBOARD_UPLOAD_ + categoryString) == 0;
+                            bool uploadPending = upload || !PlayerPrefs.HasKey(LEADERBOARD_UPLOAD_ + categoryString) || PlayerPrefs.GetInt(LEADERBOARD_UPLOAD_ + categoryString) == 0;
 
-                            if (uploadCompletedSave &&  !uploadComplete)
+                            if (uploadPending &&  !uploadComplete)
                             {
                                 Upload();
                             }

@@ -22,7 +22,7 @@ public class WiiULeaderboardUI : WiiULeaderboardManager
 
 	List<float> APICallTimestamps = new List<float>();
 
-	string IsPlayerName=string.Empty;
+	string localPlayerName=string.Empty;
 	
 	public bool IsError
 	{
@@ -438,12 +438,12 @@ public class WiiULeaderboardUI : WiiULeaderboardManager
 	{
 		// The local Mii name is fetched once and cached; an empty name is fetched again on every
 		// call.
-		if (IsPlayerName==string.Empty)
+		if (localPlayerName==string.Empty)
 		{
-			WiiUAccountSystemPlugin.GetMiiName(ref IsPlayerName, WiiUAccountSystemPlugin.GetCurrentAccountSlotNumber());
+			WiiUAccountSystemPlugin.GetMiiName(ref localPlayerName, WiiUAccountSystemPlugin.GetCurrentAccountSlotNumber());
 		}
 		
-		return playerName == IsPlayerName;
+		return playerName == localPlayerName;
 	}
 	
 	public override string ShareButtonLabel()

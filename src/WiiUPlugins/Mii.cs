@@ -98,7 +98,7 @@ namespace WiiUPlugins
             return -1;
         }
 
-        bool s_renderingFace;
+        bool _renderingFace;
         MiiFaceData _currentData;        
         List<MiiFaceData> _miiFaces = new List<MiiFaceData>();
         
@@ -108,13 +108,13 @@ namespace WiiUPlugins
         /// </summary>
         void Update()
         {            
-            if (s_renderingFace)
+            if (_renderingFace)
             {
                 //call into the mii dll to see how much data onto the gpu we've pushed
                 if (MiiBridge.IsMiiFaceReady())
                 {
                     Debug.Log("Mii face is ready to read back out");
-                    s_renderingFace = false;
+                    _renderingFace = false;
                     RenderedMiiFace face = MiiBridge.ReadFaceTexture();
                     face.id = _currentData.uniqueID;
                     if (OnMiiFaceReady != null)
@@ -135,7 +135,7 @@ namespace WiiUPlugins
                 }
             }
             //start reading the next mii face if we're not currently rendering a mii..
-            else if (!s_renderingFace && _miiFaces.Count > 0)
+            else if (!_renderingFace && _miiFaces.Count > 0)
             {
 
                 //assert: _miiFaces is of length > 0
@@ -154,13 +154,13 @@ namespace WiiUPlugins
                 {
                     _currentData = null;
                     Debug.LogWarning("Mii face data was null");
-                    s_renderingFace = false;
+                    _renderingFace = false;
                     return;
                 }
 
                 Debug.Log("Start rendering mii face data");
                 MiiBridge.StartRenderingMiiFace(_currentData.fflStoreDataPtr, _currentData.feeling);                
-                s_renderingFace = true;
+                _renderingFace = true;
             }
         }
     }

@@ -54,7 +54,7 @@ namespace WiiUPlugins
             // isValid reflects whether the native fill succeeded.
             faceData.isValid = Mii_FillInFaceDataFromPostPtr(faceData.fflStoreDataPtr, postPtr);}
 
-        public static System.IntPtr AllocateFLLStoreData()
+        public static System.IntPtr AllocateFFLStoreData()
         {
             return Mii_AllocateFFLStoreData();
         }
@@ -188,7 +188,7 @@ namespace WiiUPlugins
 
         public MiiFaceData()
         {
-            fflStoreDataPtr = MiiBridge.AllocateFLLStoreData();
+            fflStoreDataPtr = MiiBridge.AllocateFFLStoreData();
         }        
 
         #region ThreadSafePoolable Interface

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System;
-using NativeUi = UnityEngine.WiiU;
 using UnityEngine.WiiU;
 using UnityEngine.EventSystems;
 using Tween = ObjectTools.Tween;
@@ -66,8 +65,8 @@ public class LevelSelectManager : BaseSceneManager
     protected override void Start()
     {
         audios = GetComponent<AudioSource>();
-        NativeUi.AudioSourceOutput.Assign(audios, NativeUi.AudioOutput.BUS_SE1);
-        NativeUi.AudioSourceOutput.Assign(audios, NativeUi.AudioOutput.BUS_SE2);
+        AudioSourceOutput.Assign(audios, AudioOutput.BUS_SE1);
+        AudioSourceOutput.Assign(audios, AudioOutput.BUS_SE2);
         // The save index is 1-based and counts across worlds. For example world 1, slot 3 gives 3
         // + 10 + 1 = 14.
         levelIndex = CurrentSelected + WorldSelectManager.SelectedWorld * MAX_LEVELS + 1;

@@ -157,18 +157,12 @@ public class WiiUPostToMiiverse : MonoBehaviour
 			if ( screenshot==null)
 			{
 				Debug.Log ("Leaderboard: Miiverse : screenshot == null");
-				Camera gamepadCamera = System.Array.Find(Camera.allCameras, c => c.targetDisplay == 1);
-				if (gamepadCamera != null)
+				// The capture only starts when an enabled camera renders to display 1;
+				// otherwise the request stays pending each frame.
+				if (System.Array.Exists(Camera.allCameras, c => c.targetDisplay == 1))
 				{
-					Debug.Log ("Leaderboard: Miiverse : current camera != null");
-					// The capture only starts when an enabled camera renders to display 1;
-					// otherwise the request stays pending each frame.
-					if (gamepadCamera.targetDisplay == 1)
-					{
-						Debug.Log ("Leaderboard: Miiverse : gamepad screen");
-							StartCoroutine( postScreenshotToMiiverseOnClick() );
-							
-					}
+					Debug.Log ("Leaderboard: Miiverse : gamepad screen");
+					StartCoroutine( postScreenshotToMiiverseOnClick() );
 				}
 			}
 		}

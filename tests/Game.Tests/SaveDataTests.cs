@@ -24,7 +24,7 @@ public class SaveDataTests
     }
 
     [Fact]
-    public void ACorruptSaveFileFallsBackToTheDefaults()
+    public void ACorruptSaveFileFallsBackToTheDefaultsAndIsNotOverwritten()
     {
         GameRun.ToTitle();
         string file = Path.Combine(GameRun.DataFolder, "SaveData", "LevelData.dat");
@@ -36,5 +36,9 @@ public class SaveDataTests
         Assert.Equal(1, GameRun.Data.UnlockedLevels);
         Assert.Equal(GameData.MAX_LEVELS, GameRun.Data.Levels.Length);
         Assert.Equal(0, GameRun.Data.Levels[11].BestTime);
+
+        // Saving stays off, so the defaults do not overwrite the unreadable file.
+        SaveLoadManagerRefresh.Instance.SaveProgress(false);
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(file));
     }
 }

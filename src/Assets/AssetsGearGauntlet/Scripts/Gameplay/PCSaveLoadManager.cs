@@ -88,6 +88,7 @@ namespace Assets.AssetsGearGauntlet.Scripts.Gameplay
 
                     mGameData = GameData.DeserializeExternal(filePath);
                 }
+                IsSaveEnabled = true;
             }
             catch (Exception)
             {
@@ -96,9 +97,7 @@ namespace Assets.AssetsGearGauntlet.Scripts.Gameplay
                 IsSyncing = false;
             }
 
-            // This runs after the catch as well, so saving ends up enabled on every path through
-            // this method.
-            IsSaveEnabled = true;
+            // Saving stays off after CorruptData, so the unreadable file is not overwritten.
             IsSyncing = false;
             DoorAnimRefresh.Instance.SetSpinner(false);
         }

@@ -172,7 +172,7 @@ public class InputWrapper : MonoBehaviour
 			
 			if (Mathf.Abs (y) < WiiUDeadzone) y = 0;
 			
-			if (y < 0)
+			if (y > 0)
 				return true;
 			
 			return false;
@@ -203,7 +203,7 @@ public class InputWrapper : MonoBehaviour
 			
 			if (Mathf.Abs (y) < WiiUDeadzone) y = 0;
 			
-			if (y > 0)
+			if (y < 0)
 				return true;
 			
 			return false;

@@ -541,7 +541,7 @@ public class InputWrapper : MonoBehaviour
 					}
 				} else if (buttonBPressed)
 				{
-					ExecuteEvents.Execute<ICancelHandler>(eventSystem.gameObject, new BaseEventData(eventSystem), ExecuteEvents.cancelHandler);
+					ExecuteEvents.Execute<ICancelHandler>(eventSystem.currentSelectedGameObject, new BaseEventData(eventSystem), ExecuteEvents.cancelHandler);
 				}
 			}
 		}

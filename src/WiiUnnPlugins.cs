@@ -86,11 +86,12 @@ public class WiiUnnPlugins : MonoBehaviour
     /// <param name="errorCode">The error code to show.</param>
     public static void DisplayErrorCodeToUser(int errorCode)
     {
-        // The code is shown as an NN result in the system viewer, which supplies the text for it.
+        // The network error code is shown as an error code in the system viewer, which supplies
+        // the text for it.
         ErrorViewer.Invoke(new ErrorViewerArg()
         {
             errorCode = errorCode,
-            errorType = ErrorViewerArg.ErrorType.NNResult
+            errorType = ErrorViewerArg.ErrorType.Code
         });
     }
 

@@ -2051,7 +2051,7 @@ public class GameManagerRefresh : BaseSceneManager
             if(levelTilesGameObject != null) {
                 WiiULevelQuadOptimiser optimiser = levelTilesGameObject.AddComponent<WiiULevelQuadOptimiser>();
                 optimiser.player = this.player;
-                optimiser.levelManager = this.mLevelManager;
+                optimiser.levelManager = sceneLevelManager.mLevelManager;
             }
         }
     }
